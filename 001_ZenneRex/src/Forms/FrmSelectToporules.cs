@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace ZenneRex.Forms
+{
+    public partial class FrmSelectToporules : BaseLannerelForm
+    {
+    }
+}

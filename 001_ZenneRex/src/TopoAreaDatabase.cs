@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Runtime.InteropServices;
+
+using System.IO;
+using System.Xml.Serialization;
+
+namespace ZenneRex
+{	
+	/// <summary>
+	/// The area symbol table in db2.txt: tab-separated, code page 1251. It is loaded once, by the
+	/// static instance.
+	/// </summary>
+	public class TopoAreaDatabase : TopoplanDatabase
+	{
+		static public TopoAreaDatabase Database = new TopoAreaDatabase();
+		
+		public TopoAreaDatabase()
+		{
+			FileName = "db2.txt";
+			
+			IntPtr ip = GcProxy.gcdtGetDataPath();
+			strPath = Marshal.PtrToStringBSTR(ip);
+            // Removes a trailing DB or DBA folder, e.g. "X\DB\" becomes "X\".
+            strPath = strPath.Replace("\\DB\\", "\\");
+            strPath = strPath.Replace("\\DBA\\", "\\");
+
+			LoadData();
+		}
+		
+		public List<TopoAreaDatabaseRecord> Records = new List<TopoAreaDatabaseRecord>();
+
+		public override TopoplanDatabaseRecord Record(string strFilter)
+		{
+			// A case-insensitive substring match on code first, then on name, so the first partial
+			// match wins.
+			TopoAreaDatabaseRecord rec = Records.Find(x=> x.Code != null && x.Code.ToUpper().Contains(strFilter.Trim().ToUpper()));
+			if (rec == null)
+				rec = Records.Find(x=> x.Name != null && x.Name.ToUpper().Contains(strFilter.Trim().ToUpper()));
+			
+			return rec;
+		}
+		
+		public override bool LoadData(string strFilename = "", bool bReload = true)
+		{
+			if (!bReload && Records.Count > 0) 
+				return true;
+			
+			// The list is cleared before the file check, so a missing file leaves it empty and
+			// returns false.
+			Records.Clear();
+			
+			if (strFilename == "")
+				strFilename = strPath+ FileName;
+					
+			if (!File.Exists(strFilename) )
+			{
+				return false;
+			}
+			
+			Encoding fc = Encoding.GetEncoding(1251);
+			FileStream fSt = new FileStream(strFilename, FileMode.Open);
+			StreamReader reader = new StreamReader(fSt, fc);
+			
+			try
+			{
+				do  
+				{
+					string sTemp = reader.ReadLine().Trim();
+					if(!string.IsNullOrEmpty(sTemp))
+					{
+						string[] saTemp = sTemp.Split('\t');
+						
+						// Lines with fewer than two fields are skipped. Each field goes to SetData
+						// by position.
+						if (saTemp.Length >= 2)
+						{
+							TopoAreaDatabaseRecord dbtemp = new TopoAreaDatabaseRecord();
+							Records.Add(dbtemp);
+							
+							for (int i = 0; i < saTemp.Length; i++)
+							{
+								dbtemp.SetData(i, saTemp[i]);
+							}
+						}
+					}
+				} while (!reader.EndOfStream);
+			}
+			catch (SystemException e)
+			{
+                GcUtilities.ShowError(e.Message);
+			}
+			finally
+			{
+				reader.Close();
+				fSt.Close();
+			}
+			
+			// Returns true even after a parse error has been shown.
+			return true;
+		}
+		
+		public override bool SaveData(string strFilename = "")
+		{
+			if (strFilename == "")
+				strFilename = strPath + "\\" + FileName;
+					
+			// mind: check the next line when saving to another filename
+            if (File.Exists(strFilename) )
+                File.Delete(strFilename);
+			
+			Encoding fc = Encoding.GetEncoding(1251);
+			FileStream fSt = new FileStream(strFilename, FileMode.CreateNew);
+			StreamWriter streamTemp = new StreamWriter(fSt, fc);
+			
+			try
+			{
+				foreach (var rec in Records)
+				{
+					streamTemp.WriteLine(rec.ToFileString());
+				}
+			}
+			catch (SystemException e)
+			{
+                GcUtilities.ShowError(e.Message);
+			}
+			finally
+			{
+				streamTemp.Close();
+				fSt.Close();
+			}
+			
+			return true;
+		}
+	}
+}

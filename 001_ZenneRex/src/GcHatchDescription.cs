@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using Point = System.Windows.Point;
 
 namespace ZenneRex
 {

@@ -5,7 +5,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.IO;
 using System.Xml.Serialization;
-using ConverterType = Welralia.ComponentModel.EnumTypeConverter;
+using ConverterType = ZenneRex.EnumTypeConverter;
 using System.Globalization;
 namespace ZenneRex
 {
@@ -274,7 +274,7 @@ namespace ZenneRex
         [ComponentModel.DisplayName("Наличие ручки")]
         [ComponentModel.Description("Наличие ручки для перетаскивания на значке")]
         [PropertyOrder(4)]
-        [ComponentModel.TypeConverter(typeof(Welralia.ComponentModel.BooleanTypeConverter))]
+        [ComponentModel.TypeConverter(typeof(BooleanTypeConverter))]
         public bool WithGripPoint { get; set; }
 
 

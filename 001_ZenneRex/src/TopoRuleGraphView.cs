@@ -72,7 +72,7 @@ namespace ZenneRex
         [ComponentModel.DisplayName("Запрос ширины линий")]
         [ComponentModel.Description("Запрос ширины линий")]
         [PropertyOrder(2)]
-        [ComponentModel.TypeConverter(typeof(Welralia.ComponentModel.BooleanTypeConverter))]
+        [ComponentModel.TypeConverter(typeof(BooleanTypeConverter))]
         public bool OffsetRequest { get; set; }
 
         [ComponentModel.Category("Графическое представление")]

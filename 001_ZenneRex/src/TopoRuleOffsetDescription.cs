@@ -5,7 +5,6 @@ using System.Drawing;
 using ComponentModel = System.ComponentModel;
 using System.Drawing.Design;
 using System.IO;
-using Welralia.ComponentModel;
 using System.Xml.Serialization;
 
 namespace ZenneRex

@@ -78,7 +78,7 @@ namespace ZenneRex
                     if (!File.Exists(strFolder + strSignsFilenameBackup) ||
                         !File.Exists(strFolder + strRulesFilenameBackup))
                     {
-                        System.Windows.MessageBox.Show("Резервная копия не найдена.");
+                        MessageBox.Show("Резервная копия не найдена.");
                         return;
                     }
                 }

@@ -346,7 +346,7 @@ namespace ZenneRex
             // The types are matched exactly, so a subclass of either form is not notified.
             if (frm.GetType() == typeof(FrmTopoRuleTreeEditor))
             {
-                ZenneRex.Forms.FrmTopoRuleTreeEditor frfrm = (ZenneRex.Forms.FrmTopoRuleTreeEditor)frm;
+                global::ZenneRex.Forms.FrmTopoRuleTreeEditor frfrm = (global::ZenneRex.Forms.FrmTopoRuleTreeEditor)frm;
 
                 frfrm.UpdateNode(true);
             }
@@ -741,7 +741,7 @@ namespace ZenneRex
                 else
                 {
                     //пычкаем форму выбора
-                    FrmSelectToporules frm = new FrmSelectToporules(ruleName, acceptOnDoubleClick: false, showCreateNewButton: false);
+                    FrmSelectToporules frm = new FrmSelectToporules(ruleName, false, false);
 
                     if (frm.ShowDialog() == DialogResult.OK)
                     {

@@ -8,7 +8,7 @@ namespace ZenneRex {
     /// Opens the editing forms modally. Each method returns quietly when the proxy yields no
     /// manager.
     /// </summary>
-    class ZenneRex {
+    public class ZenneRex {
         GcProxy gcProxy;
 
         public ZenneRex() {
@@ -27,21 +27,24 @@ namespace ZenneRex {
             gcProxy.gcdtInitManager();
             var dtp = gcProxy.GetDatabaseManager();
             if (dtp == null) return;
-            var dru = new FrmEditRules(ruleName, dtp, selectedObject);
+            var dru = new FrmTopoRuleTreeEditor(this, ruleName, selectedObject);
             dru.ShowDialog();
         }
 
         public void EditDbRecord(string ruleName) {
             var dtp = gcProxy.GetDatabaseManager();
             if (dtp == null) return;
-            var dru = new FrmEditDbRecord(ruleName, dtp);
+            TopoplanDatabaseRecord rec = TopoLineDatabase.Database.Record(ruleName) ?? TopoPointDatabase.Database.Record(ruleName) ?? TopoAreaDatabase.Database.Record(ruleName);
+            if (rec == null) { GcUtilities.ShowError($"Топознак с кодом \"{ruleName}\" не найден."); return; }
+            var dru = new FrmEditTopoplanDbRecord(rec);
             dru.ShowDialog();
         }
 
         public void EditGeotreePanel(string panelPath) {
             var dtp = gcProxy.GeotreeManager();
             if (dtp == null) return;
-            var dru = new FormEditGeotree(dtp, panelPath);
+            GeotreeRecord.GeotreeManager.LoadPanel(panelPath);
+            var dru = new FrmEditGeotree();
             dru.ShowDialog();
         }
     }

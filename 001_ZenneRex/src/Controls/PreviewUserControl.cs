@@ -6,6 +6,7 @@ using Teigha.GraphicsInterface;
 using Teigha.GraphicsSystem;
 using Application = HostMgd.ApplicationServices.Application;
 using Manager = HostMgd.GraphicsSystem.Manager;
+using View = Teigha.GraphicsSystem.View;
 
 namespace ZenneRex.Controls;
 
@@ -29,6 +30,19 @@ public partial class PreviewUserControl : UserControl
     private View view;
 
     public bool IsInitialized = false;
+
+    /// <summary>
+    /// The preview shows its own database: the named drawing of the data folder, or an empty
+    /// drawing for "". A drawing that can't be read throws, and the form goes without a viewer.
+    /// </summary>
+    public PreviewUserControl(string strDrawing)
+    {
+        InitializeComponent();
+        document = Application.DocumentManager.MdiActiveDocument;
+        database = new Database(strDrawing == "", true);
+        if (strDrawing != "")
+            database.ReadDwgFile(Marshal.PtrToStringBSTR(GcProxy.gcdtGetDataPath()) + strDrawing, FileShare.Read, true, "");
+    }
 
     /// <summary>
     /// Инициализация устройства

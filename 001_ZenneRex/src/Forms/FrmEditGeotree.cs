@@ -5,15 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-using GeotreeRecord = GcGeonics.GeotreeRecord;
-using TopoplanDatabaseRecord = GcGeonics.TopoplanDatabaseRecord;
-using TopoPointDatabaseRecord = GcGeonics.TopoPointDatabaseRecord;
-using TopoLineDatabaseRecord = GcGeonics.TopoLineDatabaseRecord;
-using TopoAreaDatabaseRecord = GcGeonics.TopoAreaDatabaseRecord;
-using TopoPointDatabase = GcGeonics.TopoPointDatabase;
-using TopoLineDatabase = GcGeonics.TopoLineDatabase;
-using TopoAreaDatabase = GcGeonics.TopoAreaDatabase;
-using GcGeonics;
 
 namespace ZenneRex.Forms
 {
@@ -353,7 +344,7 @@ namespace ZenneRex.Forms
             // The new node goes at the selected node's index, ahead of it among its siblings, or
             // at the end of the root level when nothing is selected. This has to match where
             // InsertRecord puts the record.
-            GeotreeRecord br = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec);
+            GeotreeRecord br = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec, null, false);
 
             TreeNode node = new TreeNode();
             node.Text = br.Name;
@@ -897,7 +888,7 @@ namespace ZenneRex.Forms
             {
                 //  Запись с таким кодом найдена: название знака и слой берутся из базы топознаков
 
-                msi.SignName = _CurrentContextRecord.Name + GcGeonics.TopoplanDatabaseRecord.Suffix(TopoplanDatabaseRecord.TopoSignType(_CurrentContextRecord));
+                msi.SignName = _CurrentContextRecord.Name + TopoplanDatabaseRecord.Suffix(TopoplanDatabaseRecord.TopoSignType(_CurrentContextRecord));
                 // For an existing symbol, the layer is set to the record's Code.
                 msi.SignLayer = _CurrentContextRecord.Code;
             }
@@ -909,7 +900,7 @@ namespace ZenneRex.Forms
                 selectedRec = (GeotreeRecord)treeGeotree.SelectedNode.Tag;
             }
 
-            GeotreeRecord rec = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec);
+            GeotreeRecord rec = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec, null, false);
             // The command uses the same gctcznak "code" form that the context menu parses, so the
             // new command is recognised as linked to this symbol.
             rec.Command = string.Format("gctcznak \"{0}\"", msi.Code);

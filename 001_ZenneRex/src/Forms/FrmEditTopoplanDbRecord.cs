@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Reflection;
-using ZenneRex.Topolines;
 
 namespace ZenneRex.Forms
 {

@@ -4,11 +4,10 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 
-using LannerelDbTools.GcTableInitialization;
 
 namespace ZenneRex.Forms
 {
-    public partial class FrmNetworkDbEditor : BaseLannerelForm
+    public partial class FrmNetworkDbEditor : BaseGeonicsForm
     {
         /// <summary>
         /// Loading, saving and column and lookup info all come from the manager; the form holds

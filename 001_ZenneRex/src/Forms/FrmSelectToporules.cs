@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace ZenneRex.Forms
 {
-    public partial class FrmSelectToporules : BaseLannerelForm
+    public partial class FrmSelectToporules : BaseGeonicsForm
     {
     }
 }

@@ -1,5 +1,3 @@
-using Gizmos.Controls;
-using Gizmos.Controls.BaseForms;
 using ZenneRex.Properties;
 using System;
 using System.Collections.Generic;
@@ -27,7 +25,7 @@ namespace ZenneRex.Forms
 {
     /////////////////////////////////////////////////////////////////////////////////////////////////
 
-    public class FrmTopoRuleTreeEditor : BaseLannerelForm
+    public class FrmTopoRuleTreeEditor : BaseGeonicsForm
     {
         public List<TopoRule> rules;
         public List<TopoSign> signs;

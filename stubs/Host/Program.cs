@@ -1,0 +1,52 @@
+// Stands in for the CAD host program: it loads plug-ins and runs their commands as typed on standard input.
+using System.Reflection;
+using HostMgd.Properties;
+using HostMgd.Runtime;
+using Teigha.DatabaseServices;
+
+namespace HostMgd
+{
+    internal static class Program
+    {
+        /// <summary>
+        /// Arguments: paths of plug-in assemblies; without any, ZenneRex.dll beside this program.
+        /// One polyline is put in the drawing first, standing for the drawing the user opened. Then
+        /// each line read is a command name; an empty line or the end of input quits.
+        /// </summary>
+        [STAThread]
+        private static void Main(string[] args)
+        {
+            var paths = args.Length > 0 ? args : new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZenneRex.dll") };
+            foreach (var path in paths)
+                CommandTable.Load(Assembly.LoadFrom(path));
+
+            var database = ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+            Console.Write(Messages.Polyline, database.AppendToModelSpace(new Polyline()).Handle);
+
+            while (true)
+            {
+                Console.Write(Messages.CommandPrompt);
+                var line = Console.In.ReadLine()?.Trim();
+                if (string.IsNullOrEmpty(line))
+                    break;
+                CommandTable.Run(line);
+            }
+            Console.WriteLine();
+        }
+    }
+}
+
+namespace HostMgd.Properties
+{
+    /// <summary>
+    /// The host's own messages. The prompts and messages start a new line, as command-line messages do.
+    /// </summary>
+    internal static class Messages
+    {
+        internal const string Polyline = "Полилиния: {0:X}";
+
+        internal const string CommandPrompt = "\nКоманда: ";
+
+        internal const string UnknownCommand = "\nНеизвестная команда \"{0}\".";
+    }
+}

@@ -39,18 +39,30 @@ namespace ZenneRex
         [DllImport(GcSettings.UnmanagedLibraryName)]
         public static extern bool isLinuxOS();
 
+        /// <summary>
+        /// Loads the rules manager from the product's data folder.
+        /// </summary>
         public void gcdtInitManager()
         {
+            TopoRulesManager.InitManager(Marshal.PtrToStringBSTR(gcdtGetDataPath()));
         }
 
+        /// <summary>
+        /// The loaded rules manager; it is loaded first when no command has loaded it yet.
+        /// </summary>
         public TopoRulesManager GetDatabaseManager()
         {
-            return null;
+            if (TopoRulesManager.CurrentRulesList == null)
+                gcdtInitManager();
+            return TopoRulesManager.CurrentRulesList == null ? null : new TopoRulesManager();
         }
 
+        /// <summary>
+        /// The state of the open geotree panel.
+        /// </summary>
         public List<GeotreeRecord> GeotreeManager()
         {
-            return null;
+            return GeotreeRecord.GeotreeManager.CurrentPanel;
         }
     }
 }

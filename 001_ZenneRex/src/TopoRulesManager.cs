@@ -34,6 +34,21 @@ namespace ZenneRex
         }
 
         /// <summary>
+        /// Loads the signs and rules of the data folder (again, once loaded before), keeps the
+        /// first copy of both files and takes the in-memory backup that RulesRestore puts back.
+        /// </summary>
+        public static void InitManager(string strDataFolder)
+        {
+            strFolder = strDataFolder;
+            CurrentSignsList ??= new List<TopoSign>();
+            CurrentRulesList ??= new List<TopoRule>();
+            ReloadData(IsInitialized);
+            BackupData();
+            RulesBackup();
+            IsInitialized = true;
+        }
+
+        /// <summary>
         /// Each backup file is written only when it does not exist yet, so the first copy is kept
         /// and never overwritten. Errors are swallowed, and if the signs copy throws, the rules
         /// copy is not attempted.

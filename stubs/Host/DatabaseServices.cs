@@ -94,6 +94,40 @@ namespace Teigha.DatabaseServices
     {
     }
 
+    /// <summary>
+    /// An insert of a block definition at a point.
+    /// </summary>
+    public class BlockReference : Entity
+    {
+        public Point3d Position { get; internal set; }
+
+        public ObjectId BlockTableRecord { get; internal set; }
+    }
+
+    public class Line : Entity
+    {
+        public Point3d StartPoint { get; internal set; }
+
+        public Point3d EndPoint { get; internal set; }
+    }
+
+    public class Circle : Entity
+    {
+        public Point3d Center { get; internal set; }
+
+        public double Radius { get; internal set; }
+    }
+
+    /// <summary>
+    /// A 3D face with four corners; a triangle repeats its last one.
+    /// </summary>
+    public class Face : Entity
+    {
+        internal Point3d[] Vertices = new Point3d[4];
+
+        public Point3d GetVertexAt(short index) => Vertices[index];
+    }
+
     public enum HatchLoopTypes
     {
         Polyline,

@@ -457,7 +457,7 @@ namespace Teigha.DatabaseServices
             return obj.IsErased ? throw new InvalidOperationException("eWasErased") : obj;
         }
 
-        private ObjectId Add(DBObject obj)
+        internal ObjectId Add(DBObject obj)
         {
             var id = new ObjectId(new IntPtr(++lastHandle));
             obj.ObjectId = id;

@@ -257,17 +257,17 @@ namespace ZenneRex
         }
 
         /// <summary>
-        /// Prefixes are tried shortest first and compared case-insensitively, so a shorter prefix
-        /// that begins a longer one always wins.
+        /// Prefixes are tried longest first and compared case-insensitively, so a longer prefix
+        /// wins over a shorter one that begins it ("Textdir" over "T").
         /// </summary>
         private SignComponent LoadComponent(string strData)
         {
             // Проверим есть ли подходящие типы
-            if (!mapPrefixType.OrderBy(x => x.Key.Length).Any(x => strData.ToUpper().StartsWith(x.Key.ToUpper())))
+            if (!mapPrefixType.OrderByDescending(x => x.Key.Length).Any(x => strData.ToUpper().StartsWith(x.Key.ToUpper())))
                 return null;
 
             Type recordType =
-                mapPrefixType.OrderBy(x => x.Key.Length).First(x => strData.ToUpper().StartsWith(x.Key.ToUpper())).Value;
+                mapPrefixType.OrderByDescending(x => x.Key.Length).First(x => strData.ToUpper().StartsWith(x.Key.ToUpper())).Value;
             // Создаем новую запись
             var component = (SignComponent)Activator.CreateInstance(recordType);
             if (component == null) return null;

@@ -90,8 +90,15 @@ namespace Teigha.DatabaseServices
         }
     }
 
+    /// <summary>
+    /// Its vertices are given by the host program; the extents are theirs.
+    /// </summary>
     public class Polyline : Entity
     {
+        internal readonly List<Point2d> Vertices = new List<Point2d>();
+
+        public override Extents3d? Bounds => Vertices.Count == 0 ? (Extents3d?)null
+            : new Extents3d(new Point3d(Vertices.Min(v => v.X), Vertices.Min(v => v.Y), 0), new Point3d(Vertices.Max(v => v.X), Vertices.Max(v => v.Y), 0));
     }
 
     public enum HatchLoopTypes

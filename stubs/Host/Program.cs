@@ -3,6 +3,7 @@ using System.Reflection;
 using HostMgd.Properties;
 using HostMgd.Runtime;
 using Teigha.DatabaseServices;
+using Teigha.Geometry;
 
 namespace HostMgd
 {
@@ -21,7 +22,7 @@ namespace HostMgd
                 CommandTable.Load(Assembly.LoadFrom(path));
 
             var database = ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
-            Console.Write(Messages.Polyline, database.AppendToModelSpace(new Polyline()).Handle);
+            Console.Write(Messages.Polyline, database.AppendToModelSpace(new Polyline { Vertices = { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 5) } }).Handle);
 
             while (true)
             {

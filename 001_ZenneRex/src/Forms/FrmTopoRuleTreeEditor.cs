@@ -289,7 +289,7 @@ namespace ZenneRex.Forms
 
         private void propertyGridObject_SelectedObjectsChanged(object sender, EventArgs e)
         {
-            (sender as PropertyGrid).Refresh();
+            // No Refresh here: under Mono it sets SelectedObjects again, which raises this event.
             (sender as PropertyGrid).ExpandAllGridItems();
         }
 
@@ -348,7 +348,7 @@ namespace ZenneRex.Forms
                 if(objLinePreview != null)
                 {
                     RefreshPreviewRule();
-                    DwgViewer.AddObject(objLinePreview, true, true);                    
+                    DwgViewer?.AddObject(objLinePreview, true, true);                    
                 }
             }
 
@@ -911,8 +911,9 @@ namespace ZenneRex.Forms
             if (obj.GetType() == typeof(TopoRule))
             {
                 TopoRule rule = (TopoRule)obj;
-                // A copied rule is named "<name>_copy", for example "Road" becomes "Road_copy".
-                TopoRule ruleNew = new TopoRule(rule, string.Format("{0}_copy", rule.Name, rule.CanGenerateNextName), false);
+                // A copied rule is named "<name>_copy", for example "Road" becomes "Road_copy", and
+                // a second copy "Road_copy_1".
+                TopoRule ruleNew = new TopoRule(rule, TopoRulesManager.nextRuleName(string.Format("{0}_copy", rule.Name)), rule.CanGenerateNextName);
                 
                 rules.Add(ruleNew);
                 objNew = ruleNew;
@@ -1002,7 +1003,7 @@ namespace ZenneRex.Forms
             {
                 GcProxy.gcdtSetTopolineRule(objLinePreview.UnmanagedObject, ptr);
             }
-            DwgViewer.AddObject(objLinePreview, true, true);
+            DwgViewer?.AddObject(objLinePreview, true, true);
         }
 
         private void ToolStripMenuItemLoadDefault_Click(object sender, EventArgs e)

@@ -8,12 +8,14 @@ namespace ZenneRex.Forms
     /// <summary>
     /// Sign editor: the manager's signs in a list filtered by name or description, and the
     /// selected sign in the property grid. OK writes the files through TopoRulesManager.SaveData;
-    /// Cancel puts back the signs as they were when the editor opened and writes nothing.
+    /// Cancel puts back the signs as they were when the editor opened and writes nothing. The
+    /// rules hold the sign objects themselves, so their contents are restored in place.
     /// </summary>
     public class FrmEditSigns : BaseGeonicsForm
     {
         private readonly List<TopoSign> signs;
         private readonly List<TopoSign> signsOnOpen;
+        private readonly List<TopoSign> copiesOnOpen;
 
         private TextBox txtFilter;
         private ListBox lstSigns;
@@ -28,12 +30,16 @@ namespace ZenneRex.Forms
         {
             InitializeComponent();
             DialogName = "GcTopoSignEditor";
-            // The component list editor of the property grid needs its owner form.
+            // The component list editor of the property grid needs its owner form; the rule
+            // editor that opened this one gets it back on closing.
+            Form ownerForm = ComponentListEditor.frm;
             ComponentListEditor.frm = this;
-            this.FormClosing += (sender, e) => ComponentListEditor.frm = null;
+            this.FormClosing += (sender, e) => ComponentListEditor.frm = ownerForm;
+            this.Load += (sender, e) => LoadDialogData();
 
             signs = TopoRulesManager.CurrentSignsList;
             signsOnOpen = signs.ToList();
+            copiesOnOpen = signs.Select(x => new TopoSign(x)).ToList();
             RefreshList(null);
         }
 
@@ -95,6 +101,17 @@ namespace ZenneRex.Forms
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            for (int i = 0; i < signsOnOpen.Count; i++)
+            {
+                TopoSign sign = signsOnOpen[i];
+                bool canGenerateNextName = sign.CanGenerateNextName;
+                sign.CanGenerateNextName = false;
+                sign.Name = copiesOnOpen[i].Name;
+                sign.CanGenerateNextName = canGenerateNextName;
+                sign.Description = copiesOnOpen[i].Description;
+                sign.Bound = copiesOnOpen[i].Bound;
+                sign.Components = copiesOnOpen[i].Components;
+            }
             signs.Clear();
             signs.AddRange(signsOnOpen);
             DialogResult = DialogResult.Cancel;
@@ -102,18 +119,18 @@ namespace ZenneRex.Forms
 
         private void InitializeComponent()
         {
-            txtFilter = new TextBox { Dock = DockStyle.Top };
-            lstSigns = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
-            propertyGridSign = new PropertyGrid { Dock = DockStyle.Fill, PropertySort = PropertySort.Categorized };
-            btnAdd = new Button { Text = "Добавить", Dock = DockStyle.Left };
-            btnCopy = new Button { Text = "Копировать", Dock = DockStyle.Left };
-            btnDel = new Button { Text = "Удалить", Dock = DockStyle.Left };
-            btnOK = new Button { Text = "OK", Dock = DockStyle.Right };
-            btnCancel = new Button { Text = "Отмена", Dock = DockStyle.Right };
+            txtFilter = new TextBox { Name = "txtFilter", Dock = DockStyle.Top };
+            lstSigns = new ListBox { Name = "lstSigns", Dock = DockStyle.Fill, IntegralHeight = false };
+            propertyGridSign = new PropertyGrid { Name = "propertyGridSign", Dock = DockStyle.Fill, PropertySort = PropertySort.Categorized };
+            btnAdd = new Button { Name = "btnAdd", Text = "Добавить", Dock = DockStyle.Left };
+            btnCopy = new Button { Name = "btnCopy", Text = "Копировать", Dock = DockStyle.Left };
+            btnDel = new Button { Name = "btnDel", Text = "Удалить", Dock = DockStyle.Left };
+            btnOK = new Button { Name = "btnOK", Text = "OK", Dock = DockStyle.Right };
+            btnCancel = new Button { Name = "btnCancel", Text = "Отмена", Dock = DockStyle.Right };
 
             var panelListButtons = new Panel { Dock = DockStyle.Bottom, Height = 28 };
             panelListButtons.Controls.AddRange(new Control[] { btnDel, btnCopy, btnAdd });
-            var splitSigns = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 300 };
+            var splitSigns = new SplitContainer { Width = 900, Dock = DockStyle.Fill, SplitterDistance = 300 };
             splitSigns.Panel1.Controls.AddRange(new Control[] { lstSigns, txtFilter, panelListButtons });
             splitSigns.Panel2.Controls.Add(propertyGridSign);
             var panelButtons = new Panel { Dock = DockStyle.Bottom, Height = 32, Padding = new Padding(4) };

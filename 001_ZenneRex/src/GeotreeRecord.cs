@@ -247,8 +247,8 @@ namespace ZenneRex
             /// <summary>
             /// Inserts a copy of newRecord (with its subtree when insertAllChilds is set) as a
             /// sibling of insertBefore. The level is nStartLevel if given, else insertBefore's
-            /// level, else StartTreeLevel. At top level the copy goes after insertBefore, and
-            /// inside a parent it goes before it. A null insertBefore appends at top level.
+            /// level, else StartTreeLevel. The copy goes before insertBefore. A null insertBefore
+            /// appends at top level.
             /// </summary>
             public static GeotreeRecord InsertRecord( GeotreeRecord insertBefore, GeotreeRecord newRecord, 
                                                       bool insertAllChilds, int nStartLevel = -1)
@@ -269,7 +269,7 @@ namespace ZenneRex
                     if (insertBefore.ParentRecord == null) // на верхнем уровне дерева
                     {
                         int indx = GeotreeManager.CurrentPanel.IndexOf(insertBefore);
-                        GeotreeManager.CurrentPanel.Insert(indx + 1, insertedRecord);
+                        GeotreeManager.CurrentPanel.Insert(indx, insertedRecord);
                     }
                     else
                     {

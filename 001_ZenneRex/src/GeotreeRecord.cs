@@ -362,10 +362,10 @@ namespace ZenneRex
             Name      = rec.Name;
             Command   = rec.Command;
             LayerName = rec.LayerName;
-            IconName  = rec.IconName;
-            // IconPath is assigned after IconName, so a non-empty path makes its setter replace
-            // the copied IconName.
+            // IconPath is assigned before IconName, as in LoadPanel, because its setter replaces
+            // IconName.
             IconPath  = rec.IconPath;
+            IconName  = rec.IconName;
             HelpPage  = rec.HelpPage;
 
             if (parentRecord == null)

@@ -381,7 +381,7 @@ namespace ZenneRex.Forms
 
             // A child sits one TreeLevel below its parent and is added last, both in ChildRecords
             // and in the tree.
-            GeotreeRecord br = new GeotreeRecord(null, false, selectedRec.TreeLevel + 1);
+            GeotreeRecord br = new GeotreeRecord(null, false, selectedRec.TreeLevel + 1, selectedRec);
             selectedRec.ChildRecords.Add(br);
 
             TreeNode node = new TreeNode();

@@ -215,8 +215,9 @@ namespace ZenneRex.Forms
             if (!string.IsNullOrEmpty(rec.IconName) || !string.IsNullOrEmpty(rec.IconPath))
             {
                 string iconName = rec.IconName;
-                // When IconPath is empty, the icon is looked up in "geonics.dll" by IconName.
-                string iconPath = string.IsNullOrEmpty(rec.IconPath) ? "geonics.dll" : rec.IconPath;
+                // When IconPath is empty, the icon is looked up in the product's image library by
+                // IconName.
+                string iconPath = string.IsNullOrEmpty(rec.IconPath) ? GcIfcManager.GcSettings.DefaultImageLibraryName : rec.IconPath;
 
                 // For an .ico file the full path becomes the image key. For example, IconPath
                 // "C:\icons\a.ico" is cached once under that path and reused by every record that

@@ -20,6 +20,8 @@ namespace ZenneRex
         public GcNetworkDbManager(DatabaseType dbType)
         {
             m_dbType = dbType;
+            _DbFilename = System.Runtime.InteropServices.Marshal.PtrToStringBSTR(GcProxy.gcdtGetDataPath()) + @"СЕТИ\NetNormInfo";
+            InitConnection();
         }
 
         private void InitConnection()

@@ -116,7 +116,7 @@ namespace ZenneRex.Forms
                         col.HeaderText = colInfo.Desc;
                         // Visibility follows the manager's column info; columns without info are
                         // hidden below.
-                        col.Visible = !colInfo.IsVisible;
+                        col.Visible = colInfo.IsVisible;
 
                         // Lookup columns are swapped for a combo box column at the same index,
                         // bound to the parent table, so the grid shows display names while storing
@@ -568,7 +568,7 @@ namespace ZenneRex.Forms
                     {
                         row[colInfo.Name] = cmbFilterValue.SelectedIndex == 1;
                     }
-                    else if (colInfo.ValueType == typeof(int))
+                    else if (colInfo.ValueType == typeof(int) || colInfo.ValueType == typeof(long))
                     {
                         if (colInfo.UseValueList == false)
                         {

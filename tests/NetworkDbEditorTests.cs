@@ -1,0 +1,133 @@
+using System.Data.SQLite;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZenneRex.Tests
+{
+    public class NetworkDbEditorTests
+    {
+        private static readonly string DbFile = DataFolder.Path + "СЕТИ/NetNormInfo.sqlite";
+
+        /// <summary>
+        /// Makes the database afresh from the schema the build ships, as the README's start does.
+        /// </summary>
+        private static void MakeDatabase()
+        {
+            Directory.CreateDirectory(DataFolder.Path + "СЕТИ");
+            File.Delete(DbFile);
+            using (var conn = new SQLiteConnection("Data Source=" + DbFile))
+            {
+                conn.Open();
+                var cm = conn.CreateCommand();
+                cm.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetNormInfo.sql"));
+                cm.ExecuteNonQuery();
+            }
+        }
+
+        private static object[] ReadPipe(long id, string columns)
+        {
+            using (var conn = new SQLiteConnection("Data Source=" + DbFile))
+            {
+                conn.Open();
+                var cm = conn.CreateCommand();
+                cm.CommandText = $"SELECT {columns} FROM PIPE_DIAMETERS WHERE pipe_id = @id";
+                cm.Parameters.AddWithValue("@id", id);
+                using (var reader = cm.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    var values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    return values;
+                }
+            }
+        }
+
+        private static DataGridView OpenPipeDiameters(Form form)
+        {
+            var tables = FormDriver.Find<ComboBox>(form, "cmbTable");
+            tables.SelectedIndex = tables.Items.Cast<GcNetworkDbManager.TableInfo>().ToList().FindIndex(t => t.Name == "PIPE_DIAMETERS");
+            return FormDriver.Find<DataGridView>(form, "gridViewSelectedTable");
+        }
+
+        /// <summary>
+        /// Types the text into the cell and leaves it, as a user does.
+        /// </summary>
+        private static void Edit(DataGridView grid, int row, string column, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void EditorShowsTheTablesAndWritesAnEditedPipeBack()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var tables = FormDriver.Find<ComboBox>(form, "cmbTable").Items.Cast<GcNetworkDbManager.TableInfo>();
+                Assert.Equal(new[] { "Группы узлов", "Диаметры труб", "Материалы" }, tables.Select(t => t.Desc));
+                var grid = OpenPipeDiameters(form);
+                Assert.False(grid.Columns["pipe_id"].Visible);
+                Assert.True(grid.Columns["outer_diameter"].Visible);
+                Assert.Equal("Наружный диаметр, мм", grid.Columns["outer_diameter"].HeaderText);
+                var material = (DataGridViewComboBoxColumn)grid.Columns["material_id"];
+                Assert.Equal("Сталь", ((System.Data.DataTable)material.DataSource).Select("material_id = 1").Single()["material_name"]);
+                Edit(grid, 1, "outer_diameter", "120");
+                // Leaving the row commits it and the selection change writes it; under Mono the
+                // SelectAll of OK raises no SelectionChanged.
+                grid.CurrentCell = grid.Rows[0].Cells["outer_diameter"];
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal(new object[] { 120.0, 120.0, 10.0, 100.0 }, ReadPipe(2, "outer_diameter, passage_diameter, pipe_wall_width, inner_diameter"));
+        }
+
+        [Fact]
+        public void PipeEditsKeepInnerEqualToOuterLessTwoWalls()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                var pipe = grid.Rows[1].Cells;
+                Edit(grid, 1, "inner_diameter", "100");
+                Assert.Equal(5.0, pipe["pipe_wall_width"].Value);
+                Edit(grid, 1, "pipe_wall_width", "60");
+                Assert.Equal(0.0, pipe["inner_diameter"].Value);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void RowAddedUnderALookupFilterTakesTheFilterValue()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
+                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "material_id");
+                FormDriver.Find<ComboBox>(form, "cmbFilterValue").SelectedItem = "Сталь";
+                FormDriver.Click(form, "btnAdd");
+                grid.CurrentCell = grid.Rows[1].Cells["outer_diameter"];
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal(1L, ReadPipe(3, "material_id").Single());
+        }
+
+        [Fact]
+        public void MissingDatabaseShowsAnErrorAndNoEditor()
+        {
+            File.Delete(DbFile);
+            string message = null;
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), box =>
+            {
+                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                box.Close();
+            });
+            Assert.Equal($"Файл {DataFolder.Path}СЕТИ/NetNormInfo.sqlite БД сетей не найден!", message);
+        }
+    }
+}

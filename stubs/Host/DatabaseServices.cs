@@ -165,11 +165,14 @@ namespace Teigha.DatabaseServices
         }
 
         /// <summary>
-        /// A custom pattern is looked up as NAME.pat, in any case, in the current directory, where
+        /// The only predefined pattern is SOLID, as no pattern library comes with the stand-in. A
+        /// custom pattern is looked up as NAME.pat, in any case, in the current directory, where
         /// the plug-in writes its pattern files.
         /// </summary>
         public void SetHatchPattern(HatchPatternType patternType, string patternName)
         {
+            if (patternType == HatchPatternType.PreDefined && !string.Equals(patternName, "SOLID", StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("eInvalidInput");
             if (patternType == HatchPatternType.CustomDefined
                 && !Directory.EnumerateFiles(Environment.CurrentDirectory, "*.pat")
                     .Any(f => string.Equals(Path.GetFileName(f), patternName + ".pat", StringComparison.OrdinalIgnoreCase)))

@@ -1,0 +1,139 @@
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZenneRex.Tests
+{
+    public class HatchEditorTests
+    {
+        /// <summary>
+        /// GcDtHatchEditor's path: steps run on the open editor (after the driver's handler returns,
+        /// so the dialogs they open reach the next handlers), then the editor is closed.
+        /// </summary>
+        private static void Edit(Action<Form> steps, params Action<Form>[] dialogs)
+        {
+            Action<Form> editor = form => form.BeginInvoke(new Action(() => { steps(form); form.Close(); }));
+            FormDriver.Run(() => new GcCommands().GcDtHatchEditor(), new[] { editor }.Concat(dialogs).ToArray());
+        }
+
+        private static void Menu(Form form, string text) =>
+            ((ToolStripMenuItem)FormDriver.Find<MenuStrip>(form, "menuMain").Items[0]).DropDownItems
+                .Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+
+        /// <summary>
+        /// Mono's file dialog: types the path as the file name and presses Open.
+        /// </summary>
+        private static Action<Form> Pick(string path) => dialog =>
+        {
+            dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+        };
+
+        private static Action<Form> Answer(string button, Action<string> message = null) => box =>
+        {
+            message?.Invoke((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+            box.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick();
+        };
+
+        private static string[] Roots(Form form) =>
+            FormDriver.Find<TreeView>(form, "treeRulesView").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+
+        private static void InCulture(string name, Action action)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try { action(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public void LoadedLineEditedAndSavedKeepsTheOtherPattern()
+        {
+            string file = DataFolder.Write("edit.pat", "*BBB,вторая\n45, 0,0, 0,2, 1,-1\n*AAA,first\n0,0,0,0,1\n");
+            string[] roots = null;
+            string preview = null;
+            InCulture("ru-RU", () => Edit(form =>
+            {
+                Menu(form, "Загрузить...");
+                roots = Roots(form);
+                var tree = FormDriver.Find<TreeView>(form, "treeRulesView");
+                tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                preview = File.ReadAllText(Directory.GetFiles(Environment.CurrentDirectory, "gchlp*.pat").Single());
+                var grid = FormDriver.Find<PropertyGrid>(form, "propertyGridObject");
+                System.ComponentModel.TypeDescriptor.GetProperties(grid.SelectedObject)["AngleDegree"].SetValue(grid.SelectedObject, 30.5);
+                Menu(form, "Сохранить...");
+            }, Pick(file), Answer("Yes")));
+
+            Assert.Equal(new[] { "AAA, first", "BBB, вторая" }, roots);
+            Assert.Contains("\n45.0000,0.0000,0.0000,0.0000,2.0000,1.0000,-1.0000\n", preview);
+            Assert.Equal(new[] { "*BBB,вторая", "30.5000,0.0000,0.0000,0.0000,2.0000,1.0000,-1.0000", "*AAA,first", "0.0000,0.0000,0.0000,0.0000,1.0000", "" },
+                         File.ReadAllLines(file, Encoding.GetEncoding(1251)));
+        }
+
+        [Fact]
+        public void ReadErrorNamesTheLineAndKeepsThePatternsReadBeforeIt()
+        {
+            string file = DataFolder.Write("bad.pat", "*AAA,first\n0,0,0,0,1\n*BBB,second\n45,0,0,0,1\nabc,0,0,0,1\n");
+            string message = null;
+            string[] roots = null;
+            Edit(form =>
+            {
+                Menu(form, "Загрузить...");
+                roots = Roots(form);
+            }, Pick(file), Answer("OK", m => message = m));
+
+            Assert.StartsWith("\nОшибка чтения строки 5 (abc,0,0,0,1): ", message);
+            Assert.Equal(new[] { "AAA, first" }, roots);
+        }
+
+        [Fact]
+        public void DeletedLineLeavesTheTreeAndTheLineBeforeItIsSelected()
+        {
+            string file = DataFolder.Write("del.pat", "*AAA,first\n0,0,0,0,1\n90,0,0,0,1\n");
+            string[] lines = null;
+            string selected = null;
+            Edit(form =>
+            {
+                Menu(form, "Загрузить...");
+                var tree = FormDriver.Find<TreeView>(form, "treeRulesView");
+                tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                FormDriver.Click(form, "btnDel");
+                lines = tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                selected = tree.SelectedNode.Text;
+            }, Pick(file), Answer("Yes"));
+
+            Assert.Equal(new[] { "0.0000,0.0000,0.0000,0.0000,1.0000" }, lines);
+            Assert.Equal(lines[0], selected);
+        }
+
+        [Fact]
+        public void SaveAsThePlatformDefaultFileAsksAndNoChoosesAnotherName()
+        {
+            string file = DataFolder.Write("one.pat", "*AAA,first\n0,0,0,0,1\n");
+            string question = null;
+            Edit(form =>
+            {
+                Menu(form, "Загрузить...");
+                Menu(form, "Сохранить как...");
+            }, Pick(file), Pick(DataFolder.Path + "ncadiso.pat"), Answer("No", m => question = m), Pick(DataFolder.Path + "other.pat"));
+
+            Assert.Equal("Это имя файла используется как стандартное в платформе. Продолжить?", question);
+            Assert.False(File.Exists(DataFolder.Path + "ncadiso.pat"));
+            Assert.Equal(new[] { "*AAA,first", "0.0000,0.0000,0.0000,0.0000,1.0000", "" }, File.ReadAllLines(DataFolder.Path + "other.pat", Encoding.GetEncoding(1251)));
+        }
+
+        [Fact]
+        public void PatternTextHasHeaderLinesAndDashesOnlyWithAGapInInvariantDecimals()
+        {
+            var hatch = new GcHatchDescription { HatchName = "ZZ", HatchDesc = "дуга" };
+            hatch.Lines.Add(new GcHatchLineDescription { AngleDegree = 45, StartX = 1.5, OffsetY = 0.25, length = { 0.5, -0.25 } });
+            hatch.Lines.Add(new GcHatchLineDescription { length = { 1 } });
+            InCulture("ru-RU", () => hatch.SaveHatch(DataFolder.Path));
+
+            Assert.Equal(new[] { "*ZZ,дуга", "45.0000,1.5000,0.0000,0.0000,0.2500,0.5000,-0.2500", "0.0000,0.0000,0.0000,0.0000,0.1000", "" },
+                         File.ReadAllLines(DataFolder.Path + "ZZ.pat"));
+        }
+    }
+}

@@ -101,6 +101,40 @@ namespace Teigha.DatabaseServices
             : new Extents3d(new Point3d(Vertices.Min(v => v.X), Vertices.Min(v => v.Y), 0), new Point3d(Vertices.Max(v => v.X), Vertices.Max(v => v.Y), 0));
     }
 
+    /// <summary>
+    /// An insert of a block definition at a point.
+    /// </summary>
+    public class BlockReference : Entity
+    {
+        public Point3d Position { get; internal set; }
+
+        public ObjectId BlockTableRecord { get; internal set; }
+    }
+
+    public class Line : Entity
+    {
+        public Point3d StartPoint { get; internal set; }
+
+        public Point3d EndPoint { get; internal set; }
+    }
+
+    public class Circle : Entity
+    {
+        public Point3d Center { get; internal set; }
+
+        public double Radius { get; internal set; }
+    }
+
+    /// <summary>
+    /// A 3D face with four corners; a triangle repeats its last one.
+    /// </summary>
+    public class Face : Entity
+    {
+        internal Point3d[] Vertices = new Point3d[4];
+
+        public Point3d GetVertexAt(short index) => Vertices[index];
+    }
+
     public enum HatchLoopTypes
     {
         Polyline,
@@ -138,11 +172,14 @@ namespace Teigha.DatabaseServices
         }
 
         /// <summary>
-        /// A custom pattern is looked up as NAME.pat, in any case, in the current directory, where
+        /// The only predefined pattern is SOLID, as no pattern library comes with the stand-in. A
+        /// custom pattern is looked up as NAME.pat, in any case, in the current directory, where
         /// the plug-in writes its pattern files.
         /// </summary>
         public void SetHatchPattern(HatchPatternType patternType, string patternName)
         {
+            if (patternType == HatchPatternType.PreDefined && !string.Equals(patternName, "SOLID", StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("eInvalidInput");
             if (patternType == HatchPatternType.CustomDefined
                 && !Directory.EnumerateFiles(Environment.CurrentDirectory, "*.pat")
                     .Any(f => string.Equals(Path.GetFileName(f), patternName + ".pat", StringComparison.OrdinalIgnoreCase)))

@@ -834,9 +834,9 @@ namespace ZenneRex.Forms
         }
 
         /// <summary>
-        /// The tree uses OwnerDrawText. When it has lost focus, the selected node is painted with
-        /// highlight colours so the selection stays visible while the property grid is being
-        /// edited.
+        /// The tree uses OwnerDrawText. The selected node is painted with highlight colours, so
+        /// the selection stays visible while the property grid is being edited; when the tree is
+        /// focused too, as Mono's default drawing gives it highlight text with no highlight fill.
         /// </summary>
         private void treeRulesView_DrawNode(object sender, DrawTreeNodeEventArgs e)
         {
@@ -844,9 +844,7 @@ namespace ZenneRex.Forms
                 return;
 
             bool b1 = (e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected;
-            bool b2 = !e.Node.TreeView.Focused;
-            // When the tree is focused, default drawing already shows the selection.
-            if (b1 && b2)
+            if (b1)
             {
                 Font font = e.Node.NodeFont ?? e.Node.TreeView.Font;
                 e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);

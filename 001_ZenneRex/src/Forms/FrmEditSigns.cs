@@ -123,7 +123,7 @@ namespace ZenneRex.Forms
             lstSigns = new ListBox { Name = "lstSigns", Dock = DockStyle.Fill, IntegralHeight = false };
             propertyGridSign = new PropertyGrid { Name = "propertyGridSign", Dock = DockStyle.Fill, PropertySort = PropertySort.Categorized };
             btnAdd = new Button { Name = "btnAdd", Text = "Добавить", Dock = DockStyle.Left };
-            btnCopy = new Button { Name = "btnCopy", Text = "Копировать", Dock = DockStyle.Left };
+            btnCopy = new Button { Name = "btnCopy", Text = "Копировать", Width = 90, Dock = DockStyle.Left };
             btnDel = new Button { Name = "btnDel", Text = "Удалить", Dock = DockStyle.Left };
             btnOK = new Button { Name = "btnOK", Text = "OK", Dock = DockStyle.Right };
             btnCancel = new Button { Name = "btnCancel", Text = "Отмена", Dock = DockStyle.Right };

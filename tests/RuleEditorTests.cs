@@ -1,5 +1,7 @@
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Teigha.DatabaseServices;
+using Teigha.Geometry;
 using Xunit;
 using ZenneRex.Forms;
 
@@ -15,15 +17,35 @@ namespace ZenneRex.Tests
             new TopoSignSerializerTopoplan().Save(DataFolder.Path + "topoplan.sgn",
                 names.Select(x => new TopoSign { Name = x, Description = x + " описание" }).ToList());
 
+        /// <summary>
+        /// Runs a command with the line typed at its prompt; the handlers answer the forms it shows.
+        /// </summary>
+        private static void Run(Action command, string answer, params Action<Form>[] handlers)
+        {
+            Console.SetIn(new StringReader(answer + "\n"));
+            FormDriver.Run(command, handlers);
+        }
+
         private static string[] TreeRules(Form form) =>
             FormDriver.Find<TreeView>(form, "treeRulesView").Nodes.Cast<TreeNode>().Select(x => ((TopoRule)x.Tag).Name).ToArray();
+
+        /// <summary>
+        /// A polyline in the active drawing whose topoline rule the native core knows; returns its handle.
+        /// </summary>
+        private static string PolylineWithRule(string rule)
+        {
+            var line = new Polyline { Vertices = { new Point2d(0, 0), new Point2d(4, 2) } };
+            var id = HostMgd.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database.AppendToModelSpace(line);
+            GcProxy.gcdtSetTopolineRule(line.UnmanagedObject, Marshal.StringToBSTR(rule));
+            return id.Handle.ToString("X");
+        }
 
         [Fact]
         public void EditRulesShowsTheFilteredRulesAndOkSavesAnAddedRule()
         {
             WriteSigns("Tree");
             WriteRules("Road", "Fence");
-            FormDriver.Run(() => new ZenneRex().EditRules("roa"), form =>
+            Run(new GcCommands().GcDtEditRules, "roa", form =>
             {
                 Assert.Equal(new[] { "Road" }, TreeRules(form));
                 FormDriver.Click(form, "btnAdd");
@@ -31,12 +53,13 @@ namespace ZenneRex.Tests
             });
             Assert.Contains("Name = NewRule", DataFolder.Read("topoplan.rul"));
 
-            // A second run reads the file again.
-            FormDriver.Run(() => new ZenneRex().EditRules(""), form =>
+            // A second run reads the file again; an empty reply opens nothing.
+            Run(new GcCommands().GcDtEditRules, "new", form =>
             {
-                Assert.Equal(new[] { "NewRule", "Fence", "Road" }, TreeRules(form));
-                FormDriver.Click(form, "btnCancel");
+                Assert.Equal(new[] { "NewRule" }, TreeRules(form));
+                form.Close();
             });
+            Run(new GcCommands().GcDtEditRules, "");
         }
 
         [Fact]
@@ -46,7 +69,7 @@ namespace ZenneRex.Tests
             WriteRules("Road");
             string before = DataFolder.Read("topoplan.rul");
             string[] shown = null;
-            FormDriver.Run(() => new ZenneRex().EditRules(""), form =>
+            Run(new GcCommands().GcDtEditRules, "road", form =>
             {
                 var tree = FormDriver.Find<TreeView>(form, "treeRulesView");
                 FormDriver.Click(form, "btnCopy");
@@ -61,20 +84,37 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
-        public void EditTopolineRuleOpensTheEditorOnThePickedObjectsRuleEvenWithoutAViewer()
+        public void EditTopolineRuleOpensTheEditorOnThePickedPolylinesRule()
         {
             WriteSigns("Tree");
             WriteRules("Road", "Fence");
-            File.Delete(DataFolder.Path + "Тополиния.dwg"); // the preview drawing can't be read: no viewer
-            var picked = new Polyline();
-            GcProxy.gcdtSetTopolineRule(picked.UnmanagedObject, System.Runtime.InteropServices.Marshal.StringToBSTR("Fence"));
-            GcProxy.gcdtPickTopolineRule(picked.UnmanagedObject, out IntPtr rule);
-            var clone = (DBObject)picked.Clone();
-
-            FormDriver.Run(() => new ZenneRex().EditRules(System.Runtime.InteropServices.Marshal.PtrToStringBSTR(rule), clone), form =>
+            DataFolder.Write("Тополиния.dwg", "");
+            Run(new GcCommands().GcDtEditTopolineRule, PolylineWithRule("Fence"), form =>
             {
                 Assert.Equal(new[] { "Fence" }, TreeRules(form));
-                Assert.Same(clone, ((FrmTopoRuleTreeEditor)form).objLinePreview);
+                Assert.IsType<Polyline>(((FrmTopoRuleTreeEditor)form).objLinePreview);
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void EditTopolineRuleShowsAnErrorForAHandleNotInTheDrawingAndOpensWithoutAViewer()
+        {
+            WriteSigns("Tree");
+            WriteRules("Road", "Fence");
+            string shown = null;
+            Run(new GcCommands().GcDtEditTopolineRule, "FFFFFF", box =>
+            {
+                shown = box.Text;
+                box.Close();
+            });
+            Assert.Equal("Ошибка!", shown);
+
+            File.Delete(DataFolder.Path + "Тополиния.dwg"); // the preview drawing can't be read
+            Run(new GcCommands().GcDtEditTopolineRule, PolylineWithRule("Road"), form =>
+            {
+                Assert.Equal(new[] { "Road" }, TreeRules(form));
+                Assert.NotNull(((FrmTopoRuleTreeEditor)form).objLinePreview);
                 form.Close();
             });
         }
@@ -85,7 +125,7 @@ namespace ZenneRex.Tests
             WriteSigns("Tree", "Well");
             WriteRules("Road");
             TopoRulesManager.CurrentRulesList = null; // no command has loaded the manager yet
-            FormDriver.Run(() => new ZenneRex().EditSigns(), form =>
+            FormDriver.Run(new GcCommands().GcDtEditSigns, form =>
             {
                 FormDriver.Find<TextBox>(form, "txtFilter").Text = "wel";
                 var list = FormDriver.Find<ListBox>(form, "lstSigns");
@@ -104,7 +144,7 @@ namespace ZenneRex.Tests
             bool visibleAgain = false;
             // Mono does not tick the driver's timer again while a handler runs, so the nested
             // dialog is opened after the handler has returned.
-            FormDriver.Run(() => new ZenneRex().EditRules(""), rules => rules.BeginInvoke((Action)(() =>
+            Run(new GcCommands().GcDtEditRules, "road", rules => rules.BeginInvoke((Action)(() =>
             {
                 FormDriver.Click(rules, "btnSigns");
                 visibleAgain = rules.Visible;

@@ -150,14 +150,16 @@ namespace ZenneRex.Forms
             // The form stays hidden while the nested dialog is open and is shown again on every
             // path.
             this.Hide();
-            string oldRule = this.propertyGridTopolineRecord.SelectedGridItem.Value.ToString();
+            // Taken before the nested dialog: a disabled grid may lose its selection meanwhile.
+            GridItem item = this.propertyGridTopolineRecord.SelectedGridItem;
+            string oldRule = item.Value.ToString();
             FrmSelectToporules dlg = new FrmSelectToporules(oldRule, false, false);
             // Cancelling or choosing nothing leaves the old rule in place.
             if ((dlg.ShowDialog() == DialogResult.OK) && (!string.IsNullOrEmpty(dlg.SelectedRule)))
             {
                 // Setting the value through the descriptor does not raise PropertyValueChanged, so
                 // the grid is refreshed by hand.
-                this.propertyGridTopolineRecord.SelectedGridItem.PropertyDescriptor.SetValue(
+                item.PropertyDescriptor.SetValue(
                     this.propertyGridTopolineRecord.SelectedObject, 
                     dlg.SelectedRule);
 

@@ -90,6 +90,8 @@ namespace ZenneRex.Forms
             // 
             this.tableLayoutPanelMain.SetColumnSpan(this.propertyGridTopolineRecord, 6);
             this.propertyGridTopolineRecord.ContextMenuStrip = this.contextMenuTopoline;
+            // Mono gives the grid a menu of its own, which would win over the strip.
+            this.propertyGridTopolineRecord.ContextMenu = null;
             this.propertyGridTopolineRecord.Dock = System.Windows.Forms.DockStyle.Fill;
             this.propertyGridTopolineRecord.Location = new System.Drawing.Point(3, 3);
             this.propertyGridTopolineRecord.Name = "propertyGridTopolineRecord";

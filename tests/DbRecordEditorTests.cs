@@ -1,0 +1,155 @@
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZenneRex.Tests
+{
+    public class DbRecordEditorTests
+    {
+        const string Points =
+            "\"2201\"\t1\t\"S/Дерево\"\t0\t\"S/Дерево\"\t0\t\"S/Дерево\"\t1\t\"S/Дерево\"\t0\t\"Т/Дерево\"\t1\t\"Дерево отдельное\"\n" +
+            "\"2202\"\t0\t\"Столб\"\t0\t\"S/Столб\"\t0\t\"S/Столб\"\t0\t\"S/Столб\"\t0\t\"S/Столб\"\t0\t\"Столб\"\n";
+
+        const string Lines =
+            "\"1101\"\t\"Забор\"\t8\t\"Забор\"\t8\t\"Забор\"\t8\t\"Забор\"\t8\t\"Забор\"\t8\t0\t0.13\t0.2\t5\t\"Забор деревянный\"\n" +
+            "\"1102\"\t\"CONTINUOUS\"\t0\t\"CONTINUOUS\"\t0\t\"CONTINUOUS\"\t0\t\"CONTINUOUS\"\t0\t\"CONTINUOUS\"\t0\t1\t0.00\t0.0\t256\t\"Граница\"\n";
+
+        const string Areas =
+            "\"3301\"\t\"Контур\"\t\"Контур\"\t3\t0\t1\t\"ByBlock\"\t\"ANSI31\"\t\"ANSI31\"\t\"SOLID\"\t\"SOLID\"\t\"Кустарник\"\n" +
+            "\"3302\"\t\"CONTINUOUS\"\t\"CONTINUOUS\"\t256\t7\t0\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"Пашня\"\n";
+
+        /// <summary>
+        /// GcDtEditTopolineDbRecord as typed: the code answers the prompt, then edit uses the editor.
+        /// </summary>
+        static void Job(string code, params Action<Form>[] handlers)
+        {
+            Console.SetIn(new StringReader(code + "\n"));
+            FormDriver.Run(() => new GcCommands().GcDtEditTopolineDbRecord(), handlers);
+        }
+
+        /// <summary>
+        /// The table file holds the text in code page 1251, byte for byte.
+        /// </summary>
+        static void AssertTable(string name, string text)
+        {
+            Assert.Equal(text, DataFolder.Read(name));
+            Assert.Equal(Encoding.GetEncoding(1251).GetBytes(text), File.ReadAllBytes(DataFolder.Path + name));
+        }
+
+        static PropertyGrid Grid(Form form) => FormDriver.Find<PropertyGrid>(form, "propertyGridTopolineRecord");
+
+        static GridItem Item(PropertyGrid grid, string label)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return All(root).First(x => x.Label == label);
+        }
+
+        static IEnumerable<GridItem> All(GridItem item) => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+
+        /// <summary>
+        /// Right-clicks the row and picks the menu item after the handler returns, so that the
+        /// dialog it opens goes to the next handler; then presses OK.
+        /// </summary>
+        static void MenuThenOk(Form form, string row, string menuItem)
+        {
+            var grid = Grid(form);
+            grid.SelectedGridItem = Item(grid, row);
+            grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
+            form.BeginInvoke((Action)(() =>
+            {
+                grid.ContextMenuStrip.Items[menuItem].PerformClick();
+                FormDriver.Click(form, "btnOK");
+            }));
+        }
+
+        [Fact]
+        public void PointCodeOpensThePointEditorAndOkRewritesDb0WithTheNewName()
+        {
+            DataFolder.Write("db0.txt", Points);
+            TopoPointDatabase.Database.LoadData();
+            string caption = null;
+            Job("2201", form =>
+            {
+                caption = form.Text;
+                var grid = Grid(form);
+                Item(grid, "Название").PropertyDescriptor.SetValue(grid.SelectedObject, "Дерево хвойное");
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal("Редактор точечного топознака", caption);
+            AssertTable("db0.txt", Points.Replace("Дерево отдельное", "Дерево хвойное"));
+        }
+
+        [Fact]
+        public void LineCodeOpensTheLineEditorWhoseRuleNamesArePickedFromTheRules()
+        {
+            DataFolder.Write("db1.txt", Lines);
+            TopoLineDatabase.Database.LoadData();
+            DataFolder.Write("topoplan.rul", "[Rule]\nName = Забор; Забор деревянный\n[Rule]\nName = Забор каменный\n");
+            new GcProxy().gcdtInitManager();
+            string caption = null;
+            Job("1101", form =>
+            {
+                caption = form.Text;
+                // A right click shows the form's menu only when the grid has no menu of its own.
+                Assert.Null(Grid(form).ContextMenu);
+                MenuThenOk(form, "Знак 1000", "ToolStripMenuItemSelectFromList");
+            }, picker =>
+            {
+                var list = FormDriver.Find<ListView>(picker, "lstRules");
+                list.Items.Cast<ListViewItem>().Single(x => x.Text == "Забор каменный").Selected = true;
+                FormDriver.Click(picker, "btnOK");
+            });
+            Assert.Equal("Редактор линейного топознака", caption);
+            string[] fields = Lines.Split('\n')[0].Split('\t');
+            fields[3] = "\"Забор каменный\"";
+            AssertTable("db1.txt", Lines.Replace(Lines.Split('\n')[0], string.Join("\t", fields)));
+        }
+
+        [Fact]
+        public void AreaCodeOpensTheAreaEditorWithHatchByBlockParametersFromTheDataFolder()
+        {
+            DataFolder.Write("db2.txt", Areas);
+            TopoAreaDatabase.Database.LoadData();
+            // Written after the tables are read: the editor itself must load it.
+            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", "<ArrayOfTopoHatchRecord><TopoHatchRecord Code=\"3301\"><HatchScale>" +
+                "<TopoHatchScaleData ScaleValue=\"0\"><HatchData><StepX>7</StepX><BlockName>Куст</BlockName></HatchData></TopoHatchScaleData>" +
+                "</HatchScale></TopoHatchRecord></ArrayOfTopoHatchRecord>");
+            string caption = null, hatchCaption = null, block = null;
+            Job("3301", form =>
+            {
+                caption = form.Text;
+                MenuThenOk(form, "Штриховка 500", "ToolStripMenuItemBlockHatchParams");
+            }, hatch =>
+            {
+                hatchCaption = hatch.Text;
+                var grid = Grid(hatch);
+                block = ((TopoHatchData)grid.SelectedObject).BlockName;
+                Item(grid, "Шаг по X(мм)").PropertyDescriptor.SetValue(grid.SelectedObject, 10.0);
+                FormDriver.Click(hatch, "btnOK");
+            });
+            Assert.Equal("Редактор площадного топознака", caption);
+            Assert.Equal("Редактор параметров штриховки", hatchCaption);
+            Assert.Equal("Куст", block);
+            AssertTable("db2.txt", Areas);
+            Assert.True(TopoHatchDatabase.Database.LoadData());
+            Assert.Equal(10.0, TopoHatchDatabase.Database.Record("3301", 0).StepX);
+        }
+
+        [Fact]
+        public void UnknownCodeShowsAnErrorAndNoEditor()
+        {
+            DataFolder.Write("db0.txt", Points);
+            TopoPointDatabase.Database.LoadData();
+            string message = null;
+            Job("9999", box =>
+            {
+                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                box.Close();
+            });
+            Assert.Equal("Топознак с кодом \"9999\" не найден.", message);
+        }
+    }
+}

@@ -31,6 +31,8 @@ namespace HostMgd
                 if (string.IsNullOrEmpty(line))
                     break;
                 CommandTable.Run(line);
+                // Takes down the windows the command closed before waiting for the next line.
+                System.Windows.Forms.Application.DoEvents();
             }
             Console.WriteLine();
         }

@@ -90,8 +90,15 @@ namespace Teigha.DatabaseServices
         }
     }
 
+    /// <summary>
+    /// Its vertices are given by the host program; the extents are theirs.
+    /// </summary>
     public class Polyline : Entity
     {
+        internal readonly List<Point2d> Vertices = new List<Point2d>();
+
+        public override Extents3d? Bounds => Vertices.Count == 0 ? (Extents3d?)null
+            : new Extents3d(new Point3d(Vertices.Min(v => v.X), Vertices.Min(v => v.Y), 0), new Point3d(Vertices.Max(v => v.X), Vertices.Max(v => v.Y), 0));
     }
 
     /// <summary>
@@ -165,11 +172,14 @@ namespace Teigha.DatabaseServices
         }
 
         /// <summary>
-        /// A custom pattern is looked up as NAME.pat, in any case, in the current directory, where
+        /// The only predefined pattern is SOLID, as no pattern library comes with the stand-in. A
+        /// custom pattern is looked up as NAME.pat, in any case, in the current directory, where
         /// the plug-in writes its pattern files.
         /// </summary>
         public void SetHatchPattern(HatchPatternType patternType, string patternName)
         {
+            if (patternType == HatchPatternType.PreDefined && !string.Equals(patternName, "SOLID", StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("eInvalidInput");
             if (patternType == HatchPatternType.CustomDefined
                 && !Directory.EnumerateFiles(Environment.CurrentDirectory, "*.pat")
                     .Any(f => string.Equals(Path.GetFileName(f), patternName + ".pat", StringComparison.OrdinalIgnoreCase)))

@@ -289,7 +289,7 @@ namespace ZenneRex.Forms
 
         private void propertyGridObject_SelectedObjectsChanged(object sender, EventArgs e)
         {
-            (sender as PropertyGrid).Refresh();
+            // No Refresh here: under Mono it sets SelectedObjects again, which raises this event.
             (sender as PropertyGrid).ExpandAllGridItems();
         }
 
@@ -348,7 +348,7 @@ namespace ZenneRex.Forms
                 if(objLinePreview != null)
                 {
                     RefreshPreviewRule();
-                    DwgViewer.AddObject(objLinePreview, true, true);                    
+                    DwgViewer?.AddObject(objLinePreview, true, true);                    
                 }
             }
 
@@ -834,9 +834,9 @@ namespace ZenneRex.Forms
         }
 
         /// <summary>
-        /// The tree uses OwnerDrawText. When it has lost focus, the selected node is painted with
-        /// highlight colours so the selection stays visible while the property grid is being
-        /// edited.
+        /// The tree uses OwnerDrawText. The selected node is painted with highlight colours, so
+        /// the selection stays visible while the property grid is being edited; when the tree is
+        /// focused too, as Mono's default drawing gives it highlight text with no highlight fill.
         /// </summary>
         private void treeRulesView_DrawNode(object sender, DrawTreeNodeEventArgs e)
         {
@@ -844,9 +844,7 @@ namespace ZenneRex.Forms
                 return;
 
             bool b1 = (e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected;
-            bool b2 = !e.Node.TreeView.Focused;
-            // When the tree is focused, default drawing already shows the selection.
-            if (b1 && b2)
+            if (b1)
             {
                 Font font = e.Node.NodeFont ?? e.Node.TreeView.Font;
                 e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
@@ -911,8 +909,9 @@ namespace ZenneRex.Forms
             if (obj.GetType() == typeof(TopoRule))
             {
                 TopoRule rule = (TopoRule)obj;
-                // A copied rule is named "<name>_copy", for example "Road" becomes "Road_copy".
-                TopoRule ruleNew = new TopoRule(rule, string.Format("{0}_copy", rule.Name, rule.CanGenerateNextName), false);
+                // A copied rule is named "<name>_copy", for example "Road" becomes "Road_copy", and
+                // a second copy "Road_copy_1".
+                TopoRule ruleNew = new TopoRule(rule, TopoRulesManager.nextRuleName(string.Format("{0}_copy", rule.Name)), rule.CanGenerateNextName);
                 
                 rules.Add(ruleNew);
                 objNew = ruleNew;
@@ -1002,7 +1001,7 @@ namespace ZenneRex.Forms
             {
                 GcProxy.gcdtSetTopolineRule(objLinePreview.UnmanagedObject, ptr);
             }
-            DwgViewer.AddObject(objLinePreview, true, true);
+            DwgViewer?.AddObject(objLinePreview, true, true);
         }
 
         private void ToolStripMenuItemLoadDefault_Click(object sender, EventArgs e)

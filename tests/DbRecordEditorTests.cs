@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -146,7 +145,7 @@ namespace ZenneRex.Tests
             string message = null;
             Job("9999", box =>
             {
-                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                message = FormDriver.MessageText(box);
                 box.Close();
             });
             Assert.Equal("Топознак с кодом \"9999\" не найден.", message);

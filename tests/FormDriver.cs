@@ -42,5 +42,11 @@ namespace ZenneRex.Tests
             => (T)parent.Controls.Find(name, true).Single();
 
         public static void Click(Control parent, string name) => Find<Button>(parent, name).PerformClick();
+
+        /// <summary>
+        /// The text of a message box, which Mono's message box form keeps in a private field.
+        /// </summary>
+        public static string MessageText(Form box)
+            => (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
     }
 }

@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -33,7 +32,7 @@ namespace ZenneRex.Tests
 
         private static Action<Form> Answer(string button, Action<string> message = null) => box =>
         {
-            message?.Invoke((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+            message?.Invoke(FormDriver.MessageText(box));
             box.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick();
         };
 

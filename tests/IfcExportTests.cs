@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using GcIfcManager;
@@ -144,7 +143,7 @@ namespace ZenneRex.Tests
 
         private static Action<Form> Answer(string message) => box =>
         {
-            Assert.StartsWith(message, (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+            Assert.StartsWith(message, FormDriver.MessageText(box));
             box.Close();
         };
 

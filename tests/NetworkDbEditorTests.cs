@@ -1,5 +1,4 @@
 using System.Data.SQLite;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -124,7 +123,7 @@ namespace ZenneRex.Tests
             string message = null;
             FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), box =>
             {
-                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                message = FormDriver.MessageText(box);
                 box.Close();
             });
             Assert.Equal($"Файл {DataFolder.Path}СЕТИ/NetNormInfo.sqlite БД сетей не найден!", message);

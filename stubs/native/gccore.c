@@ -32,7 +32,8 @@ static void *make_bstr(const char *utf8)
     return out;
 }
 
-static wchar16 *copy_bstr(const wchar16 *bstr)
+/* Also used by the oleaut32 stand-in, built into the same library. */
+wchar16 *copy_bstr(const wchar16 *bstr)
 {
     uint32_t bytes = bstr ? ((const uint32_t *)bstr)[-1] : 0;
     uint32_t *block = malloc(4 + bytes + 2);

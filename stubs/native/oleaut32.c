@@ -9,6 +9,8 @@
 #define VT_BSTR 8
 #define DISP_E_BADINDEX ((int32_t)0x8002000B)
 
+uint16_t *copy_bstr(const uint16_t *bstr);
+
 typedef struct { uint32_t cElements; int32_t lLbound; } SAFEARRAYBOUND;
 typedef struct {
     uint16_t cDims, fFeatures;
@@ -51,16 +53,9 @@ int32_t SafeArrayGetElement(SAFEARRAY *psa, const int32_t *rgIndices, void *pv)
     char *element = (char *)psa->pvData + i * psa->cbElements;
     if (i < 0 || i >= psa->rgsabound[0].cElements)
         return DISP_E_BADINDEX;
-    if (psa->fFeatures & FADF_BSTR) {
-        uint16_t *bstr = *(uint16_t **)element;
-        uint32_t bytes = bstr ? ((uint32_t *)bstr)[-1] : 0;
-        uint32_t *block = malloc(4 + bytes + 2);
-        block[0] = bytes;
-        if (bytes)
-            memcpy(block + 1, bstr, bytes);
-        ((uint16_t *)(block + 1))[bytes / 2] = 0;
-        *(void **)pv = block + 1;
-    } else
+    if (psa->fFeatures & FADF_BSTR)
+        *(void **)pv = copy_bstr(*(uint16_t **)element);
+    else
         memcpy(pv, element, psa->cbElements);
     return 0;
 }

@@ -38,16 +38,6 @@ namespace ZenneRex.Tests
 
         static PropertyGrid Grid(Form form) => FormDriver.Find<PropertyGrid>(form, "propertyGridTopolineRecord");
 
-        static GridItem Item(PropertyGrid grid, string label)
-        {
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null)
-                root = root.Parent;
-            return All(root).First(x => x.Label == label);
-        }
-
-        static IEnumerable<GridItem> All(GridItem item) => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
-
         /// <summary>
         /// Right-clicks the row and picks the menu item after the handler returns, so that the
         /// dialog it opens goes to the next handler; then presses OK.
@@ -55,7 +45,7 @@ namespace ZenneRex.Tests
         static void MenuThenOk(Form form, string row, string menuItem)
         {
             var grid = Grid(form);
-            grid.SelectedGridItem = Item(grid, row);
+            grid.SelectedGridItem = FormDriver.Item(grid, row);
             grid.ContextMenuStrip.Show(grid, System.Drawing.Point.Empty);
             form.BeginInvoke((Action)(() =>
             {
@@ -74,7 +64,7 @@ namespace ZenneRex.Tests
             {
                 caption = form.Text;
                 var grid = Grid(form);
-                Item(grid, "Название").PropertyDescriptor.SetValue(grid.SelectedObject, "Дерево хвойное");
+                FormDriver.Item(grid, "Название").PropertyDescriptor.SetValue(grid.SelectedObject, "Дерево хвойное");
                 FormDriver.Click(form, "btnOK");
             });
             Assert.Equal("Редактор точечного топознака", caption);
@@ -126,7 +116,7 @@ namespace ZenneRex.Tests
                 hatchCaption = hatch.Text;
                 var grid = Grid(hatch);
                 block = ((TopoHatchData)grid.SelectedObject).BlockName;
-                Item(grid, "Шаг по X(мм)").PropertyDescriptor.SetValue(grid.SelectedObject, 10.0);
+                FormDriver.Item(grid, "Шаг по X(мм)").PropertyDescriptor.SetValue(grid.SelectedObject, 10.0);
                 FormDriver.Click(hatch, "btnOK");
             });
             Assert.Equal("Редактор площадного топознака", caption);

@@ -12,6 +12,7 @@ namespace ZenneRex.Tests
         public static void Run(Action showDialog, params Action<Form>[] handlers)
         {
             var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            var shown = new Stack<Form>();
             int next = 0;
             Exception failure = null;
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -21,6 +22,7 @@ namespace ZenneRex.Tests
                 if (form == null)
                     return;
                 seen.Add(form);
+                shown.Push(form);
                 if (next >= handlers.Length)
                 {
                     failure = new InvalidOperationException($"Unexpected dialog \"{form.Text}\".");
@@ -28,7 +30,14 @@ namespace ZenneRex.Tests
                     return;
                 }
                 try { handlers[next++](form); }
-                catch (Exception ex) { failure = ex; form.Close(); }
+                catch (Exception ex)
+                {
+                    // Every dialog opened since the start is closed, so that a failure in a nested
+                    // dialog does not leave its owner waiting.
+                    failure = ex;
+                    foreach (Form open in shown.Where(f => f.Visible).ToList())
+                        open.Close();
+                }
             };
             timer.Start();
             try { showDialog(); }
@@ -42,6 +51,31 @@ namespace ZenneRex.Tests
             => (T)parent.Controls.Find(name, true).Single();
 
         public static void Click(Control parent, string name) => Find<Button>(parent, name).PerformClick();
+
+        /// <summary>
+        /// The property grid's row with this label, in any category or expanded property.
+        /// </summary>
+        public static GridItem Item(PropertyGrid grid, string label)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return All(root).First(x => x.Label == label);
+        }
+
+        static IEnumerable<GridItem> All(GridItem item) => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+
+        /// <summary>
+        /// Selects the property grid's row and presses its "..." button, as a user opens the
+        /// row's editor dialog.
+        /// </summary>
+        public static void OpenEditor(PropertyGrid grid, string label)
+        {
+            grid.SelectedGridItem = Item(grid, label);
+            Descendants(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+        }
+
+        static IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
 
         /// <summary>
         /// The text of a message box, which Mono's message box form keeps in a private field.

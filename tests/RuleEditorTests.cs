@@ -137,6 +137,29 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void ASignComponentEditedInTheComponentListEditorIsSavedOnOk()
+        {
+            DataFolder.Write("topoplan.sgn", "[Sign]\nName = Label ; Надпись\nT 0.5,0.5,\"Т1\",2\nTextdir 1\n");
+            WriteRules("Road");
+            TopoRulesManager.CurrentRulesList = null;
+            // The list editor is modal, so it is opened after the handler has returned.
+            FormDriver.Run(new GcCommands().GcDtEditSigns, signs => signs.BeginInvoke((Action)(() =>
+            {
+                FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(signs, "propertyGridSign"), "Компоненты");
+                FormDriver.Click(signs, "btnOK");
+            })), list =>
+            {
+                var items = list.Controls.OfType<ListBox>().Single();
+                items.ClearSelected(); // the list selects several items
+                items.SelectedIndex = 1;
+                GridItem flag = FormDriver.Item(list.Controls.OfType<PropertyGrid>().Single(), "Переворачивать текст");
+                flag.PropertyDescriptor.SetValue(flag.Parent.Value, false);
+                ((Button)list.AcceptButton).PerformClick();
+            });
+            Assert.Contains("\nTextdir 0\n", DataFolder.Read("topoplan.sgn").Replace("\r", ""));
+        }
+
+        [Fact]
         public void SignsButtonOpensTheSignEditorWhoseCancelKeepsTheSigns()
         {
             WriteSigns("Tree");

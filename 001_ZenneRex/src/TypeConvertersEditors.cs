@@ -304,7 +304,20 @@ namespace ZenneRex
                 okButton.Click += Btn_OKClick;
 
                 //окошко с элементами в списке
-                if (!((ret as Form).Controls[0] is TableLayoutPanel)) { return ret; }
+                if (!((ret as Form).Controls[0] is TableLayoutPanel))
+                {
+                    // Mono's collection form has no TableLayoutPanel: its list, grid and labels
+                    // stand on the form itself, the properties label before the members label.
+                    propGrid = ret.Controls.OfType<PropertyGrid>().FirstOrDefault();
+                    // Mono's categorized grid files a category under a property of the same name
+                    // (a sign component's Компонент) and then shows nothing, so it stays unsorted.
+                    if (propGrid != null)
+                        propGrid.PropertySort = PropertySort.NoSort;
+                    lblProperties = ret.Controls.OfType<Label>().FirstOrDefault();
+                    foreach (ListBox lst in ret.Controls.OfType<ListBox>())
+                        lst.SelectedIndexChanged += new EventHandler(LstBox_SelectedIndexChanged);
+                    return ret;
+                }
 
                 //таблица полной формы редактора
                 TableLayoutPanel tlpMain = (ret as Form).Controls[0] as TableLayoutPanel;
@@ -365,6 +378,8 @@ namespace ZenneRex
 
         private void UpdateAndExpand()
         {
+            if (propGrid == null || lblProperties == null)
+                return;
             propGrid.ExpandAllGridItems();
 
             // With the hatch form as owner the label is blank. Otherwise it names the selected

@@ -970,6 +970,7 @@ namespace ZenneRex.Forms
             Hide(); // временно скрываемся
             editor.EditSigns();
             Show(); // отображаем и проверяем все заново            
+            RefreshTree(true);
         }
 
         public void AddObjectPreview(DBObject objCopy)

@@ -159,26 +159,41 @@ namespace ZenneRex.Tests
             Assert.Contains("\nTextdir 0\n", DataFolder.Read("topoplan.sgn").Replace("\r", ""));
         }
 
+        private static IEnumerable<string> NodeTexts(TreeNodeCollection nodes) =>
+            nodes.Cast<TreeNode>().SelectMany(x => new[] { x.Text }.Concat(NodeTexts(x.Nodes)));
+
         [Fact]
-        public void SignsButtonOpensTheSignEditorWhoseCancelKeepsTheSigns()
+        public void SignsButtonOpensTheSignEditorWhoseCloseBoxKeepsTheSignsAndWhoseOkRenewsTheRuleTree()
         {
             WriteSigns("Tree");
-            WriteRules("Road");
+            DataFolder.Write("topoplan.rul", "[Rule]\nName = Road\nGraphView = 1\nLineOffset1\nsign = Tree\n");
             bool visibleAgain = false;
+            string afterClose = null;
+            string[] afterOk = null;
+            Action<Form> describe = signs => ((TopoSign)FormDriver.Find<PropertyGrid>(signs, "propertyGridSign").SelectedObject).Description = "Дерево";
             // Mono does not tick the driver's timer again while a handler runs, so the nested
             // dialog is opened after the handler has returned.
             Run(new GcCommands().GcDtEditRules, "road", rules => rules.BeginInvoke((Action)(() =>
             {
                 FormDriver.Click(rules, "btnSigns");
                 visibleAgain = rules.Visible;
+                afterClose = TopoRulesManager.CurrentSignsList.Single().Description;
+                FormDriver.Click(rules, "btnSigns");
+                afterOk = NodeTexts(FormDriver.Find<TreeView>(rules, "treeRulesView").Nodes).ToArray();
                 FormDriver.Click(rules, "btnOK");
             })), signs =>
             {
-                ((TopoSign)FormDriver.Find<PropertyGrid>(signs, "propertyGridSign").SelectedObject).Description = "Дерево";
-                FormDriver.Click(signs, "btnCancel");
+                describe(signs);
+                signs.Close(); // the close box
+            }, signs =>
+            {
+                describe(signs);
+                FormDriver.Click(signs, "btnOK");
             });
             Assert.True(visibleAgain);
-            Assert.Contains(";;Tree описание", DataFolder.Read("topoplan.sgn"));
+            Assert.Equal("Tree описание", afterClose);
+            Assert.Contains("Значок Дерево (Tree)", afterOk);
+            Assert.Contains(";;Дерево", DataFolder.Read("topoplan.sgn"));
         }
 
         [Fact]

@@ -8,8 +8,9 @@ namespace ZenneRex.Forms
     /// <summary>
     /// Sign editor: the manager's signs in a list filtered by name or description, and the
     /// selected sign in the property grid. OK writes the files through TopoRulesManager.SaveData;
-    /// Cancel puts back the signs as they were when the editor opened and writes nothing. The
-    /// rules hold the sign objects themselves, so their contents are restored in place.
+    /// closing it any other way (Cancel, Esc, the close box) puts back the signs as they were when
+    /// the editor opened and writes nothing. The rules hold the sign objects themselves, so their
+    /// contents are restored in place.
     /// </summary>
     public class FrmEditSigns : BaseGeonicsForm
     {
@@ -101,6 +102,13 @@ namespace ZenneRex.Forms
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            DialogResult = DialogResult.Cancel;
+        }
+
+        private void FrmEditSigns_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (DialogResult == DialogResult.OK)
+                return;
             for (int i = 0; i < signsOnOpen.Count; i++)
             {
                 TopoSign sign = signsOnOpen[i];
@@ -114,7 +122,6 @@ namespace ZenneRex.Forms
             }
             signs.Clear();
             signs.AddRange(signsOnOpen);
-            DialogResult = DialogResult.Cancel;
         }
 
         private void InitializeComponent()
@@ -144,6 +151,7 @@ namespace ZenneRex.Forms
             btnDel.Click += btnDel_Click;
             btnOK.Click += btnOK_Click;
             btnCancel.Click += btnCancel_Click;
+            FormClosing += FrmEditSigns_FormClosing;
 
             Controls.Add(splitSigns);
             Controls.Add(panelButtons);

@@ -60,10 +60,8 @@ namespace ZenneRex.Tests
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
-            return All(root).First(x => x.Label == label);
+            return Flatten(new[] { root }, x => x.GridItems.Cast<GridItem>()).First(x => x.Label == label);
         }
-
-        static IEnumerable<GridItem> All(GridItem item) => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
 
         /// <summary>
         /// Selects the property grid's row and presses its "..." button, as a user opens the
@@ -72,10 +70,14 @@ namespace ZenneRex.Tests
         public static void OpenEditor(PropertyGrid grid, string label)
         {
             grid.SelectedGridItem = Item(grid, label);
-            Descendants(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+            Flatten(grid.Controls.Cast<Control>(), x => x.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Visible).PerformClick();
         }
 
-        static IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
+        /// <summary>
+        /// The items and, after each, all that lies under it: grid rows, controls, tree nodes.
+        /// </summary>
+        public static IEnumerable<T> Flatten<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> children) =>
+            items.SelectMany(x => new[] { x }.Concat(Flatten(children(x), children)));
 
         /// <summary>
         /// The text of a message box, which Mono's message box form keeps in a private field.

@@ -159,9 +159,6 @@ namespace ZenneRex.Tests
             Assert.Contains("\nTextdir 0\n", DataFolder.Read("topoplan.sgn").Replace("\r", ""));
         }
 
-        private static IEnumerable<string> NodeTexts(TreeNodeCollection nodes) =>
-            nodes.Cast<TreeNode>().SelectMany(x => new[] { x.Text }.Concat(NodeTexts(x.Nodes)));
-
         [Fact]
         public void SignsButtonOpensTheSignEditorWhoseCloseBoxKeepsTheSignsAndWhoseOkRenewsTheRuleTree()
         {
@@ -179,7 +176,7 @@ namespace ZenneRex.Tests
                 visibleAgain = rules.Visible;
                 afterClose = TopoRulesManager.CurrentSignsList.Single().Description;
                 FormDriver.Click(rules, "btnSigns");
-                afterOk = NodeTexts(FormDriver.Find<TreeView>(rules, "treeRulesView").Nodes).ToArray();
+                afterOk = FormDriver.Flatten(FormDriver.Find<TreeView>(rules, "treeRulesView").Nodes.Cast<TreeNode>(), x => x.Nodes.Cast<TreeNode>()).Select(x => x.Text).ToArray();
                 FormDriver.Click(rules, "btnOK");
             })), signs =>
             {

@@ -79,8 +79,12 @@ namespace Xbim.Ifc
         /// </summary>
         public static IfcStore Open(string path)
         {
-            var store = new IfcStore(null);
-            StepReader.Read(File.ReadAllText(path), store.Instances);
+            var store = new IfcStore(new XbimEditorCredentials());
+            // The header's author, organisation and originating system are written again on save.
+            var fileName = StepReader.Read(File.ReadAllText(path), store.Instances);
+            store.m_credentials.EditorsGivenName = (string)((List<object>)fileName[2])[0];
+            store.m_credentials.EditorsOrganisationName = (string)((List<object>)fileName[3])[0];
+            store.m_credentials.ApplicationFullName = (string)fileName[5];
             store.OwnerHistory = store.Instances.OfType<IfcOwnerHistory>().FirstOrDefault();
             return store;
         }
@@ -249,8 +253,10 @@ namespace Xbim.IO
             m_text = text;
         }
 
-        public static void Read(string text, EntityCollection instances)
+        /// <summary>Returns the values of the header's FILE_NAME.</summary>
+        public static List<object> Read(string text, EntityCollection instances)
         {
+            List<object> fileName = null;
             var reader = new StepReader(text);
             var records = new List<(PersistEntity Entity, List<object> Values)>();
             var byLabel = new Dictionary<int, PersistEntity>();
@@ -271,7 +277,7 @@ namespace Xbim.IO
                 }
                 else
                 {
-                    // Section keywords and header entities carry nothing the model needs.
+                    // Section keywords and header entities carry nothing the model needs; FILE_NAME is handed back.
                     var keyword = reader.Keyword();
                     if (keyword == "END-ISO-10303-21")
                     {
@@ -280,7 +286,8 @@ namespace Xbim.IO
                     reader.SkipSpace();
                     if (reader.Peek() == '(')
                     {
-                        reader.List();
+                        var values = reader.List();
+                        fileName = keyword == "FILE_NAME" ? values : fileName;
                     }
                 }
                 reader.Expect(';');
@@ -311,6 +318,7 @@ namespace Xbim.IO
                     }
                 }
             }
+            return fileName;
         }
 
         private static object Convert(object value, Type target, Dictionary<int, PersistEntity> byLabel)

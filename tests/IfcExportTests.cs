@@ -124,6 +124,44 @@ namespace ZenneRex.Tests
             Assert.Equal(2, Regex.Matches(text, "IFCBUILDING").Count);
         }
 
+        [Fact]
+        public void ProjectConvertExportsTheHostDrawingsBenchesAndKeepsTheHeaderWhenAddingToTheFile()
+        {
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
+            HostMgd.Program.OpenDrawing(db);
+            string file = DataFolder.Path + "benches.ifc";
+            try
+            {
+                foreach (bool newFile in new[] { true, false })
+                    Convert(form =>
+                    {
+                        FormDriver.Find<RadioButton>(form, newFile ? "radNewFile" : "radAddToFile").Checked = true;
+                        FormDriver.Find<ComboBox>(form, "cmbUnits").SelectedIndex = 0;
+                        FormDriver.Find<TextBox>(form, "txtFileName").Text = file;
+                        ClickLater(form, "btnOK");
+                    }, Answer("Экспорт успешно завершен!"));
+            }
+            finally
+            {
+                // The other tests start from a drawing without the benches.
+                var modelSpace = (BlockTableRecord)((BlockTable)db.BlockTableId.GetObject(OpenMode.ForRead)).First().GetObject(OpenMode.ForRead);
+                foreach (var reference in modelSpace.Cast<ObjectId>().Select(id => id.GetObject(OpenMode.ForWrite)).OfType<BlockReference>().ToList())
+                    reference.Erase();
+            }
+            string text = ReadIfc(file);
+            Assert.Contains(",('GeoniCS GeoniCS'),('GeoniCS'),'Xbim stand-in','ZenneRex',", text);
+            Assert.Single(Regex.Matches(text, @"IFCPROJECT\("));
+            // Each bench sits at its reference's insertion point, shaped from the block's line, circle and face.
+            var buildings = Regex.Matches(text, @"IFCBUILDING\('[^']+',#\d+,'Скамья',\$,'Скамья',#(\d+),").Cast<Match>()
+                .Select(m => Regex.Match(text, "#" + m.Groups[1].Value + @"=IFCLOCALPLACEMENT\(\$,#(\d+)\)").Groups[1].Value)
+                .Select(axis => Regex.Match(text, "#" + axis + @"=IFCAXIS2PLACEMENT3D\(#(\d+),").Groups[1].Value)
+                .Select(point => Regex.Match(text, "#" + point + @"=IFCCARTESIANPOINT\((.*)\);").Groups[1].Value);
+            Assert.Equal(new[] { "(20.,10.,0.)", "(25.,12.,0.5)", "(20.,10.,0.)", "(25.,12.,0.5)" }, buildings);
+            Assert.Equal(4, Regex.Matches(text, @"IFCSHAPEREPRESENTATION\(#\d+,'Block','Solid',\(#\d+,#\d+,#\d+\)\)").Count);
+            Assert.Equal(4, Regex.Matches(text, @"IFCCIRCLE\(#\d+,0\.2\)").Count);
+            Assert.Equal(4, Regex.Matches(text, @"IFCCARTESIANPOINT\(\(1\.5,0\.5,0\.45\)\)").Count);
+        }
+
         private Exception clickFailure;
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stands in for the CAD host's managed API: the in-memory drawing database (Teigha.DatabaseServices).
 using System.Collections;
+using System.Runtime.InteropServices;
 using Teigha.Geometry;
 using Teigha.GraphicsInterface;
 using Teigha.Runtime;
@@ -71,11 +72,14 @@ namespace Teigha.DatabaseServices
         }
 
         /// <summary>
-        /// The erase is undone if the transaction it was made in ends without Commit.
+        /// The erase is undone if the transaction it was made in ends without Commit. An erased
+        /// block reference leaves the native core's list at once.
         /// </summary>
         public void Erase()
         {
             IsErased = true;
+            if (this is BlockReference)
+                Database.gcIfcEraseMaf(new IntPtr(ObjectId.Handle));
             Database?.TransactionManager.TopTransaction?.Erased.Add(this);
         }
     }
@@ -455,6 +459,37 @@ namespace Teigha.DatabaseServices
             modelSpace.Ids.Add(id);
             return id;
         }
+
+        /// <summary>
+        /// A block definition of the block table, holding the entities.
+        /// </summary>
+        internal BlockTableRecord AddBlock(string name, params Entity[] entities)
+        {
+            var block = new BlockTableRecord(name, false);
+            ((BlockTable)Lookup(BlockTableId)).Ids.Add(Add(block));
+            foreach (var entity in entities)
+                block.Ids.Add(Add(entity));
+            return block;
+        }
+
+        /// <summary>
+        /// A reference of the block in model space. The native core is told of it, since it lists
+        /// the drawing's block references as street furniture for the IFC export.
+        /// </summary>
+        internal ObjectId InsertBlock(BlockTableRecord block, Point3d position)
+        {
+            var id = AppendToModelSpace(new BlockReference { Position = position, BlockTableRecord = block.ObjectId });
+            IntPtr name = Marshal.StringToBSTR(block.Name);
+            gcIfcAddMaf(new IntPtr(id.Handle), name);
+            Marshal.FreeBSTR(name);
+            return id;
+        }
+
+        [DllImport("GcCommon")]
+        private static extern void gcIfcAddMaf(IntPtr objId, IntPtr bstrBlockName);
+
+        [DllImport("GcCommon")]
+        internal static extern void gcIfcEraseMaf(IntPtr objId);
 
         internal static DBObject Lookup(ObjectId id)
         {

@@ -11,8 +11,8 @@ namespace HostMgd
     {
         /// <summary>
         /// Arguments: paths of plug-in assemblies; without any, ZenneRex.dll beside this program.
-        /// One polyline is put in the drawing first, standing for the drawing the user opened. Then
-        /// each line read is a command name; an empty line or the end of input quits.
+        /// The drawing is filled first, standing for the drawing the user opened. Then each line read
+        /// is a command name; an empty line or the end of input quits.
         /// </summary>
         [STAThread]
         private static void Main(string[] args)
@@ -21,8 +21,7 @@ namespace HostMgd
             foreach (var path in paths)
                 CommandTable.Load(Assembly.LoadFrom(path));
 
-            var database = ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
-            Console.Write(Messages.Polyline, database.AppendToModelSpace(new Polyline { Vertices = { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 5) } }).Handle);
+            OpenDrawing(ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database);
 
             while (true)
             {
@@ -36,6 +35,19 @@ namespace HostMgd
             }
             Console.WriteLine();
         }
+
+        /// <summary>
+        /// Puts in the drawing one polyline and two references of a bench block made of a line, a
+        /// circle and a 3D face, and prints their handles.
+        /// </summary>
+        internal static void OpenDrawing(Database database)
+        {
+            Console.Write(Messages.Polyline, database.AppendToModelSpace(new Polyline { Vertices = { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 5) } }).Handle);
+            var face = new Face { Vertices = { [0] = new Point3d(0, 0, 0), [1] = new Point3d(1.5, 0, 0), [2] = new Point3d(1.5, 0.5, 0.45), [3] = new Point3d(0, 0.5, 0.45) } };
+            var bench = database.AddBlock("Скамья", new Line { StartPoint = new Point3d(0, 0, 0), EndPoint = new Point3d(1.5, 0, 0) }, new Circle { Center = new Point3d(0.75, 0.25, 0), Radius = 0.2 }, face);
+            foreach (var position in new[] { new Point3d(20, 10, 0), new Point3d(25, 12, 0.5) })
+                Console.Write(Messages.BlockReference, database.InsertBlock(bench, position).Handle);
+        }
     }
 }
 
@@ -47,6 +59,8 @@ namespace HostMgd.Properties
     internal static class Messages
     {
         internal const string Polyline = "Полилиния: {0:X}";
+
+        internal const string BlockReference = "\nВставка блока: {0:X}";
 
         internal const string CommandPrompt = "\nКоманда: ";
 

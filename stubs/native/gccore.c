@@ -8,7 +8,8 @@
 
 typedef uint16_t wchar16;
 
-static void *make_bstr(const char *utf8)
+/* Also used by the IFC object lists, built into the same library. */
+void *make_bstr(const char *utf8)
 {
     size_t n = strlen(utf8), len = 0, i = 0;
     uint32_t *block = malloc(4 + (n + 1) * 2);

@@ -42,6 +42,13 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void MissingPathWithCancelledFileDialogOpensNoEditor()
+        {
+            // The only dialog expected is the file dialog; an editor opened after it fails the run.
+            FormDriver.Run(() => new ZenneRex().EditGeotreePanel(DataFolder.Path + "none.ttd"), dlg => dlg.Close());
+        }
+
+        [Fact]
         public void LoadPanelNestsByLevelSiblingChildAndWalkingUp()
         {
             GeotreeRecord.GeotreeManager.LoadPanel(DataFolder.Write("levels.ttd", "1;A;\n\t2;B;\n\t2;C;\n\t\t3;D;\n\t2;E;\n1;F;\n3;G;\n"), false);

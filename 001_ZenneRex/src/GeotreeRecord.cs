@@ -39,10 +39,10 @@ namespace ZenneRex
             /// <summary>
             /// Reads a .ttd file in code page 1251, one record per line as
             /// level;name;command[;layer;icon;help]. An empty or missing strFilename opens a file
-            /// dialog instead. Cancelling that dialog returns before CurrentPanel is cleared, so
-            /// the open panel stays as it was.
+            /// dialog instead. Cancelling that dialog returns false before CurrentPanel is cleared,
+            /// so the open panel stays as it was.
             /// </summary>
-            public static void LoadPanel(string strFilename = "", bool askSaving = true)
+            public static bool LoadPanel(string strFilename = "", bool askSaving = true)
             {
                 if (askSaving)
                 { 
@@ -56,10 +56,10 @@ namespace ZenneRex
                     var dlg = new OpenFileDialog();
                     dlg.Filter = "Файлы геодерева (*.ttd)|*.ttd";
                     if (dlg.ShowDialog() != DialogResult.OK)
-                        return;
+                        return false;
                     
                     if(!File.Exists(dlg.FileName))
-                        return;
+                        return false;
 
                     CurrentPanelFilename = dlg.FileName;
                     CurrentPanelName     = Path.GetFileNameWithoutExtension(CurrentPanelFilename);
@@ -190,6 +190,7 @@ namespace ZenneRex
                     reader.Close();
                     fSt.Close();
                 }
+                return true;
             }
 
             /// <summary>

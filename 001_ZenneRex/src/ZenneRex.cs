@@ -43,7 +43,7 @@ namespace ZenneRex {
         public void EditGeotreePanel(string panelPath) {
             var dtp = gcProxy.GeotreeManager();
             if (dtp == null) return;
-            GeotreeRecord.GeotreeManager.LoadPanel(panelPath, false);
+            if (!GeotreeRecord.GeotreeManager.LoadPanel(panelPath, false)) return;
             var dru = new FrmEditGeotree();
             dru.ShowDialog();
         }

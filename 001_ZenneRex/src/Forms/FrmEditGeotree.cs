@@ -1082,6 +1082,9 @@ namespace ZenneRex.Forms
             treeGeotree.TabIndex = 0;
             treeGeotree.AfterSelect += new TreeViewEventHandler(treeGeotree_AfterSelect);
             treeGeotree.NodeMouseClick += new TreeNodeMouseClickEventHandler(treeGeotree_NodeMouseClick);
+            // Mono opens the menu on the right button's release before NodeMouseClick is raised, so
+            // the press selects the node under the mouse for the menu to read.
+            treeGeotree.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) treeGeotree.SelectedNode = treeGeotree.GetNodeAt(e.Location) ?? treeGeotree.SelectedNode; };
             treeGeotree.KeyPress += new KeyPressEventHandler(treeGeotree_KeyPress);
             // 
             // contextMenuTree

@@ -128,6 +128,21 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void CancelledEditIsNotKeptAndOkOnAnotherRecordWritesOnlyThatChange()
+        {
+            DataFolder.Write("db0.txt", Points);
+            Action<Form> rename(string name, string button) => form =>
+            {
+                var grid = Grid(form);
+                FormDriver.Item(grid, "Название").PropertyDescriptor.SetValue(grid.SelectedObject, name);
+                FormDriver.Click(form, button);
+            };
+            Job("2201", rename("Дерево хвойное", "btnCancel"));
+            Job("2202", rename("Опора", "btnOK"));
+            AssertTable("db0.txt", Points.Replace("\"Столб\"\n", "\"Опора\"\n"));
+        }
+
+        [Fact]
         public void UnknownCodeShowsAnErrorAndNoEditor()
         {
             DataFolder.Write("db0.txt", Points);

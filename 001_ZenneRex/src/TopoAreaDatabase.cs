@@ -10,8 +10,8 @@ using System.Xml.Serialization;
 namespace ZenneRex
 {	
 	/// <summary>
-	/// The area symbol table in db2.txt: tab-separated, code page 1251. It is loaded once, by the
-	/// static instance.
+	/// The area symbol table in db2.txt: tab-separated, code page 1251. It is loaded by the static
+	/// instance, and again by each run of ZenneRex.EditDbRecord.
 	/// </summary>
 	public class TopoAreaDatabase : TopoplanDatabase
 	{

@@ -34,6 +34,8 @@ namespace ZenneRex {
         public void EditDbRecord(string ruleName) {
             var dtp = gcProxy.GetDatabaseManager();
             if (dtp == null) return;
+            // The tables are read from their files each time, so an edit left with Cancel is not kept.
+            TopoLineDatabase.Database.LoadData(); TopoPointDatabase.Database.LoadData(); TopoAreaDatabase.Database.LoadData();
             TopoplanDatabaseRecord rec = TopoLineDatabase.Database.Record(ruleName) ?? TopoPointDatabase.Database.Record(ruleName) ?? TopoAreaDatabase.Database.Record(ruleName);
             if (rec == null) { GcUtilities.ShowError($"Топознак с кодом \"{ruleName}\" не найден."); return; }
             var dru = new FrmEditTopoplanDbRecord(rec);

@@ -18,6 +18,10 @@ namespace ZenneRex.Tests
             "\"3301\"\t\"Контур\"\t\"Контур\"\t3\t0\t1\t\"ByBlock\"\t\"ANSI31\"\t\"ANSI31\"\t\"SOLID\"\t\"SOLID\"\t\"Кустарник\"\n" +
             "\"3302\"\t\"CONTINUOUS\"\t\"CONTINUOUS\"\t256\t7\t0\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"ANSI31\"\t\"Пашня\"\n";
 
+        // Hatch by block at 1:500 for 3301: step 7 along X, block "Куст".
+        const string HatchData = "<ArrayOfTopoHatchRecord><TopoHatchRecord Code=\"3301\"><HatchScale><TopoHatchScaleData ScaleValue=\"0\">" +
+            "<HatchData><StepX>7</StepX><BlockName>Куст</BlockName></HatchData></TopoHatchScaleData></HatchScale></TopoHatchRecord></ArrayOfTopoHatchRecord>";
+
         /// <summary>
         /// GcDtEditTopolineDbRecord as typed: the code answers the prompt, then edit uses the editor.
         /// </summary>
@@ -103,9 +107,7 @@ namespace ZenneRex.Tests
             DataFolder.Write("db2.txt", Areas);
             TopoAreaDatabase.Database.LoadData();
             // Written after the tables are read: the editor itself must load it.
-            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", "<ArrayOfTopoHatchRecord><TopoHatchRecord Code=\"3301\"><HatchScale>" +
-                "<TopoHatchScaleData ScaleValue=\"0\"><HatchData><StepX>7</StepX><BlockName>Куст</BlockName></HatchData></TopoHatchScaleData>" +
-                "</HatchScale></TopoHatchRecord></ArrayOfTopoHatchRecord>");
+            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", HatchData);
             string caption = null, hatchCaption = null, block = null;
             Job("3301", form =>
             {
@@ -140,6 +142,28 @@ namespace ZenneRex.Tests
             Job("2201", rename("Дерево хвойное", "btnCancel"));
             Job("2202", rename("Опора", "btnOK"));
             AssertTable("db0.txt", Points.Replace("\"Столб\"\n", "\"Опора\"\n"));
+        }
+
+        [Fact]
+        public void BlockSelectorOkWithNothingSelectedKeepsTheBlockName()
+        {
+            DataFolder.Write("db2.txt", Areas);
+            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", HatchData);
+            string block = null;
+            Job("3301", form => MenuThenOk(form, "Штриховка 500", "ToolStripMenuItemBlockHatchParams"), hatch => hatch.BeginInvoke((Action)(() =>
+            {
+                var grid = Grid(hatch);
+                FormDriver.OpenEditor(grid, "Имя блока");
+                block = ((TopoHatchData)grid.SelectedObject).BlockName;
+                FormDriver.Click(hatch, "btnCancel");
+            })), picker =>
+            {
+                // "Куст" is not among the drawing's blocks, so nothing is selected.
+                ((Button)picker.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.None, picker.DialogResult);
+                ((Button)picker.CancelButton).PerformClick();
+            });
+            Assert.Equal("Куст", block);
         }
 
         [Fact]

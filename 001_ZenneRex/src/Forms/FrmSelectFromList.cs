@@ -6,7 +6,8 @@ using Application = HostMgd.ApplicationServices.Application;
 namespace ZenneRex.Forms
 {
     /// <summary>
-    /// A list of names to pick one from, with the current one selected. OK takes the selection.
+    /// A list of names to pick one from, with the current one selected. OK takes the selection,
+    /// and with nothing selected it does not close the dialog.
     /// </summary>
     public class FrmSelectFromList : BaseGeonicsForm
     {
@@ -17,7 +18,7 @@ namespace ZenneRex.Forms
             Text = strCaption;
             ClientSize = new System.Drawing.Size(320, 400);
 
-            var btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
+            var btnOK = new Button { Text = "OK", Dock = DockStyle.Right };
             var btnCancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
             var panelButtons = new Panel { Dock = DockStyle.Bottom, Height = 30, Padding = new Padding(4) };
             panelButtons.Controls.Add(btnOK);
@@ -28,7 +29,9 @@ namespace ZenneRex.Forms
             foreach (var name in names)
                 lstNames.Items.Add(name);
             lstNames.SelectedItem = strCurrent;
-            lstNames.DoubleClick += (s, e) => { if (lstNames.SelectedItem != null) { DialogResult = DialogResult.OK; } };
+            EventHandler ok = (s, e) => { if (lstNames.SelectedItem != null) { DialogResult = DialogResult.OK; } };
+            lstNames.DoubleClick += ok;
+            btnOK.Click += ok;
 
             Controls.Add(lstNames);
             Controls.Add(panelButtons);

@@ -117,6 +117,18 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void FirstOpeningShowsTheFirstTableWithItsCaptions()
+        {
+            MakeDatabase();
+            Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\HostStandIn\TopoEditor\GcNetDbEditor", true)?.DeleteValue("CurrentTableIndex", false);
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                Assert.Equal("Код группы", FormDriver.Find<DataGridView>(form, "gridViewSelectedTable").Columns["DetGr_id"].HeaderText);
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void MissingDatabaseShowsAnErrorAndNoEditor()
         {
             File.Delete(DbFile);

@@ -36,6 +36,10 @@ namespace ZenneRex.Forms
         private void FrmNetworkDbEditor_Load(object sender, EventArgs e)
         {
             LoadDialogData();
+            // Binding the list in FillTablesList already chose index 0 before the grid was shown,
+            // and choosing the same index raises no SelectedIndexChanged; clearing it first shows
+            // the table as choosing it does.
+            cmbTable.SelectedIndex = -1;
             try
             {
                 // The saved index may be missing; then 0 is used, as it is when the cast or the

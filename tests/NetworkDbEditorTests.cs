@@ -129,6 +129,18 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void MaterialCellsShowTheMaterialNames()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var rows = OpenPipeDiameters(form).Rows.Cast<DataGridViewRow>();
+                Assert.Equal(new[] { "Сталь", "Полиэтилен" }, rows.Select(r => r.Cells["material_id"].FormattedValue));
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void MissingDatabaseShowsAnErrorAndNoEditor()
         {
             File.Delete(DbFile);

@@ -159,6 +159,7 @@ namespace ZenneRex.Forms
             gridViewSelectedTable.TabIndex = 1;
             toolTip.SetToolTip(gridViewSelectedTable, "Данные. Правой кнопкой можно вызвать меню для добавления строк или применения фильтра.");
             gridViewSelectedTable.CellEndEdit += gridViewSelectedTable_CellEndEdit;
+            gridViewSelectedTable.CellFormatting += gridViewSelectedTable_CellFormatting;
             gridViewSelectedTable.DataError += gridViewSelectedTable_DataError;
             gridViewSelectedTable.RowsAdded += gridViewSelectedTable_RowsAdded;
             gridViewSelectedTable.SelectionChanged += gridViewSelectedTable_SelectionChanged;

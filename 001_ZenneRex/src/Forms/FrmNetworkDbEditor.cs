@@ -240,6 +240,13 @@ namespace ZenneRex.Forms
             catch { }
         }
 
+        private void gridViewSelectedTable_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            // Mono's combo box cells show the stored key, so the key is looked up to its name here.
+            if (gridViewSelectedTable.Columns[e.ColumnIndex] is DataGridViewComboBoxColumn col)
+                e.Value = ((DataTable)col.DataSource).AsEnumerable().FirstOrDefault(r => r[col.ValueMember].Equals(e.Value))?[col.DisplayMember] ?? e.Value;
+        }
+
         private void gridViewSelectedTable_SelectionChanged(object sender, EventArgs e)
         {
             if (!IsSelectionChangedEnabled)

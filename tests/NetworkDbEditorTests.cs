@@ -75,9 +75,6 @@ namespace ZenneRex.Tests
                 var material = (DataGridViewComboBoxColumn)grid.Columns["material_id"];
                 Assert.Equal("Сталь", ((System.Data.DataTable)material.DataSource).Select("material_id = 1").Single()["material_name"]);
                 Edit(grid, 1, "outer_diameter", "120");
-                // Leaving the row commits it and the selection change writes it; under Mono the
-                // SelectAll of OK raises no SelectionChanged.
-                grid.CurrentCell = grid.Rows[0].Cells["outer_diameter"];
                 FormDriver.Click(form, "btnOK");
             });
             Assert.Equal(new object[] { 120.0, 120.0, 10.0, 100.0 }, ReadPipe(2, "outer_diameter, passage_diameter, pipe_wall_width, inner_diameter"));

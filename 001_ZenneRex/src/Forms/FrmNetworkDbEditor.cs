@@ -65,9 +65,8 @@ namespace ZenneRex.Forms
 
         private void cmbTable_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Changing the selection here raises SelectionChanged while events are still enabled,
-            // so UpdateData writes the old table before it is replaced.
-            gridViewSelectedTable.SelectAll();
+            // The old table is written before it is replaced.
+            WriteEdits();
             stopEvents();
             try
             {
@@ -171,12 +170,22 @@ namespace ZenneRex.Forms
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            // Same as on table change: the selection change makes SelectionChanged call
-            // UpdateData, so edits are written before the dialog closes.
-            gridViewSelectedTable.SelectAll();
+            WriteEdits();
             SaveDialogData();
             SaveDialogData("CurrentTableIndex", cmbTable.SelectedIndex);
             DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// Ends the cell and row being edited and writes the table. Under Mono, SelectAll raises no
+        /// SelectionChanged to write it, and a row's edit ends only when another row becomes current.
+        /// </summary>
+        private void WriteEdits()
+        {
+            gridViewSelectedTable.EndEdit();
+            if (currentTable != null)
+                BindingContext[currentTable].EndCurrentEdit();
+            _manager.UpdateData(ref currentTable);
         }
 
         /// <summary>
@@ -399,7 +408,7 @@ namespace ZenneRex.Forms
             stopEvents();
             try
             {                
-                _manager.UpdateData(ref currentTable);
+                WriteEdits();
                 if (ShowFullList)
                 {
                     currentTable.DefaultView.RowFilter = "";

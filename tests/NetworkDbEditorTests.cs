@@ -138,6 +138,20 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void DeletedPipeIsGoneFromTheFileAndTheOtherStays()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                grid.CurrentCell = grid.Rows[1].Cells["outer_diameter"];
+                FormDriver.Click(form, "btnDel");
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal("1", ReadPipe(1, "(SELECT group_concat(pipe_id) FROM PIPE_DIAMETERS)").Single());
+        }
+
+        [Fact]
         public void MissingDatabaseShowsAnErrorAndNoEditor()
         {
             File.Delete(DbFile);

@@ -642,7 +642,9 @@ namespace ZenneRex.Forms
 
             for (var i = 0; i < rows.Count; i++)
             {
-                gridViewSelectedTable.Rows.Remove(rows[i]);
+                // Under Mono, Rows.Remove on a data-bound row leaves its DataRow; deleting the DataRow
+                // removes the row from the grid and lets UpdateData write the deletion.
+                ((DataRowView)rows[i].DataBoundItem).Row.Delete();
             }
         }
 

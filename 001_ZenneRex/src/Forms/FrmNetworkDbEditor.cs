@@ -126,7 +126,7 @@ namespace ZenneRex.Forms
                         // key values.
                         if (col.Visible && _lookUps.Any(x => x.FieldName == col.Name))
                         {
-                            var colL = new DataGridViewComboBoxColumn();
+                            var colL = new DataGridViewComboBoxColumn { CellTemplate = new LookUpCell() };
                             var lookUp = _lookUps.First(x => x.FieldName == col.Name);
 
                             colL.Name = col.Name;
@@ -646,6 +646,23 @@ namespace ZenneRex.Forms
                 // removes the row from the grid and lets UpdateData write the deletion.
                 ((DataRowView)rows[i].DataBoundItem).Row.Delete();
             }
+        }
+
+        /// <summary>
+        /// Mono's combo box cell starts its editor on the list's current item rather than the
+        /// cell's, and parses the chosen name as the key, which fails and keeps the cell in edit;
+        /// the editor starts on the cell's key and the chosen item's key is stored.
+        /// </summary>
+        private class LookUpCell : DataGridViewComboBoxCell
+        {
+            public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+            {
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+                ((ComboBox)DataGridView.EditingControl).SelectedValue = GetValue(rowIndex);
+            }
+
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+                => ((ComboBox)DataGridView.EditingControl).SelectedValue;
         }
 
         private void btnExport_Click(object sender, EventArgs e)

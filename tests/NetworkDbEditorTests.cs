@@ -107,10 +107,11 @@ namespace ZenneRex.Tests
                 column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "material_id");
                 FormDriver.Find<ComboBox>(form, "cmbFilterValue").SelectedItem = "Сталь";
                 FormDriver.Click(form, "btnAdd");
-                grid.CurrentCell = grid.Rows[1].Cells["outer_diameter"];
-                FormDriver.Click(form, "btnOK");
+                Edit(grid, 1, "outer_diameter", "75");
+                // Later, so that a save error's message box fails the test instead of waiting.
+                form.BeginInvoke((Action)(() => FormDriver.Click(form, "btnOK")));
             });
-            Assert.Equal(1L, ReadPipe(3, "material_id").Single());
+            Assert.Equal(new object[] { 1L, 75.0 }, ReadPipe(3, "material_id, outer_diameter"));
         }
 
         [Fact]

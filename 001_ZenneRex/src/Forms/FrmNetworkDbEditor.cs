@@ -626,6 +626,9 @@ namespace ZenneRex.Forms
             }
 
             currentTable.Rows.Add(row);
+            // Mono's grid raises no RowsAdded for a row added to its table, so the handler is run
+            // here; where the grid raised it, IsRowAddedEnabled is already off and this does nothing.
+            gridViewSelectedTable_RowsAdded(gridViewSelectedTable, new DataGridViewRowsAddedEventArgs(gridViewSelectedTable.Rows.Count - 1, 1));
         }
 
         private void btnDel_Click(object sender, EventArgs e)

@@ -2,24 +2,17 @@
  * export. Networks and surfaces are objects of the product's native core, which is not rebuilt,
  * so their lists are empty SAFEARRAYs (of BSTRs for surface names, of pointers otherwise). The
  * small architectural forms are the drawing's block references, which the host tells of as it
- * appends and erases them; each one's semantics is the group "Свойства МАФ" with "Тип" = its block's name. */
-#include <stdint.h>
+ * appends and erases them; each one's semantics is the group "Свойства МАФ" with "Тип" = its
+ * block's name. */
 #include <stdlib.h>
 #include <string.h>
+#include "safearray.h"
 
-#define VT_BSTR 8
 #define VT_I8 20
 #define kIfcSurface 10
 #define kIfcMAF 100
 
 typedef uint16_t wchar16;
-typedef struct {
-    uint16_t cDims, fFeatures;
-    uint32_t cbElements, cLocks;
-    void **pvData;
-} SAFEARRAY;
-
-SAFEARRAY *SafeArrayCreateVector(uint16_t vt, int32_t lLbound, uint32_t cElements);
 void *make_bstr(const char *utf8);
 wchar16 *copy_bstr(const wchar16 *bstr);
 
@@ -51,7 +44,7 @@ void *gcIfcGetObjects(int nType, int nOwner)
     SAFEARRAY *psa = SafeArrayCreateVector(nType == kIfcSurface ? VT_BSTR : VT_I8, 0, n);
     (void)nOwner;
     for (i = 0; i < n; i++)
-        psa->pvData[i] = mafs[i].objId;
+        ((void **)psa->pvData)[i] = mafs[i].objId;
     return psa;
 }
 
@@ -60,9 +53,10 @@ void *gcIfcGetSemantics(int nType, int nIndex)
     int n = nType == kIfcMAF && nIndex >= 0 && nIndex < mafCount ? 3 : 0;
     SAFEARRAY *psa = SafeArrayCreateVector(VT_BSTR, 0, n);
     if (n) {
-        psa->pvData[0] = make_bstr("Свойства МАФ");
-        psa->pvData[1] = make_bstr("Тип");
-        psa->pvData[2] = copy_bstr(mafs[nIndex].blockName);
+        void **values = psa->pvData;
+        values[0] = make_bstr("Свойства МАФ");
+        values[1] = make_bstr("Тип");
+        values[2] = copy_bstr(mafs[nIndex].blockName);
     }
     return psa;
 }

@@ -1,23 +1,14 @@
 /* Stand-in for the SafeArray calls of Windows' oleaut32.dll, which GcIfcManager.dll.config maps to
  * this library. Arrays are one-dimensional SAFEARRAYs of pointer-sized elements: BSTRs, copied out
  * and freed with the array, or plain values (pointers, object ids), copied as they are. */
-#include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
+#include "safearray.h"
 
 #define FADF_BSTR 0x100
-#define VT_BSTR 8
 #define DISP_E_BADINDEX ((int32_t)0x8002000B)
 
 uint16_t *copy_bstr(const uint16_t *bstr);
-
-typedef struct { uint32_t cElements; int32_t lLbound; } SAFEARRAYBOUND;
-typedef struct {
-    uint16_t cDims, fFeatures;
-    uint32_t cbElements, cLocks;
-    void *pvData;
-    SAFEARRAYBOUND rgsabound[1];
-} SAFEARRAY;
 
 SAFEARRAY *SafeArrayCreateVector(uint16_t vt, int32_t lLbound, uint32_t cElements)
 {

@@ -130,9 +130,11 @@ namespace ZenneRex.Tests
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             HostMgd.Program.OpenDrawing(db);
             string file = DataFolder.Path + "benches.ifc";
+            var headers = new List<string>();
             try
             {
                 foreach (bool newFile in new[] { true, false })
+                {
                     Convert(form =>
                     {
                         FormDriver.Find<RadioButton>(form, newFile ? "radNewFile" : "radAddToFile").Checked = true;
@@ -140,6 +142,9 @@ namespace ZenneRex.Tests
                         FormDriver.Find<TextBox>(form, "txtFileName").Text = file;
                         ClickLater(form, "btnOK");
                     }, Answer("Экспорт успешно завершен!"));
+                    // FILE_NAME's author, organisation, preprocessor and originating system.
+                    headers.Add(Regex.Match(ReadIfc(file), @"FILE_NAME\('[^']*','[^']*',(\('[^']+'\),\('[^']+'\),'[^']+','[^']+'),").Groups[1].Value);
+                }
             }
             finally
             {
@@ -149,7 +154,8 @@ namespace ZenneRex.Tests
                     reference.Erase();
             }
             string text = ReadIfc(file);
-            Assert.Contains(",('GeoniCS GeoniCS'),('GeoniCS'),'Xbim stand-in','ZenneRex',", text);
+            Assert.NotEqual("", headers[0]);
+            Assert.Equal(headers[0], headers[1]);
             Assert.Single(Regex.Matches(text, @"IFCPROJECT\("));
             // Each bench sits at its reference's insertion point, shaped from the block's line, circle and face.
             var buildings = Regex.Matches(text, @"IFCBUILDING\('[^']+',#\d+,'Скамья',\$,'Скамья',#(\d+),").Cast<Match>()

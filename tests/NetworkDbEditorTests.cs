@@ -115,6 +115,21 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void TwoRowsAddedInARowAreInTheGridAndTheFile()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                FormDriver.Click(form, "btnAdd");
+                FormDriver.Click(form, "btnAdd");
+                Assert.Equal(4, grid.Rows.Count);
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal("1,2,3,4", ReadPipe(1, "(SELECT group_concat(pipe_id) FROM PIPE_DIAMETERS)").Single());
+        }
+
+        [Fact]
         public void FirstOpeningShowsTheFirstTableWithItsCaptions()
         {
             MakeDatabase();

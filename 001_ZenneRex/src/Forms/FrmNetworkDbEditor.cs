@@ -566,6 +566,9 @@ namespace ZenneRex.Forms
         /// </summary>
         private void AddRow()
         {
+            // Under Mono a cell's edit is still open when the button is pressed, and reloading the
+            // table below under it leaves the grid empty; it is ended and written first, as OK does.
+            WriteEdits();
             IsRowAddedEnabled = true;
             var row = currentTable.NewRow();
 
@@ -654,7 +657,8 @@ namespace ZenneRex.Forms
         /// <summary>
         /// Mono's combo box cell starts its editor on the list's current item rather than the
         /// cell's, and parses the chosen name as the key, which fails and keeps the cell in edit;
-        /// the editor starts on the cell's key and the chosen item's key is stored.
+        /// the editor starts on the cell's key and the chosen item's key is stored. With nothing
+        /// chosen the cell keeps DBNull, as the grid cannot store the list's null SelectedValue.
         /// </summary>
         private class LookUpCell : DataGridViewComboBoxCell
         {
@@ -665,7 +669,7 @@ namespace ZenneRex.Forms
             }
 
             public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
-                => ((ComboBox)DataGridView.EditingControl).SelectedValue;
+                => ((ComboBox)DataGridView.EditingControl).SelectedValue ?? DBNull.Value;
         }
 
         private void btnExport_Click(object sender, EventArgs e)

@@ -130,6 +130,21 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void HatchParametersCancelledThenAreaOkLeaveHatchBlockDataAsItWas()
+        {
+            DataFolder.Write("db2.txt", Areas);
+            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", HatchData);
+            Job("3301", form => MenuThenOk(form, "Штриховка 500", "ToolStripMenuItemBlockHatchParams"), hatch =>
+            {
+                var grid = Grid(hatch);
+                FormDriver.Item(grid, "Шаг по X(мм)").PropertyDescriptor.SetValue(grid.SelectedObject, 15.0);
+                FormDriver.Click(hatch, "btnCancel");
+            });
+            Assert.True(TopoHatchDatabase.Database.LoadData());
+            Assert.Equal(7.0, TopoHatchDatabase.Database.Record("3301", 0).StepX);
+        }
+
+        [Fact]
         public void CancelledEditIsNotKeptAndOkOnAnotherRecordWritesOnlyThatChange()
         {
             DataFolder.Write("db0.txt", Points);

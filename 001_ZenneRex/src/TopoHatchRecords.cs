@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Drawing.Design;
+using System.Reflection;
 
 namespace ZenneRex
 {
@@ -96,6 +97,17 @@ namespace ZenneRex
         public override string ToString()
         {
             return "Редактировать параметры...";
+        }
+
+        /// <summary>
+        /// Copies every value of src into this record and returns it. The parameter editors edit
+        /// the record shared with the hatch database, and put its old values back this way on Отмена.
+        /// </summary>
+        public TopoHatchData CopyFrom(TopoHatchData src)
+        {
+            foreach (FieldInfo field in typeof(TopoHatchData).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                field.SetValue(this, field.GetValue(src));
+            return this;
         }
 
         [Category(" Параметры сетки")]

@@ -835,6 +835,7 @@ namespace ZenneRex
                 // the property's own value is returned unchanged, so the visible effect comes from
                 // the record and the saved database.
                 TopoHatchData hatch = ((HatchInfoBlock)context.Instance).record;
+                TopoHatchData opened = new TopoHatchData().CopyFrom(hatch);
 
                 FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(hatch, "Редактор параметров штриховки", "topoarea_editor.htm");
                 // This static field is what BlockSelectorTypeEditor hides while its block picker
@@ -847,6 +848,9 @@ namespace ZenneRex
                     // The hatch database is saved only when the dialog closes with OK.
                     TopoHatchDatabase.Database.SaveData();
                 }
+                else
+                    // Otherwise its old values are put back, as the area editor's OK saves the whole hatch database.
+                    hatch.CopyFrom(opened);
                 BlockSelectorTypeEditor.OwnerForm = null;
                 return value;
             }

@@ -191,6 +191,7 @@ namespace ZenneRex.Forms
                 default: index = 1; break;
             }
             TopoHatchData hatchRec = TopoHatchDatabase.Database.Record(selectedTopomark.Code, index, true);
+            TopoHatchData opened = new TopoHatchData().CopyFrom(hatchRec);
 
             string helpUrl = "topoarea_editor.htm";
             FrmEditTopoplanDbRecord frmTopoHatch = new FrmEditTopoplanDbRecord(hatchRec, "Редактор параметров штриховки", helpUrl);
@@ -204,6 +205,9 @@ namespace ZenneRex.Forms
                 TopoHatchDatabase.Database.SaveData();
                 this.HatchDataSaved = true;
             }
+            else
+                // Otherwise its old values are put back, as the area editor's OK saves the whole hatch database.
+                hatchRec.CopyFrom(opened);
             BlockSelectorTypeEditor.OwnerForm = null;
             this.Show();
         }

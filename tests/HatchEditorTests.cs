@@ -72,6 +72,31 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void LineAddedAndEditedInTheListEditorIsGoneAfterCancelAndSave()
+        {
+            string file = DataFolder.Write("cancel.pat", "*AAA,first\n0,0,0,0,1\n");
+            string[] listed = null;
+            Edit(form =>
+            {
+                Menu(form, "Загрузить...");
+                FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(form, "propertyGridObject"), "Линии");
+                Menu(form, "Сохранить...");
+            }, Pick(file), list =>
+            {
+                list.Controls.OfType<Button>().Single(b => b.Text == "Add").PerformClick();
+                // Set as the grid sets a typed value; Mono's list editor then writes its items into the list.
+                GridItem angle = FormDriver.Item(list.Controls.OfType<PropertyGrid>().Single(), "Угол");
+                angle.GetType().GetMethod("SetValue").Invoke(angle, new object[] { 15.0, null });
+                var items = list.Controls.OfType<ListBox>().Single();
+                listed = items.Items.Cast<object>().Select(items.GetItemText).ToArray();
+                ((Button)list.CancelButton).PerformClick();
+            }, Answer("Yes"));
+
+            Assert.Equal(new[] { "0.0000,0.0000,0.0000,0.0000,1.0000", "15.0000,0.0000,0.0000,0.0000,0.1000" }, listed);
+            Assert.Equal(new[] { "*AAA,first", "0.0000,0.0000,0.0000,0.0000,1.0000", "" }, File.ReadAllLines(file, Encoding.GetEncoding(1251)));
+        }
+
+        [Fact]
         public void ReadErrorNamesTheLineAndKeepsThePatternsReadBeforeIt()
         {
             string file = DataFolder.Write("bad.pat", "*AAA,first\n0,0,0,0,1\n*BBB,second\n45,0,0,0,1\nabc,0,0,0,1\n");

@@ -254,6 +254,10 @@ namespace ZenneRex
         private PropertyGrid propGrid;
         private Label lblProperties;
 
+        // Mono's collection editor lists an item that has no Name by its type name; the items are
+        // listed by their own text, as the properties label names them.
+        protected override string GetDisplayText(object value) => Convert.ToString(value);
+
         protected override CollectionForm CreateCollectionForm()
         {
             // Получаем экземпляр формы редактора от базового класса
@@ -316,6 +320,11 @@ namespace ZenneRex
                     lblProperties = ret.Controls.OfType<Label>().FirstOrDefault();
                     foreach (ListBox lst in ret.Controls.OfType<ListBox>())
                         lst.SelectedIndexChanged += new EventHandler(LstBox_SelectedIndexChanged);
+                    // Mono's form writes its items into the edited list on each change and its
+                    // Отмена undoes nothing, so Отмена puts back the items the list held when shown.
+                    object[] items = null;
+                    ret.Shown += (s, e) => items = GetItems(ret.EditValue);
+                    cancelButton.Click += (s, e) => SetItems(ret.EditValue, items);
                     return ret;
                 }
 

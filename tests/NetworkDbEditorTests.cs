@@ -130,6 +130,24 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void LettersLeftInANumberCellAreDroppedWhenARowIsAdded()
+        {
+            MakeDatabase();
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                grid.CurrentCell = grid.Rows[1].Cells["outer_diameter"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "abc";
+                FormDriver.Click(form, "btnAdd");
+                Assert.Equal(3, grid.Rows.Count);
+                FormDriver.Find<ComboBox>(form, "cmbTable").SelectedIndex = 0;
+                FormDriver.Click(form, "btnOK");
+            });
+            Assert.Equal(new object[] { 110.0, 3L }, ReadPipe(2, "outer_diameter, (SELECT count(*) FROM PIPE_DIAMETERS)"));
+        }
+
+        [Fact]
         public void FirstOpeningShowsTheFirstTableWithItsCaptions()
         {
             MakeDatabase();

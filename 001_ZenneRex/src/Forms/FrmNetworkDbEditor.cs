@@ -179,10 +179,12 @@ namespace ZenneRex.Forms
         /// <summary>
         /// Ends the cell and row being edited and writes the table. Under Mono, SelectAll raises no
         /// SelectionChanged to write it, and a row's edit ends only when another row becomes current.
+        /// A cell's text that cannot be parsed keeps Mono's edit open, so it is dropped instead.
         /// </summary>
         private void WriteEdits()
         {
-            gridViewSelectedTable.EndEdit();
+            if (!gridViewSelectedTable.EndEdit())
+                gridViewSelectedTable.CancelEdit();
             if (currentTable != null)
                 BindingContext[currentTable].EndCurrentEdit();
             _manager.UpdateData(ref currentTable);

@@ -72,13 +72,14 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
-        public void LineAddedAndEditedInTheListEditorIsGoneAfterCancelAndSave()
+        public void LineAddedAndEditedInTheListEditorIsGoneAfterCancelAndKeptAfterOk()
         {
             string file = DataFolder.Write("cancel.pat", "*AAA,first\n0,0,0,0,1\n");
             string[] listed = null;
             Edit(form =>
             {
                 Menu(form, "Загрузить...");
+                FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(form, "propertyGridObject"), "Линии");
                 FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(form, "propertyGridObject"), "Линии");
                 Menu(form, "Сохранить...");
             }, Pick(file), list =>
@@ -90,10 +91,15 @@ namespace ZenneRex.Tests
                 var items = list.Controls.OfType<ListBox>().Single();
                 listed = items.Items.Cast<object>().Select(items.GetItemText).ToArray();
                 ((Button)list.CancelButton).PerformClick();
+            }, list =>
+            {
+                list.Controls.OfType<Button>().Single(b => b.Text == "Add").PerformClick();
+                ((Button)list.AcceptButton).PerformClick();
             }, Answer("Yes"));
 
             Assert.Equal(new[] { "0.0000,0.0000,0.0000,0.0000,1.0000", "15.0000,0.0000,0.0000,0.0000,0.1000" }, listed);
-            Assert.Equal(new[] { "*AAA,first", "0.0000,0.0000,0.0000,0.0000,1.0000", "" }, File.ReadAllLines(file, Encoding.GetEncoding(1251)));
+            Assert.Equal(new[] { "*AAA,first", "0.0000,0.0000,0.0000,0.0000,1.0000", "0.0000,0.0000,0.0000,0.0000,0.1000", "" },
+                         File.ReadAllLines(file, Encoding.GetEncoding(1251)));
         }
 
         [Fact]

@@ -321,10 +321,12 @@ namespace ZenneRex
                     foreach (ListBox lst in ret.Controls.OfType<ListBox>())
                         lst.SelectedIndexChanged += new EventHandler(LstBox_SelectedIndexChanged);
                     // Mono's form writes its items into the edited list on each change and its
-                    // Отмена undoes nothing, so Отмена puts back the items the list held when shown.
+                    // Отмена undoes nothing, so closing without OK (Отмена, Esc or the close box)
+                    // puts back the items the list held when shown. Its OK closes with Cancel.
+                    okButton.DialogResult = DialogResult.OK;
                     object[] items = null;
                     ret.Shown += (s, e) => items = GetItems(ret.EditValue);
-                    cancelButton.Click += (s, e) => SetItems(ret.EditValue, items);
+                    ret.FormClosed += (s, e) => { if (ret.DialogResult != DialogResult.OK) SetItems(ret.EditValue, items); };
                     return ret;
                 }
 

@@ -88,6 +88,23 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void CutCommandIsNotPastedInsideItsOwnSubtree()
+        {
+            string file = DataFolder.Write("cut.ttd", "1;A;\n\t2;B;\n");
+
+            Edit(file, "btnOK", tree =>
+            {
+                tree.SelectedNode = tree.Nodes[0];
+                Menu(tree, "ToolStripMenuItemCutAll");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                // As Ctrl+V does, without the context menu's check.
+                Menu(tree, "ToolStripMenuItemInsert");
+            });
+
+            Assert.Equal(new[] { "1;A;;", "\t2;B;;" }, Lines("cut.ttd"));
+        }
+
+        [Fact]
         public void PastedCopyKeepsIconPathAndName()
         {
             string file = DataFolder.Write("icon.ttd", "1;A;a;;icons\\a.png::/b;\n");

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Teigha.DatabaseServices;
 using Teigha.Geometry;
@@ -81,6 +82,27 @@ namespace ZenneRex.Tests
             Assert.Equal(new[] { "Road", "Road_copy", "Road_copy_1" }, shown);
             Assert.Equal(before, DataFolder.Read("topoplan.rul"));
             Assert.Equal(new[] { "Road" }, TopoRulesManager.CurrentRulesList.Select(x => x.Name));
+        }
+
+        [Fact]
+        public void ACopiedRuleKeepsItsSignNameInTheXmlExport()
+        {
+            WriteSigns("Tree");
+            DataFolder.Write("topoplan.rul", "[Rule]\nName = Road\n\nGraphView = 1\n\nLineOffset1\nsign = Tree, s=2\n");
+            string file = DataFolder.Path + "export.xml";
+            File.Delete(file);
+            Run(new GcCommands().GcDtEditRules, "road", form => form.BeginInvoke(new Action(() =>
+            {
+                FormDriver.Click(form, "btnCopy");
+                ((ToolStripMenuItem)FormDriver.Find<MenuStrip>(form, "menuMain").Items[0]).DropDownItems["ToolStripMenuItemSave"].PerformClick();
+                form.Close();
+            })), select => FormDriver.Click(select, "btnOK"), dialog =>
+            {
+                // Mono's file dialog: the path is typed as the file name.
+                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+            }, box => box.Close());
+            Assert.Equal(2, Regex.Matches(File.ReadAllText(file), ">Tree</Sign>").Count);
         }
 
         [Fact]

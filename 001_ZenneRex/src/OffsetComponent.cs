@@ -365,6 +365,7 @@ namespace ZenneRex
             // The same TopoSign instance is shared, so editing the sign through either component
             // affects both.
             newCmp.Sign = Sign;
+            newCmp.SignNameForXML = SignNameForXML;
             return newCmp;
         }
     }

@@ -175,6 +175,10 @@ public partial class PreviewUserControl : UserControl
             device.Dispose();
             device = null;
         }
+
+        // Without a manager Init builds the device, view and model again when the handle is
+        // recreated.
+        manager = null;
     }
 
     protected override void CreateHandle()

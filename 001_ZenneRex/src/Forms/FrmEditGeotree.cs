@@ -424,6 +424,10 @@ namespace ZenneRex.Forms
             if (treeGeotree.SelectedNode != null)
             {
                 selectedRec = (GeotreeRecord)treeGeotree.SelectedNode.Tag;
+                // As in the context menu, a cut is not pasted inside its own subtree, which the
+                // delete of its source would take with it. Ctrl+V comes here without the menu.
+                if (cutNodes && selectedRec.IsChildOf((GeotreeRecord)nodeToCopy.Tag))
+                    return;
             }
 
             // With copyAllNodes set, the inserted record carries children, and nodes for them are

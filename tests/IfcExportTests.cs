@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using GcIfcManager;
@@ -99,13 +100,18 @@ namespace ZenneRex.Tests
 
             string file = DataFolder.Path + "build.ifc";
             var builder = new IfcBuilder("Квартал", "Программа", 0);
-            FormDriver.Run(() => Assert.True(builder.BuildIfcFile(manager, "Квартал", file, true)), Answer("Экспорт успешно завершен!"));
+            // A comma-decimal culture leaves the lengths as they are.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            try { FormDriver.Run(() => Assert.True(builder.BuildIfcFile(manager, "Квартал", file, true)), Answer("Экспорт успешно завершен!")); }
+            finally { CultureInfo.CurrentCulture = culture; }
             string text = ReadIfc(file);
             Assert.Contains("IFCSIUNIT(*,.LENGTHUNIT.,$,.METRE.)", text);
             Assert.Matches(@"IFCCIRCLEHOLLOWPROFILEDEF\(\.AREA\.,\$,#\d+,0\.11,0\.01\)", text);
             Assert.Matches(@"'04 Наружный диаметр','[^']*',IFCLENGTHMEASURE\(220\.\)", text);
             Assert.Matches(@"'06 Глубина','[^']*',IFCLENGTHMEASURE\(2\.5\)", text);
             Assert.Matches(@"IFCEXTRUDEDAREASOLID\(#\d+,#\d+,#\d+,5\.\)", text);
+            Assert.DoesNotContain("IFCDIRECTION((0.,0.,0.))", text);
             Assert.Matches(@"IFCSPATIALZONE\('[^']+',#\d+,'Рельеф'", text);
             Assert.Matches(new Regex(@"#(\d+)=IFCCARTESIANPOINT\(\(0\.,0\.,7\.\)\);.*IFCPOLYLOOP\(\(#\1,", RegexOptions.Singleline), text);
             Assert.Matches(@"IFCBUILDING\('[^']+',#\d+,'Скамья'", text);

@@ -83,7 +83,7 @@ namespace GcIfcManager
             var items = new List<T>();
             Oleaut32.SafeArrayGetLBound(array, 1, out int lbound);
             Oleaut32.SafeArrayGetUBound(array, 1, out int ubound);
-            for (long i = lbound; i <= ubound; i++)
+            for (int i = lbound; i <= ubound; i++)
             {
                 Oleaut32.SafeArrayGetElement(array, new[] { i }, out IntPtr element);
                 items.Add(read(element));

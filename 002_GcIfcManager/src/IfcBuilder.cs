@@ -62,9 +62,10 @@ namespace GcIfcManager
 
                 using (var txn = model.BeginTransaction("Create default direction"))
                 {
-                    //SetDefault direction
+                    //SetDefault direction: straight up, which no pipe segment between two plan
+                    // positions runs along, so it stays a valid reference direction.
                     m_defaultDirection = model.Instances.New<IfcDirection>();
-                    m_defaultDirection.SetXYZ(0, 0, 0);
+                    m_defaultDirection.SetXYZ(0, 0, 1);
                     txn.Commit();
                 }
 
@@ -530,7 +531,7 @@ namespace GcIfcManager
                     psv.Description = "Наружный диаметр участка сети";
                     // Source lengths are multiplied by 1000 to match the millimetre unit attached
                     // to the property. A 0.2 diameter with a 0.01 wall gives "220.00".
-                    psv.NominalValue = new IfcLengthMeasure($"{1000.0 * (segmentInfo.m_dDiameter + 2 * segmentInfo.m_dWallWidth):f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * (segmentInfo.m_dDiameter + 2 * segmentInfo.m_dWallWidth):f2}"));
                     psv.Unit = unitsMillimeters;
                 });
                 ifcPropertySet.HasProperties.Add(pipeOutDiameterProperty);
@@ -539,7 +540,7 @@ namespace GcIfcManager
                 {
                     psv.Name = "05 Внутренний диаметр";
                     psv.Description = "Внутренний диаметр участка сети";
-                    psv.NominalValue = new IfcLengthMeasure($"{1000.0 * segmentInfo.m_dDiameter:f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * segmentInfo.m_dDiameter:f2}"));
                     psv.Unit = unitsMillimeters;
                 });
                 ifcPropertySet.HasProperties.Add(pipeInDiameterProperty);
@@ -550,7 +551,7 @@ namespace GcIfcManager
                     psv.Description = "Толщина стенки участка сети";
                     // Wall thickness keeps one decimal, unlike the other lengths. A 0.0125 wall
                     // gives "12.5".
-                    psv.NominalValue = new IfcLengthMeasure($"{1000.0 * segmentInfo.m_dWallWidth:f1}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * segmentInfo.m_dWallWidth:f1}"));
                     psv.Unit = unitsMillimeters;
                 });
                 ifcPropertySet.HasProperties.Add(pipeWidthProperty);
@@ -559,7 +560,7 @@ namespace GcIfcManager
                 {
                     psv.Name = "07 Условный диаметр";
                     psv.Description = "Условный диаметр участка сети";
-                    psv.NominalValue = new IfcLengthMeasure($"{1000.0 * segmentInfo.m_dDiameterConditional:f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * segmentInfo.m_dDiameterConditional:f2}"));
                     psv.Unit = unitsMillimeters;
                 });
                 ifcPropertySet.HasProperties.Add(pipeConditional);
@@ -860,7 +861,7 @@ namespace GcIfcManager
                     psv.Name = "03 Отметка красной поверхности";
                     psv.Description = "Отметка красной поверхности";
                     // Elevations are written rounded to two decimals.
-                    psv.NominalValue = new IfcLengthMeasure($"{vertexInfo.m_dRedSurface:f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{vertexInfo.m_dRedSurface:f2}"));
                     psv.Unit = unitMeters;
                 });
                 ifcPropertySet.HasProperties.Add(redSurface);
@@ -869,7 +870,7 @@ namespace GcIfcManager
                 {
                     psv.Name = "04 Отметка черной поверхности";
                     psv.Description = "Отметка черной поверхности";
-                    psv.NominalValue = new IfcLengthMeasure($"{vertexInfo.m_dBlackSurface:f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{vertexInfo.m_dBlackSurface:f2}"));
                     psv.Unit = unitMeters;
                 });
                 ifcPropertySet.HasProperties.Add(blackSurface);
@@ -878,7 +879,7 @@ namespace GcIfcManager
                 {
                     psv.Name = "05 Отметка дна колодца";
                     psv.Description = "Отметка дна колодца";
-                    psv.NominalValue = new IfcLengthMeasure($"{vertexInfo.m_dElevation:f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{vertexInfo.m_dElevation:f2}"));
                     psv.Unit = unitMeters;
                 });
                 ifcPropertySet.HasProperties.Add(blackLevel);
@@ -889,7 +890,7 @@ namespace GcIfcManager
                     psv.Description = "Глубина";
                     // Depth is red surface minus bottom elevation, the same value used for the
                     // well height. With 102.5 and 100.0 it is "2.50".
-                    psv.NominalValue = new IfcLengthMeasure($"{(vertexInfo.m_dRedSurface-vertexInfo.m_dElevation):f2}");
+                    psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{(vertexInfo.m_dRedSurface-vertexInfo.m_dElevation):f2}"));
                     psv.Unit = unitMeters;
                 });
                 ifcPropertySet.HasProperties.Add(deeperProperty);

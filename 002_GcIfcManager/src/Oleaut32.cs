@@ -6,28 +6,28 @@ namespace GcIfcManager
     class Oleaut32
     {
         /// <summary>
-        /// PreserveSig = false makes a failing HRESULT throw an exception, so callers catch rather
-        /// than check codes.
+        /// Returns the count itself, not an HRESULT. For the calls below, PreserveSig = false
+        /// makes a failing HRESULT throw an exception, so callers catch rather than check codes.
         /// </summary>
-        [DllImport("oleaut32.dll", PreserveSig = false)]
+        [DllImport("oleaut32.dll")]
         public static extern int SafeArrayGetDim(IntPtr array);
 
         /// <summary>
         /// Dimensions count from 1.
         /// </summary>
         [DllImport("oleaut32.dll", PreserveSig = false)]
-        public static extern int SafeArrayGetLBound(IntPtr array, int dimension, out int lbound);
+        public static extern void SafeArrayGetLBound(IntPtr array, int dimension, out int lbound);
 
         [DllImport("oleaut32.dll", PreserveSig = false)]
-        public static extern int SafeArrayGetUBound(IntPtr array, int dimension, out int ubound);
+        public static extern void SafeArrayGetUBound(IntPtr array, int dimension, out int ubound);
 
         [DllImport("oleaut32.dll", PreserveSig = false)]
-        public static extern int SafeArrayGetElement(IntPtr array, long[] indices, out IntPtr element);
+        public static extern void SafeArrayGetElement(IntPtr array, int[] indices, out IntPtr element);
 
         /// <summary>
         /// Frees the array; never use the pointer afterwards.
         /// </summary>
         [DllImport("oleaut32.dll", PreserveSig = false)]
-        public static extern int SafeArrayDestroy(IntPtr array);
+        public static extern void SafeArrayDestroy(IntPtr array);
     }
 }

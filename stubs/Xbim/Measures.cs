@@ -73,11 +73,11 @@ namespace Xbim.Ifc4.MeasureResource
         }
 
         /// <summary>
-        /// Reads a number the caller formatted with the current culture (e.g. "220.00", or
-        /// "220,00" under a comma-decimal culture).
+        /// Reads a number in the invariant form the IFC file holds (e.g. "220.00"), whatever the
+        /// current culture.
         /// </summary>
         public IfcLengthMeasure(string value)
-            : this(double.Parse(value, NumberStyles.Float, CultureInfo.CurrentCulture))
+            : this(double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture))
         {
         }
 

@@ -70,6 +70,8 @@ namespace ZenneRex
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 // Ask the user to select topoline rule name.
                 PromptEntityResult per = doc.Editor.GetEntity("\nУкажите объект:");
+                if (per.Status == PromptStatus.None || per.Status == PromptStatus.Cancel)
+                    return;
                 // Receives a BSTR from the native picker. It is converted only after the
                 // transaction has been committed.
                 IntPtr sPtr;

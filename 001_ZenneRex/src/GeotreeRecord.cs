@@ -90,7 +90,7 @@ namespace ZenneRex
                     {
                         // Trim drops the tab indentation written by Save, so nesting comes only
                         // from the level field.
-                        string sTemp = reader.ReadLine().Trim();
+                        string sTemp = reader.ReadLine()?.Trim();
                         if(!string.IsNullOrEmpty(sTemp))
                         {
                             string[] saTemp = sTemp.Split(';');

@@ -382,7 +382,8 @@ namespace ZenneRex.Forms
             {
                 foreach (System.Windows.Forms.ListViewItem item in lstRules.Items)
                 {
-                    CheckedRules.Add(Rules.First(x => x.Name == item.Text));
+                    if (!CheckedRules.Any(x => x.Name == item.Text))
+                        CheckedRules.Add(Rules.First(x => x.Name == item.Text));
                     item.Checked = true;
                 }
             }

@@ -125,6 +125,7 @@ namespace ZenneRex
 			catch (SystemException e)
 			{
                 GcUtilities.ShowError(e.Message);
+                return false;
 			}
 			finally
 			{

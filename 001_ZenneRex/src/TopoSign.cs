@@ -182,7 +182,7 @@ namespace ZenneRex
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Name?.GetHashCode() ?? 0;
         }
     }
 

@@ -953,7 +953,7 @@ namespace ZenneRex.Forms
             TreeNode nodeNew = null;
             // A copied rule lands at the end of the tree, outside the sorted order until the next
             // refresh.
-            UpdateNode(objNew, nodeCurr.Parent, ref nodeNew, true);
+            UpdateNode(objNew, nodeCurr.Parent, ref nodeNew, true, (nodeCurr.Parent?.Tag as TopoRule)?.GraphViews.Count ?? 0);
 
             if (nodeNew != null)
             {

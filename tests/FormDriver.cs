@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows.Forms;
 using Xunit;
 
@@ -78,6 +79,33 @@ namespace ZenneRex.Tests
         /// </summary>
         public static IEnumerable<T> Flatten<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> children) =>
             items.SelectMany(x => new[] { x }.Concat(Flatten(children(x), children)));
+
+        /// <summary>
+        /// Picks the item of the form's first menu that has this text.
+        /// </summary>
+        public static void Menu(Form form, string text) =>
+            ((ToolStripMenuItem)Find<MenuStrip>(form, "menuMain").Items[0]).DropDownItems
+                .Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+
+        /// <summary>
+        /// Mono's file dialog: types the path as the file name and presses the button.
+        /// </summary>
+        public static Action<Form> Pick(string path, string button = "Open") => dialog =>
+        {
+            dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            dialog.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick();
+        };
+
+        /// <summary>
+        /// Runs the action under the named culture, then puts the current one back.
+        /// </summary>
+        public static void InCulture(string name, Action action)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try { action(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
 
         /// <summary>
         /// The text of a message box, which Mono's message box form keeps in a private field.

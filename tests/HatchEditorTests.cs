@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -17,19 +16,6 @@ namespace ZenneRex.Tests
             FormDriver.Run(() => new GcCommands().GcDtHatchEditor(), new[] { editor }.Concat(dialogs).ToArray());
         }
 
-        private static void Menu(Form form, string text) =>
-            ((ToolStripMenuItem)FormDriver.Find<MenuStrip>(form, "menuMain").Items[0]).DropDownItems
-                .Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
-
-        /// <summary>
-        /// Mono's file dialog: types the path as the file name and presses Open.
-        /// </summary>
-        private static Action<Form> Pick(string path) => dialog =>
-        {
-            dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-            dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-        };
-
         private static Action<Form> Answer(string button, Action<string> message = null) => box =>
         {
             message?.Invoke(FormDriver.MessageText(box));
@@ -39,31 +25,23 @@ namespace ZenneRex.Tests
         private static string[] Roots(Form form) =>
             FormDriver.Find<TreeView>(form, "treeRulesView").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
 
-        private static void InCulture(string name, Action action)
-        {
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo(name);
-            try { action(); }
-            finally { CultureInfo.CurrentCulture = culture; }
-        }
-
         [Fact]
         public void LoadedLineEditedAndSavedKeepsTheOtherPattern()
         {
             string file = DataFolder.Write("edit.pat", "*BBB,вторая\n45, 0,0, 0,2, 1,-1\n*AAA,first\n0,0,0,0,1\n");
             string[] roots = null;
             string preview = null;
-            InCulture("ru-RU", () => Edit(form =>
+            FormDriver.InCulture("ru-RU", () => Edit(form =>
             {
-                Menu(form, "Загрузить...");
+                FormDriver.Menu(form, "Загрузить...");
                 roots = Roots(form);
                 var tree = FormDriver.Find<TreeView>(form, "treeRulesView");
                 tree.SelectedNode = tree.Nodes[1].Nodes[0];
                 preview = File.ReadAllText(Directory.GetFiles(Environment.CurrentDirectory, "gchlp*.pat").Single());
                 var grid = FormDriver.Find<PropertyGrid>(form, "propertyGridObject");
                 System.ComponentModel.TypeDescriptor.GetProperties(grid.SelectedObject)["AngleDegree"].SetValue(grid.SelectedObject, 30.5);
-                Menu(form, "Сохранить...");
-            }, Pick(file), Answer("Yes")));
+                FormDriver.Menu(form, "Сохранить...");
+            }, FormDriver.Pick(file), Answer("Yes")));
 
             Assert.Equal(new[] { "AAA, first", "BBB, вторая" }, roots);
             Assert.Contains("\n45.0000,0.0000,0.0000,0.0000,2.0000,1.0000,-1.0000\n", preview);
@@ -78,11 +56,11 @@ namespace ZenneRex.Tests
             string[] listed = null;
             Edit(form =>
             {
-                Menu(form, "Загрузить...");
+                FormDriver.Menu(form, "Загрузить...");
                 FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(form, "propertyGridObject"), "Линии");
                 FormDriver.OpenEditor(FormDriver.Find<PropertyGrid>(form, "propertyGridObject"), "Линии");
-                Menu(form, "Сохранить...");
-            }, Pick(file), list =>
+                FormDriver.Menu(form, "Сохранить...");
+            }, FormDriver.Pick(file), list =>
             {
                 list.Controls.OfType<Button>().Single(b => b.Text == "Add").PerformClick();
                 // Set as the grid sets a typed value; Mono's list editor then writes its items into the list.
@@ -110,9 +88,9 @@ namespace ZenneRex.Tests
             string[] roots = null;
             Edit(form =>
             {
-                Menu(form, "Загрузить...");
+                FormDriver.Menu(form, "Загрузить...");
                 roots = Roots(form);
-            }, Pick(file), Answer("OK", m => message = m));
+            }, FormDriver.Pick(file), Answer("OK", m => message = m));
 
             Assert.StartsWith("\nОшибка чтения строки 5 (abc,0,0,0,1): ", message);
             Assert.Equal(new[] { "AAA, first" }, roots);
@@ -126,13 +104,13 @@ namespace ZenneRex.Tests
             string selected = null;
             Edit(form =>
             {
-                Menu(form, "Загрузить...");
+                FormDriver.Menu(form, "Загрузить...");
                 var tree = FormDriver.Find<TreeView>(form, "treeRulesView");
                 tree.SelectedNode = tree.Nodes[0].Nodes[1];
                 FormDriver.Click(form, "btnDel");
                 lines = tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
                 selected = tree.SelectedNode.Text;
-            }, Pick(file), Answer("Yes"));
+            }, FormDriver.Pick(file), Answer("Yes"));
 
             Assert.Equal(new[] { "0.0000,0.0000,0.0000,0.0000,1.0000" }, lines);
             Assert.Equal(lines[0], selected);
@@ -145,9 +123,9 @@ namespace ZenneRex.Tests
             string question = null;
             Edit(form =>
             {
-                Menu(form, "Загрузить...");
-                Menu(form, "Сохранить как...");
-            }, Pick(file), Pick(DataFolder.Path + "ncadiso.pat"), Answer("No", m => question = m), Pick(DataFolder.Path + "other.pat"));
+                FormDriver.Menu(form, "Загрузить...");
+                FormDriver.Menu(form, "Сохранить как...");
+            }, FormDriver.Pick(file), FormDriver.Pick(DataFolder.Path + "ncadiso.pat"), Answer("No", m => question = m), FormDriver.Pick(DataFolder.Path + "other.pat"));
 
             Assert.Equal("Это имя файла используется как стандартное в платформе. Продолжить?", question);
             Assert.False(File.Exists(DataFolder.Path + "ncadiso.pat"));
@@ -160,7 +138,7 @@ namespace ZenneRex.Tests
             var hatch = new GcHatchDescription { HatchName = "ZZ", HatchDesc = "дуга" };
             hatch.Lines.Add(new GcHatchLineDescription { AngleDegree = 45, StartX = 1.5, OffsetY = 0.25, length = { 0.5, -0.25 } });
             hatch.Lines.Add(new GcHatchLineDescription { length = { 1 } });
-            InCulture("ru-RU", () => hatch.SaveHatch(DataFolder.Path));
+            FormDriver.InCulture("ru-RU", () => hatch.SaveHatch(DataFolder.Path));
 
             Assert.Equal(new[] { "*ZZ,дуга", "45.0000,1.5000,0.0000,0.0000,0.2500,0.5000,-0.2500", "0.0000,0.0000,0.0000,0.0000,0.1000", "" },
                          File.ReadAllLines(DataFolder.Path + "ZZ.pat"));

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using GcIfcManager;
@@ -101,10 +100,7 @@ namespace ZenneRex.Tests
             string file = DataFolder.Path + "build.ifc";
             var builder = new IfcBuilder("Квартал", "Программа", 0);
             // A comma-decimal culture leaves the lengths as they are.
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
-            try { FormDriver.Run(() => Assert.True(builder.BuildIfcFile(manager, "Квартал", file, true)), Answer("Экспорт успешно завершен!")); }
-            finally { CultureInfo.CurrentCulture = culture; }
+            FormDriver.InCulture("ru-RU", () => FormDriver.Run(() => Assert.True(builder.BuildIfcFile(manager, "Квартал", file, true)), Answer("Экспорт успешно завершен!")));
             string text = ReadIfc(file);
             Assert.Contains("IFCSIUNIT(*,.LENGTHUNIT.,$,.METRE.)", text);
             Assert.Matches(@"IFCCIRCLEHOLLOWPROFILEDEF\(\.AREA\.,\$,#\d+,0\.11,0\.01\)", text);

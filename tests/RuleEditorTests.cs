@@ -94,14 +94,9 @@ namespace ZenneRex.Tests
             Run(new GcCommands().GcDtEditRules, "road", form => form.BeginInvoke(new Action(() =>
             {
                 FormDriver.Click(form, "btnCopy");
-                ((ToolStripMenuItem)FormDriver.Find<MenuStrip>(form, "menuMain").Items[0]).DropDownItems["ToolStripMenuItemSave"].PerformClick();
+                FormDriver.Menu(form, "Сохранить...");
                 form.Close();
-            })), select => FormDriver.Click(select, "btnOK"), dialog =>
-            {
-                // Mono's file dialog: the path is typed as the file name.
-                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
-            }, box => box.Close());
+            })), select => FormDriver.Click(select, "btnOK"), FormDriver.Pick(file, "Save"), box => box.Close());
             Assert.Equal(2, Regex.Matches(File.ReadAllText(file), ">Tree</Sign>").Count);
         }
 

@@ -101,6 +101,36 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void RuleFilesThatCannotBeReadOrWrittenShowAnErrorAndABadLineIsSkipped()
+        {
+            WriteSigns("Tree");
+            string file = DataFolder.Write("topoplan.rul", "[Rule]\nName = Road\nGraphView = 1\nwidth = abc\n[Rule]\nName = Roadside\n");
+            string[] shown = null;
+            var messages = new List<string>();
+            Action<Form> answer = box =>
+            {
+                messages.Add(box.Text + " " + FormDriver.MessageText(box));
+                box.Close();
+            };
+            // Another program reads the file: the editor loads it, and neither the export to a
+            // missing folder nor OK can write.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Run(new GcCommands().GcDtEditRules, "road", form => form.BeginInvoke(new Action(() =>
+                {
+                    shown = TreeRules(form);
+                    FormDriver.Menu(form, "Сохранить...");
+                    FormDriver.Click(form, "btnOK");
+                })), select => FormDriver.Click(select, "btnOK"), FormDriver.Pick(DataFolder.Path + "нет/export.xml", "Save"), answer, answer);
+            // Another program holds the file shut: reading it fails.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                Run(new GcCommands().GcDtEditRules, "road", answer, form => form.Close());
+            Assert.Equal(new[] { "Road", "Roadside" }, shown);
+            Assert.Equal(" Ошибка сохранения данных!", messages[0]);
+            Assert.StartsWith("Ошибка! ", messages[1]);
+            Assert.StartsWith("Ошибка! ", messages[2]);
+        }
+
+        [Fact]
         public void EditTopolineRuleOpensTheEditorOnThePickedPolylinesRule()
         {
             WriteSigns("Tree");

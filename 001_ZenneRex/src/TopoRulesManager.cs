@@ -135,10 +135,11 @@ namespace ZenneRex
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // Whatever was loaded before the failure stays, so signs can be new while rules
-                // are old.
+                // are old; the error is shown.
+                GcUtilities.ShowError(ex.Message);
                 return;
             }
             finally
@@ -150,8 +151,8 @@ namespace ZenneRex
         }
 
         /// <summary>
-        /// Writes both text files under the invariant culture. An exception while writing signs
-        /// skips the rules file and the drawing reload.
+        /// Writes both text files under the invariant culture. An error while writing signs is
+        /// shown and skips the rules file and the drawing reload.
         /// </summary>
         public static void SaveData(bool bUpdateDrawing = true)
         {
@@ -163,19 +164,22 @@ namespace ZenneRex
                 TopoSignSerializerTopoplan serSgn = new TopoSignSerializerTopoplan();
 
                 string strFilename = strFolder + strSignsFilename;
-                serSgn.Save(strFilename, CurrentSignsList);
+                if (!serSgn.Save(strFilename, CurrentSignsList))
+                    throw new IOException(strFilename);
 
                 TopoRuleSerializerTopoplan serRul = new TopoRuleSerializerTopoplan();
 
                 strFilename = strFolder + strRulesFilename;
-                serRul.Save(strFilename, CurrentRulesList);
+                if (!serRul.Save(strFilename, CurrentRulesList))
+                    throw new IOException(strFilename);
 
                 // Runs only after both files have been written.
                 if (bUpdateDrawing)
                     GcProxy.gcdtReloadDb();
             }
-            catch
+            catch (Exception ex)
             {
+                GcUtilities.ShowError(ex.Message);
                 return;
             }
             finally

@@ -102,7 +102,7 @@ namespace ZenneRex
         public override List<TopoSign> Load(string strFilename)
         {
             // Opened outside the try, so a missing or locked file throws to the caller.
-            FileStream fs = new FileStream(strFilename, FileMode.Open);
+            FileStream fs = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
             StreamReader sr = new StreamReader(fs, FileEncoding);
             TopoSign sign = null;
             List<TopoSign> values = new List<TopoSign>();
@@ -315,12 +315,11 @@ namespace ZenneRex
         /// <summary>
         /// Reads "[Rule]" blocks. Lines starting with ';' other than ";;" are skipped, which covers
         /// the ";N" counters written by Save. "GraphView =" opens a new graph view, and every other
-        /// line is passed to the last one opened. A data line before the first GraphView makes
-        /// Last() throw; the catch then ends loading, dropping that rule and all after it.
+        /// line is passed to the last one opened; a line that fails there is skipped.
         /// </summary>
         public override List<TopoRule> Load(string strFilename)
         {
-            FileStream fs = new FileStream(strFilename, FileMode.Open);
+            FileStream fs = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
             StreamReader sr = new StreamReader(fs, FileEncoding);
             TopoRule rule = null;
             List<TopoRule> values = new List<TopoRule>();
@@ -378,7 +377,10 @@ namespace ZenneRex
                         }
                         else
                         {
-                            rule.GraphViews.Last().LoadData(str);
+                            // A line that does not parse, or comes before the first GraphView, is
+                            // skipped, so the rest of the rule and the rules after it still load.
+                            try { rule.GraphViews.Last().LoadData(str); }
+                            catch (SystemException) { }
                         }
                     }
                 } while (!sr.EndOfStream);
@@ -500,10 +502,12 @@ namespace ZenneRex
 
         ~TopoXmlSerializer()
         {
+            // The lists may still be held by whoever took them from Rules or Signs, so they are let
+            // go, not emptied.
             try
             {
-                _data.signs.Clear();
-                _data.rules.Clear();
+                _data.signs = null;
+                _data.rules = null;
             }
             catch { }
         }
@@ -512,11 +516,10 @@ namespace ZenneRex
         public List<TopoRule> Rules
         {
             get { return _data.rules; }
-            // Clears the list held so far, which the getter may already have handed out, then
-            // stores a copy of value. A null value throws from ToList.
+            // Stores a copy of value; a list the getter handed out before keeps its items. A null
+            // value throws from ToList.
             set
             {
-                _data.rules.Clear();
                 _data.rules = value.ToList();
             }
         }
@@ -524,30 +527,31 @@ namespace ZenneRex
         public List<TopoSign> Signs
         {
             get { return _data.signs; }
-            // Same as Rules: the old list is emptied and a copy is stored.
+            // Same as Rules: a copy is stored.
             set
             {
-                _data.signs.Clear();
                 _data.signs = value.ToList();
             }
         }
 
         /// <summary>
-        /// An empty file name writes nothing. All errors are swallowed and not reported.
+        /// Returns false on an empty file name, which writes nothing, or any error.
         /// </summary>
-        public void Save()
+        public bool Save()
         {
             try
             {
                 if (strFileName == "")
-                    return;
+                    return false;
                 using (FileStream fs = new FileStream(strFileName, FileMode.Create))
                 {
                     _formatter.Serialize(fs, _data);
                 }
+                return true;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 
@@ -562,7 +566,7 @@ namespace ZenneRex
             {
                 if (strFileName == "")
                     return false;
-                using (FileStream fs = new FileStream(strFileName, FileMode.OpenOrCreate))
+                using (FileStream fs = new FileStream(strFileName, FileMode.OpenOrCreate, FileAccess.Read))
                 {
                     _data = (SerializableData)_formatter.Deserialize(fs);
                 }

@@ -1180,7 +1180,11 @@ namespace ZenneRex.Forms
                 }
             }
 
-            serializer.Save();
+            if (!serializer.Save())
+            {
+                MessageBox.Show("Ошибка сохранения данных!");
+                return;
+            }
             MessageBox.Show("Файл успешно сохранен!");
         }
 

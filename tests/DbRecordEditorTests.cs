@@ -130,6 +130,23 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void AreaCodeOpensWhileAnotherProgramReadsTheTableAndTheHatchData()
+        {
+            DataFolder.Write("db2.txt", Areas);
+            File.WriteAllText(DataFolder.Path + "HatchBlockData.xml", HatchData);
+            string caption = null;
+            using (new FileStream(DataFolder.Path + "db2.txt", FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (new FileStream(DataFolder.Path + "HatchBlockData.xml", FileMode.Open, FileAccess.Read, FileShare.Read))
+                Job("3301", form =>
+                {
+                    caption = form.Text;
+                    form.Close();
+                });
+            Assert.Equal("Редактор площадного топознака", caption);
+            Assert.Equal("Куст", TopoHatchDatabase.Database.Record("3301", 0).BlockName);
+        }
+
+        [Fact]
         public void HatchParametersCancelledThenAreaOkLeaveHatchBlockDataAsItWas()
         {
             DataFolder.Write("db2.txt", Areas);

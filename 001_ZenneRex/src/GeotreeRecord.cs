@@ -76,7 +76,7 @@ namespace ZenneRex
                 // On .NET 6, code page 1251 is available only after CodePagesEncodingProvider has
                 // been registered.
                 Encoding fc = Encoding.GetEncoding(1251);
-                FileStream fSt = new FileStream(strFilename, FileMode.Open);
+                FileStream fSt = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
                 StreamReader reader = new StreamReader(fSt, fc);
 
                 // -1 means no record has been read yet. The first record's level becomes the base,
@@ -213,7 +213,7 @@ namespace ZenneRex
 
                 // Example: panel.ttd gives the backup name panel.bak. Any older backup is
                 // replaced.
-                string fileBak = CurrentPanelFilename.Replace(".ttd", ".bak");
+                string fileBak = Path.ChangeExtension(CurrentPanelFilename, ".bak");
                 // clear backup file if exists
                 if(System.IO.File.Exists(fileBak))
                     System.IO.File.Delete(fileBak);

@@ -76,19 +76,20 @@ namespace ZenneRex
                 return false;
 
             // The list is cleared only when the file exists. A failed deserialization leaves it
-            // empty and returns false.
+            // empty, shows the error and returns false.
             Records.Clear();
 
             try
             { 
-                using (var fs = new FileStream(strFilename, FileMode.OpenOrCreate))
+                using (var fs = new FileStream(strFilename, FileMode.OpenOrCreate, FileAccess.Read))
                 {
                     Records = (List<TopoHatchRecord>)_formatter.Deserialize(fs);
                 }
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                GcUtilities.ShowError(e.Message);
                 return false;
             }
 

@@ -61,14 +61,14 @@ namespace ZenneRex
 			}
 			
 			Encoding fc = Encoding.GetEncoding(1251);
-			FileStream fSt = new FileStream(strFilename, FileMode.Open);
+			FileStream fSt = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
 			StreamReader reader = new StreamReader(fSt, fc);
 			
 			try
 			{
 				do  
 				{
-					string sTemp = reader.ReadLine().Trim();
+					string sTemp = reader.ReadLine()?.Trim();
 					if(!string.IsNullOrEmpty(sTemp))
 					{
 						string[] saTemp = sTemp.Split('\t');
@@ -91,6 +91,7 @@ namespace ZenneRex
 			catch (SystemException e)
 			{
                 GcUtilities.ShowError(e.Message);
+                return false;
 			}
 			finally
 			{
@@ -98,7 +99,6 @@ namespace ZenneRex
 				fSt.Close();
 			}
 			
-			// Returns true even after a parse error has been shown.
 			return true;
 		}
 		

@@ -42,6 +42,21 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void LoadingAPanelWhoseFirstCommandHasNoChildrenLeavesTheGridEmpty()
+        {
+            string second = DataFolder.Write("second.ttd", "1;C;\n1;D;\n");
+            Edit(DataFolder.Write("first.ttd", "1;A;\n\t2;B;\n"), "btnCancel", tree =>
+            {
+                var grid = FormDriver.Find<PropertyGrid>(tree.FindForm(), "propertyGridTreeRecord");
+                Assert.Equal("A", ((GeotreeRecord)grid.SelectedObject).Name);
+                // As the menu's Загрузить does once the file is picked.
+                GeotreeRecord.GeotreeManager.LoadPanel(second, false);
+                ((Forms.FrmEditGeotree)tree.FindForm()).ReloadPanelInfo();
+                Assert.Null(grid.SelectedObject);
+            });
+        }
+
+        [Fact]
         public void MissingPathWithCancelledFileDialogOpensNoEditor()
         {
             // The only dialog expected is the file dialog; an editor opened after it fails the run.

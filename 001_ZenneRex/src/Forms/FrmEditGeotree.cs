@@ -118,6 +118,8 @@ namespace ZenneRex.Forms
                 groupGeotreePanel.Text = $"Панель геодерева \"{GeotreeRecord.GeotreeManager.CurrentPanelName}\"";
 
                 ReloadTree(null, GeotreeRecord.GeotreeManager.CurrentPanel);
+                // The grid lets go of the previous panel's record, as no node is selected now.
+                propertyGridTreeRecord.SelectedObject = null;
 
                 // The first root node is expanded and selected only when it has children, which
                 // also fills the property grid through AfterSelect.
@@ -487,9 +489,9 @@ namespace ZenneRex.Forms
             if (node.Nodes.Count == 0 | silent || System.Windows.Forms.MessageBox.Show("Будут удалены и все дочерние команды. Продолжить?", "Удаление команды", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
             {
                 rec.Delete();
-                // The clipboard is cleared when its source is deleted, so Insert never works from
-                // a removed record.
-                if (nodeToCopy == node)
+                // The clipboard is cleared when its source, or a node above it, is deleted, so
+                // Insert never works from a removed record.
+                if (nodeToCopy == node || (nodeToCopy != null && ((GeotreeRecord)nodeToCopy.Tag).IsChildOf(rec)))
                 {
                     nodeToCopy = null;
                     copyAllNodes = false;

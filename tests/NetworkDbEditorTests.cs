@@ -148,6 +148,21 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void FilterByAFractionTypedWithACommaUnderRussianCulture()
+        {
+            MakeDatabase();
+            FormDriver.InCulture("ru-RU", () => FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var grid = OpenPipeDiameters(form);
+                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
+                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "pipe_wall_width");
+                FormDriver.Find<ComboBox>(form, "cmbFilterValue").Text = "3,5";
+                Assert.Equal(new object[] { 1L }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["pipe_id"].Value));
+                form.Close();
+            }));
+        }
+
+        [Fact]
         public void FirstOpeningShowsTheFirstTableWithItsCaptions()
         {
             MakeDatabase();

@@ -132,43 +132,46 @@ namespace ZenneRex
         internal ColumnInfo GetColumnInfo(string tableName, string columnName)
         {
             _conn.Open();
-            var cm = _conn.CreateCommand();
-            // Get table description
-            cm.CommandText = "SELECT * FROM TABLES_TYPE WHERE table_name = ?";
-            var tableParam = cm.CreateParameter();
-            tableParam.Value = tableName;
-            cm.Parameters.Add(tableParam);
-            var adapter = GetAdapter(cm);
-            var dbTableInfo = new DataTable();
-            adapter.Fill(dbTableInfo);
-            // The adapter keeps cm as its select command, so clearing the parameter and changing
-            // CommandText below redirect the second Fill.
-            cm.Parameters.Clear();
-            if (dbTableInfo.Rows.Count != 1)
+            try
+            {
+                var cm = _conn.CreateCommand();
+                // Get table description
+                cm.CommandText = "SELECT * FROM TABLES_TYPE WHERE table_name = ?";
+                var tableParam = cm.CreateParameter();
+                tableParam.Value = tableName;
+                cm.Parameters.Add(tableParam);
+                var adapter = GetAdapter(cm);
+                var dbTableInfo = new DataTable();
+                adapter.Fill(dbTableInfo);
+                // The adapter keeps cm as its select command, so clearing the parameter and changing
+                // CommandText below redirect the second Fill.
+                cm.Parameters.Clear();
+                if (dbTableInfo.Rows.Count != 1)
+                    return null;
+                // The first column of TABLES_TYPE is taken as the table id.
+                var id = dbTableInfo.Rows[0][0];
+                // get fields type info
+                dbTableInfo = new DataTable();
+                cm.CommandText = $"SELECT * FROM FIELDS_TYPE WHERE fieldtable = {id}";
+                adapter.Fill(dbTableInfo);
+                ColumnInfo cInfo = null;
+                foreach(DataRow row in dbTableInfo.Rows)
+                {
+                    if (row[0].ToString() != columnName)
+                        continue;
+                    cInfo = new ColumnInfo();
+                    cInfo.Name = columnName;
+                    cInfo.Desc = row["FieldDescription"].ToString();
+                    // A null FieldVisible throws here.
+                    cInfo.IsVisible = System.Convert.ToBoolean(row["FieldVisible"]);
+                    break;
+                }
+                return cInfo;
+            }
+            finally
             {
                 _conn.Close();
-                return null;
             }
-            // The first column of TABLES_TYPE is taken as the table id.
-            var id = dbTableInfo.Rows[0][0];
-            // get fields type info
-            dbTableInfo = new DataTable();
-            cm.CommandText = $"SELECT * FROM FIELDS_TYPE WHERE fieldtable = {id}";
-            adapter.Fill(dbTableInfo);
-            ColumnInfo cInfo = null;
-            foreach(DataRow row in dbTableInfo.Rows)
-            {
-                if (row[0].ToString() != columnName)
-                    continue;
-                cInfo = new ColumnInfo();
-                cInfo.Name = columnName;
-                cInfo.Desc = row["FieldDescription"].ToString();
-                // A null FieldVisible throws here.
-                cInfo.IsVisible = System.Convert.ToBoolean(row["FieldVisible"]);
-                break;
-            }
-            _conn.Close();
-            return cInfo;
         }
 
         public class ColumnInfo
@@ -195,13 +198,19 @@ namespace ZenneRex
         {
             var tList = new List<TableInfo>();
             _conn.Open();
-            var cm = _conn.CreateCommand();
-            // Get table description
-            cm.CommandText = "SELECT table_name, table_caption FROM TABLES_TYPE WHERE is_system_table = FALSE order by table_caption";
-            var adapter = GetAdapter(cm);
             var dt = new DataTable();
-            adapter.Fill(dt);
-            _conn.Close();
+            try
+            {
+                var cm = _conn.CreateCommand();
+                // Get table description
+                cm.CommandText = "SELECT table_name, table_caption FROM TABLES_TYPE WHERE is_system_table = FALSE order by table_caption";
+                var adapter = GetAdapter(cm);
+                adapter.Fill(dt);
+            }
+            finally
+            {
+                _conn.Close();
+            }
             if (dt.Rows.Count == 0)
                 return tList;
             foreach (DataRow row in dt.Rows)
@@ -265,30 +274,36 @@ namespace ZenneRex
         {
             var result = new List<LookUpInfo>();
             _conn.Open();
-            var cm = _conn.CreateCommand();
-            // Get LookUp Info
-            cm.CommandText = "SELECT * FROM LU_FIELDS where table_name=?";
-            var tableParam = cm.CreateParameter();
-            tableParam.Value = tableName;
-            cm.Parameters.Add(tableParam);
-            var adapter = GetAdapter(cm);
-            var lookUpDesc = new DataTable();
-            adapter.Fill(lookUpDesc);
-            // The per-row parent queries have no placeholder, so the parameter is removed before
-            // the loop.
-            cm.Parameters.Clear();
-            foreach (DataRow row in lookUpDesc.Rows)
+            try
             {
-                var luInfo = new LookUpInfo();
-                luInfo.FieldName = row["table_lu_field"].ToString();
-                luInfo.ParentTableName = row["LU_table_name"].ToString();
-                luInfo.ParentValueField = row["LU_table_key"].ToString();
-                luInfo.ParentDisplayField = row["LU_table_desc"].ToString();
-                cm.CommandText = $"select {luInfo.ParentValueField}, {luInfo.ParentDisplayField} from {luInfo.ParentTableName} order by {luInfo.ParentDisplayField}";
-                adapter.Fill(luInfo.ParentTable);
-                result.Add(luInfo);
+                var cm = _conn.CreateCommand();
+                // Get LookUp Info
+                cm.CommandText = "SELECT * FROM LU_FIELDS where table_name=?";
+                var tableParam = cm.CreateParameter();
+                tableParam.Value = tableName;
+                cm.Parameters.Add(tableParam);
+                var adapter = GetAdapter(cm);
+                var lookUpDesc = new DataTable();
+                adapter.Fill(lookUpDesc);
+                // The per-row parent queries have no placeholder, so the parameter is removed before
+                // the loop.
+                cm.Parameters.Clear();
+                foreach (DataRow row in lookUpDesc.Rows)
+                {
+                    var luInfo = new LookUpInfo();
+                    luInfo.FieldName = row["table_lu_field"].ToString();
+                    luInfo.ParentTableName = row["LU_table_name"].ToString();
+                    luInfo.ParentValueField = row["LU_table_key"].ToString();
+                    luInfo.ParentDisplayField = row["LU_table_desc"].ToString();
+                    cm.CommandText = $"select {luInfo.ParentValueField}, {luInfo.ParentDisplayField} from {luInfo.ParentTableName} order by {luInfo.ParentDisplayField}";
+                    adapter.Fill(luInfo.ParentTable);
+                    result.Add(luInfo);
+                }
             }
-            _conn.Close();
+            finally
+            {
+                _conn.Close();
+            }
             return result;
         }
 

@@ -430,7 +430,8 @@ namespace ZenneRex.Forms
                     try
                     {
                         var val = Convert.ToDouble(cmbFilterValue.Text);
-                        currentTable.DefaultView.RowFilter = $"{colInfo.Name} = {val}";
+                        // The expression takes a decimal point whatever the culture.
+                        currentTable.DefaultView.RowFilter = FormattableString.Invariant($"{colInfo.Name} = {val}");
                     }
                     catch
                     {
@@ -448,9 +449,9 @@ namespace ZenneRex.Forms
                 }
                 else if (colInfo.ValueType == typeof(bool))
                 {
-                    // Bool columns compare to 1 or 0: item 1 is "Да", anything else "Нет". Item 0
-                    // ("Всё") is handled by ShowFullList.
-                    currentTable.DefaultView.RowFilter = $"{colInfo.Name} = {(cmbFilterValue.SelectedIndex == 1 ? 1 : 0)}";
+                    // Bool columns compare to true or false: item 1 is "Да", anything else "Нет".
+                    // Item 0 ("Всё") is handled by ShowFullList.
+                    currentTable.DefaultView.RowFilter = $"{colInfo.Name} = {(cmbFilterValue.SelectedIndex == 1 ? "true" : "false")}";
                 }
                 else if (colInfo.ValueType == typeof(int) || colInfo.ValueType == typeof(long))
                 {

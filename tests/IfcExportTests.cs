@@ -37,7 +37,7 @@ namespace ZenneRex.Tests
             Assert.Matches(@"IFCPROJECT\('[^']+',#\d+,'Квартал'", text);
             Assert.Contains("IFCSIUNIT(*,.LENGTHUNIT.,.MILLI.,.METRE.)", text);
 
-            // A millimetre project is not added to: the builder refuses the existing project.
+            // A millimetre project is not added to in metres: the builder refuses the existing project.
             Convert(form =>
             {
                 dialog = form;
@@ -52,11 +52,16 @@ namespace ZenneRex.Tests
                 ClickLater(dialog, "btnCancel");
             });
             Assert.Equal(text, ReadIfc(file));
+            // In millimetres it is added to.
             Convert(form =>
             {
                 Assert.True(FormDriver.Find<RadioButton>(form, "radAddToFile").Checked);
-                FormDriver.Click(form, "btnCancel");
-            });
+                FormDriver.Find<TextBox>(form, "txtProjectName").Text = "Квартал";
+                FormDriver.Find<ComboBox>(form, "cmbUnits").SelectedIndex = 1;
+                FormDriver.Find<TextBox>(form, "txtFileName").Text = file;
+                ClickLater(form, "btnOK");
+            }, Answer("Экспорт успешно завершен!"));
+            Assert.Single(Regex.Matches(ReadIfc(file), @"IFCPROJECT\("));
         }
 
         [Fact]

@@ -159,9 +159,10 @@ namespace GcIfcManager
 
             var model = string.IsNullOrEmpty(strFilename) ? IfcStore.Create(credentials, schema, storeType) : IfcStore.Open(strFilename);
             var project = model.Instances.FirstOrDefault<IfcProject>(x => x.Name == this.m_strProjectName);
-            // An existing project whose length unit name is not the metre name is rejected. A null
-            // return makes the caller report failure without writing anything.
-            if (project != null && project.UnitsInContext.LengthUnit.FullName != IfcSIUnitName.METRE.ToString())
+            // An existing project whose length unit is not the one of the unit mode (metres or
+            // millimetres) is rejected. A null return makes the caller report failure without
+            // writing anything.
+            if (project != null && project.UnitsInContext.LengthUnit.FullName != (m_nUnits == 0 ? "" : IfcSIPrefix.MILLI.ToString()) + IfcSIUnitName.METRE.ToString())
                 return null;
             if (project == null)
             {

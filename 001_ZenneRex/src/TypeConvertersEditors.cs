@@ -600,7 +600,7 @@ namespace ZenneRex
 
             string curValue = CurrentValue == null ? "" : CurrentValue.ToString();
 
-            OpenFileDialog dlgSelect = new OpenFileDialog();
+            using OpenFileDialog dlgSelect = new OpenFileDialog();
             dlgSelect.Filter = "Файлы платформы (*.dwg)|*.dwg";
             IntPtr ptr = GcProxy.gcdtGetDataPath();
             string gcdataPath = Marshal.PtrToStringBSTR(ptr);
@@ -767,7 +767,7 @@ namespace ZenneRex
                 else
                 {
                     //пычкаем форму выбора
-                    FrmSelectToporules frm = new FrmSelectToporules(ruleName, false, false);
+                    using FrmSelectToporules frm = new FrmSelectToporules(ruleName, false, false);
 
                     if (frm.ShowDialog() == DialogResult.OK)
                     {
@@ -848,7 +848,7 @@ namespace ZenneRex
                 TopoHatchData hatch = ((HatchInfoBlock)context.Instance).record;
                 TopoHatchData opened = new TopoHatchData().CopyFrom(hatch);
 
-                FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(hatch, "Редактор параметров штриховки", "topoarea_editor.htm");
+                using FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(hatch, "Редактор параметров штриховки", "topoarea_editor.htm");
                 // This static field is what BlockSelectorTypeEditor hides while its block picker
                 // is open. It is cleared after the dialog, so later block edits run without hiding
                 // a form.

@@ -18,7 +18,7 @@ namespace ZenneRex {
         public void EditSigns() {
             var dtp = gcProxy.GetDatabaseManager();
             if (dtp == null) return;
-            var ds = new FrmEditSigns(dtp);
+            using var ds = new FrmEditSigns(dtp);
             ds.ShowDialog();
         }
 
@@ -27,7 +27,7 @@ namespace ZenneRex {
             gcProxy.gcdtInitManager();
             var dtp = gcProxy.GetDatabaseManager();
             if (dtp == null) return;
-            var dru = new FrmTopoRuleTreeEditor(this, ruleName, selectedObject);
+            using var dru = new FrmTopoRuleTreeEditor(this, ruleName, selectedObject);
             dru.ShowDialog();
         }
 
@@ -38,7 +38,7 @@ namespace ZenneRex {
             TopoLineDatabase.Database.LoadData(); TopoPointDatabase.Database.LoadData(); TopoAreaDatabase.Database.LoadData();
             TopoplanDatabaseRecord rec = TopoLineDatabase.Database.Record(ruleName) ?? TopoPointDatabase.Database.Record(ruleName) ?? TopoAreaDatabase.Database.Record(ruleName);
             if (rec == null) { GcUtilities.ShowError($"Топознак с кодом \"{ruleName}\" не найден."); return; }
-            var dru = new FrmEditTopoplanDbRecord(rec);
+            using var dru = new FrmEditTopoplanDbRecord(rec);
             dru.ShowDialog();
         }
 
@@ -46,7 +46,7 @@ namespace ZenneRex {
             var dtp = gcProxy.GeotreeManager();
             if (dtp == null) return;
             if (!GeotreeRecord.GeotreeManager.LoadPanel(panelPath, false)) return;
-            var dru = new FrmEditGeotree();
+            using var dru = new FrmEditGeotree();
             dru.ShowDialog();
         }
     }

@@ -684,7 +684,7 @@ namespace ZenneRex.Forms
             Hide();
             try
             {
-                FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(dbRec);
+                using FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(dbRec);
 
                 var dres = frm.ShowDialog();
                 // Hatch data can be saved even when the editor is cancelled, so the database is

@@ -153,7 +153,7 @@ namespace ZenneRex.Forms
             // Taken before the nested dialog: a disabled grid may lose its selection meanwhile.
             GridItem item = this.propertyGridTopolineRecord.SelectedGridItem;
             string oldRule = item.Value.ToString();
-            FrmSelectToporules dlg = new FrmSelectToporules(oldRule, false, false);
+            using FrmSelectToporules dlg = new FrmSelectToporules(oldRule, false, false);
             // Cancelling or choosing nothing leaves the old rule in place.
             if ((dlg.ShowDialog() == DialogResult.OK) && (!string.IsNullOrEmpty(dlg.SelectedRule)))
             {
@@ -194,7 +194,7 @@ namespace ZenneRex.Forms
             TopoHatchData opened = new TopoHatchData().CopyFrom(hatchRec);
 
             string helpUrl = "topoarea_editor.htm";
-            FrmEditTopoplanDbRecord frmTopoHatch = new FrmEditTopoplanDbRecord(hatchRec, "Редактор параметров штриховки", helpUrl);
+            using FrmEditTopoplanDbRecord frmTopoHatch = new FrmEditTopoplanDbRecord(hatchRec, "Редактор параметров штриховки", helpUrl);
             this.Hide();
             // The block picker uses this static owner only while the nested form is open.
             BlockSelectorTypeEditor.OwnerForm = frmTopoHatch;

@@ -86,6 +86,7 @@ namespace ZenneRex
                     tr.Commit();
                 }
                 string selRuleName = Marshal.PtrToStringBSTR(sPtr);
+                Marshal.FreeBSTR(sPtr);
                 GcUtilities.PrintAutocadMessage($"Selected rule name is '{selRuleName}'");
                 var te = new ZenneRex();
                 te.EditRules(selRuleName, selectedObject);

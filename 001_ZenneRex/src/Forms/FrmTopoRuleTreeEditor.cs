@@ -124,7 +124,9 @@ namespace ZenneRex.Forms
                 }
 
                 // Предварительный просмотр тополинии
-                ObjectId idTopoline = new ObjectId(GcProxy.gcdtCreatePreviewTopoline(System.Runtime.InteropServices.Marshal.StringToBSTR(TopoRulesManager.CurrentRulesList[0].Name)));
+                IntPtr bstrRuleName = System.Runtime.InteropServices.Marshal.StringToBSTR(TopoRulesManager.CurrentRulesList[0].Name);
+                ObjectId idTopoline = new ObjectId(GcProxy.gcdtCreatePreviewTopoline(bstrRuleName));
+                System.Runtime.InteropServices.Marshal.FreeBSTR(bstrRuleName);
 
                 // If the native call returns no object, the preview stays empty.
                 if(idTopoline == ObjectId.Null)
@@ -1002,6 +1004,7 @@ namespace ZenneRex.Forms
             {
                 GcProxy.gcdtSetTopolineRule(objLinePreview.UnmanagedObject, ptr);
             }
+            System.Runtime.InteropServices.Marshal.FreeBSTR(ptr);
             DwgViewer?.AddObject(objLinePreview, true, true);
         }
 

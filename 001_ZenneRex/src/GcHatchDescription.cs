@@ -123,6 +123,7 @@ namespace ZenneRex
             {
                 // Write errors are printed to the command line instead of being thrown.
                 GcUtilities.PrintAutocadMessage("\n" + ex.Message);
+                return false;
             }
             finally
             {

@@ -569,7 +569,7 @@ namespace ZenneRex
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Points.Aggregate(0, (hash, pt) => hash ^ pt.X.GetHashCode() ^ pt.Y.GetHashCode());
         }
 
         public override SignComponent Clone()
@@ -651,7 +651,7 @@ namespace ZenneRex
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Points.Aggregate(0, (hash, pt) => hash ^ pt.X.GetHashCode() ^ pt.Y.GetHashCode());
         }
 
         public override SignComponent Clone()
@@ -1049,7 +1049,7 @@ namespace ZenneRex
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Offset.X.GetHashCode() ^ Offset.Y.GetHashCode() ^ (Text ?? "").GetHashCode() ^ Alignment;
         }
 
         public override SignComponent Clone()

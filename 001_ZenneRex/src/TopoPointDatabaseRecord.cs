@@ -287,7 +287,7 @@ namespace ZenneRex
         [Category("Отображение топознака - 10000"),
         DisplayName("Путь"),
         Description("Путь к файлу с описанием блока, которым отображается знак"), 
-            PropertyOrder(3),ReadOnly(true)]
+            PropertyOrder(9),ReadOnly(true)]
         public string Path10000 { get; set; }
 
         string CombinedPath10000

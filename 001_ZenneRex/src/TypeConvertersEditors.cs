@@ -619,9 +619,9 @@ namespace ZenneRex
             curValue = Path.GetFileNameWithoutExtension(dlgSelect.FileName);
 
             // Removing the data folder prefix keeps the stored path short. For example, with the
-            // data folder "D:\gc\data" and the pick "D:\gc\data\blocks\a.dwg", the remainder is
-            // "\blocks\a.dwg" and the stored path is "\blocks". Only the file name without
-            // extension, "a", is returned as the value.
+            // data folder "D:\gc\data\" (it ends with a separator) and the pick
+            // "D:\gc\data\blocks\a.dwg", the remainder is "blocks\a.dwg" and the stored path is
+            // "blocks". Only the file name without extension, "a", is returned as the value.
             path = Path.GetDirectoryName(dlgSelect.FileName.Replace(gcdataPath, ""));
 
             // The folder is written back before the name is returned, so both properties change

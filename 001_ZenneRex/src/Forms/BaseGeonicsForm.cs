@@ -47,11 +47,12 @@ namespace ZenneRex.Forms
             // and dialog "frmX" give HKEY_CURRENT_USER\AbcTopoEditor\frmX.
             string strPath = string.Format(@"{0}\{1}TopoEditor\{2}", Registry.CurrentUser.Name, strRegProductKey, DialogName);
             // Int values are written as DWORD, which is what the (int) casts in LoadDialogData
-            // expect.
-            Registry.SetValue(strPath, "LocX", Location.X);
-            Registry.SetValue(strPath, "LocY", Location.Y);
-            Registry.SetValue(strPath, "SizeWidth", Size.Width);
-            Registry.SetValue(strPath, "SizeHeight", Size.Height);
+            // expect. A minimized dialog stands off screen, so its normal bounds are kept.
+            var bounds = WindowState == FormWindowState.Minimized ? RestoreBounds : Bounds;
+            Registry.SetValue(strPath, "LocX", bounds.X);
+            Registry.SetValue(strPath, "LocY", bounds.Y);
+            Registry.SetValue(strPath, "SizeWidth", bounds.Width);
+            Registry.SetValue(strPath, "SizeHeight", bounds.Height);
             Registry.SetValue(strPath, "WindowState", (int)WindowState);
         }
         public virtual void SaveDialogData(string strName, object value)

@@ -163,6 +163,31 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
+        public void FilterByYesOnABooleanColumn()
+        {
+            MakeDatabase();
+            using (var conn = new SQLiteConnection("Data Source=" + DbFile))
+            {
+                conn.Open();
+                var cm = conn.CreateCommand();
+                cm.CommandText = "ALTER TABLE MATERIALS ADD COLUMN is_metal BOOLEAN NOT NULL DEFAULT 0; UPDATE MATERIALS SET is_metal = 1 WHERE material_id = 1;"
+                    + "INSERT INTO FIELDS_TYPE VALUES ('is_metal', 2, 'Металл', 1);";
+                cm.ExecuteNonQuery();
+            }
+            FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
+            {
+                var tables = FormDriver.Find<ComboBox>(form, "cmbTable");
+                tables.SelectedIndex = tables.Items.Cast<GcNetworkDbManager.TableInfo>().ToList().FindIndex(t => t.Name == "MATERIALS");
+                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
+                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "is_metal");
+                FormDriver.Find<ComboBox>(form, "cmbFilterValue").SelectedIndex = 1;
+                var rows = FormDriver.Find<DataGridView>(form, "gridViewSelectedTable").Rows.Cast<DataGridViewRow>();
+                Assert.Equal(new object[] { "Сталь" }, rows.Select(r => r.Cells["material_name"].Value));
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void FirstOpeningShowsTheFirstTableWithItsCaptions()
         {
             MakeDatabase();

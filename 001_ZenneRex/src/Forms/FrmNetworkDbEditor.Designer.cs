@@ -316,6 +316,8 @@ namespace ZenneRex.Forms
             cmbFilterValue.TabIndex = 5;
             toolTip.SetToolTip(cmbFilterValue, "Значение столбца. Для числовых полей применимы знаки <, >");
             cmbFilterValue.TextChanged += cmbFilterValue_TextChanged;
+            // Mono raises no TextChanged when an item of a drop-down list (a bool column's values) is picked.
+            cmbFilterValue.SelectedIndexChanged += cmbFilterValue_TextChanged;
             // 
             // label3
             // 

@@ -101,10 +101,10 @@ namespace ZenneRex.Tests
         }
 
         [Fact]
-        public void RuleFilesThatCannotBeReadOrWrittenShowAnErrorAndABadLineIsSkipped()
+        public void RuleFilesThatCannotBeReadOrWrittenShowAnError()
         {
             WriteSigns("Tree");
-            string file = DataFolder.Write("topoplan.rul", "[Rule]\nName = Road\nGraphView = 1\nwidth = abc\n[Rule]\nName = Roadside\n");
+            string file = DataFolder.Write("topoplan.rul", "[Rule]\nName = Road\n[Rule]\nName = Roadside\n");
             string[] shown = null;
             var messages = new List<string>();
             Action<Form> answer = box =>

@@ -15,11 +15,16 @@ namespace ZenneRex.Tests
         {
             Directory.CreateDirectory(DataFolder.Path + "СЕТИ");
             File.Delete(DbFile);
+            Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetNormInfo.sql")));
+        }
+
+        private static void Execute(string sql)
+        {
             using (var conn = new SQLiteConnection("Data Source=" + DbFile))
             {
                 conn.Open();
                 var cm = conn.CreateCommand();
-                cm.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetNormInfo.sql"));
+                cm.CommandText = sql;
                 cm.ExecuteNonQuery();
             }
         }
@@ -42,11 +47,22 @@ namespace ZenneRex.Tests
             }
         }
 
-        private static DataGridView OpenPipeDiameters(Form form)
+        private static DataGridView OpenPipeDiameters(Form form) => OpenTable(form, "PIPE_DIAMETERS");
+
+        private static DataGridView OpenTable(Form form, string name)
         {
             var tables = FormDriver.Find<ComboBox>(form, "cmbTable");
-            tables.SelectedIndex = tables.Items.Cast<GcNetworkDbManager.TableInfo>().ToList().FindIndex(t => t.Name == "PIPE_DIAMETERS");
+            tables.SelectedIndex = tables.Items.Cast<GcNetworkDbManager.TableInfo>().ToList().FindIndex(t => t.Name == name);
             return FormDriver.Find<DataGridView>(form, "gridViewSelectedTable");
+        }
+
+        /// <summary>
+        /// Chooses the filter's column by its field name.
+        /// </summary>
+        private static void FilterColumn(Form form, string name)
+        {
+            var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
+            column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == name);
         }
 
         /// <summary>
@@ -103,8 +119,7 @@ namespace ZenneRex.Tests
             FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
             {
                 var grid = OpenPipeDiameters(form);
-                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
-                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "material_id");
+                FilterColumn(form, "material_id");
                 FormDriver.Find<ComboBox>(form, "cmbFilterValue").SelectedItem = "Сталь";
                 FormDriver.Click(form, "btnAdd");
                 Edit(grid, 1, "outer_diameter", "75");
@@ -154,8 +169,7 @@ namespace ZenneRex.Tests
             FormDriver.InCulture("ru-RU", () => FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
             {
                 var grid = OpenPipeDiameters(form);
-                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
-                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "pipe_wall_width");
+                FilterColumn(form, "pipe_wall_width");
                 FormDriver.Find<ComboBox>(form, "cmbFilterValue").Text = "3,5";
                 Assert.Equal(new object[] { 1L }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["pipe_id"].Value));
                 form.Close();
@@ -166,23 +180,14 @@ namespace ZenneRex.Tests
         public void FilterByYesOnABooleanColumn()
         {
             MakeDatabase();
-            using (var conn = new SQLiteConnection("Data Source=" + DbFile))
-            {
-                conn.Open();
-                var cm = conn.CreateCommand();
-                cm.CommandText = "ALTER TABLE MATERIALS ADD COLUMN is_metal BOOLEAN NOT NULL DEFAULT 0; UPDATE MATERIALS SET is_metal = 1 WHERE material_id = 1;"
-                    + "INSERT INTO FIELDS_TYPE VALUES ('is_metal', 2, 'Металл', 1);";
-                cm.ExecuteNonQuery();
-            }
+            Execute("ALTER TABLE MATERIALS ADD COLUMN is_metal BOOLEAN NOT NULL DEFAULT 0; UPDATE MATERIALS SET is_metal = 1 WHERE material_id = 1;"
+                + "INSERT INTO FIELDS_TYPE VALUES ('is_metal', 2, 'Металл', 1);");
             FormDriver.Run(() => new GcCommands().GcNtDatabaseEditor(), form =>
             {
-                var tables = FormDriver.Find<ComboBox>(form, "cmbTable");
-                tables.SelectedIndex = tables.Items.Cast<GcNetworkDbManager.TableInfo>().ToList().FindIndex(t => t.Name == "MATERIALS");
-                var column = FormDriver.Find<ComboBox>(form, "cmbFilterColumn");
-                column.SelectedIndex = column.Items.Cast<GcNetworkDbManager.ColumnInfo>().ToList().FindIndex(c => c.Name == "is_metal");
+                var grid = OpenTable(form, "MATERIALS");
+                FilterColumn(form, "is_metal");
                 FormDriver.Find<ComboBox>(form, "cmbFilterValue").SelectedIndex = 1;
-                var rows = FormDriver.Find<DataGridView>(form, "gridViewSelectedTable").Rows.Cast<DataGridViewRow>();
-                Assert.Equal(new object[] { "Сталь" }, rows.Select(r => r.Cells["material_name"].Value));
+                Assert.Equal(new object[] { "Сталь" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["material_name"].Value));
                 form.Close();
             });
         }

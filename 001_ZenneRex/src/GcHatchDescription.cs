@@ -156,9 +156,9 @@ namespace ZenneRex
             OffsetX = hatchLine.OffsetX;
             OffsetY = hatchLine.OffsetY;
             length = new List<double>();
-            foreach (var line in hatchLine.length)
+            foreach (var dashLength in hatchLine.length)
             {
-                length.Add(line);
+                length.Add(dashLength);
             }
         }
 
@@ -234,17 +234,17 @@ namespace ZenneRex
         {
             // Example: angle 45, origin start, offset (0, 0.1) gives
             // "45.0000,0.0000,0.0000,0.0000,0.1000".
-            string str = $"{this.AngleDegree:F4},{this.StartX:F4},{this.StartY:F4},{this.OffsetX:F4},{this.OffsetY:F4}";
+            string line = $"{this.AngleDegree:F4},{this.StartX:F4},{this.StartY:F4},{this.OffsetX:F4},{this.OffsetY:F4}";
             // Lengths are appended only when the list has at least one non-negative and one
             // negative value. Otherwise the line is written without them.
             if (length.Any(x => x >= 0))
             {
                 if (length.Any(x => x < 0) && this.LengthsString.Length > 0)
                 {
-                    str += "," + this.LengthsString;
+                    line += "," + this.LengthsString;
                 }
             }
-            return str;
+            return line;
         }
 
         [Browsable(false)]

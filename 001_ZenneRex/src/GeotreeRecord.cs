@@ -90,18 +90,18 @@ namespace ZenneRex
                     {
                         // Trim drops the tab indentation written by Save, so nesting comes only
                         // from the level field.
-                        string sTemp = reader.ReadLine()?.Trim();
-                        if(!string.IsNullOrEmpty(sTemp))
+                        string line = reader.ReadLine()?.Trim();
+                        if(!string.IsNullOrEmpty(line))
                         {
-                            string[] saTemp = sTemp.Split(';');
+                            string[] fields = line.Split(';');
                             // Lines with fewer than two fields are skipped.
-                            if (saTemp.Length >= 2)
+                            if (fields.Length >= 2)
                             {
-                                GeotreeRecord geotreeTemp = new GeotreeRecord();
+                                GeotreeRecord rec = new GeotreeRecord();
 
-                                for (int i = 0; i < saTemp.Length; i++)
+                                for (int i = 0; i < fields.Length; i++)
                                 {
-                                    string sText = saTemp[i];
+                                    string field = fields[i];
                                     switch (i)
                                     {
                                         case 0: // уровень
@@ -113,66 +113,66 @@ namespace ZenneRex
                                                 // shallower level walks up: for levels 1,2,3,2, the
                                                 // walk starts at the level-2 node, steps once to the
                                                 // level-1 node, and that becomes the parent.
-                                                geotreeTemp.TreeLevel = Convert.ToInt32(sText);
+                                                rec.TreeLevel = Convert.ToInt32(field);
                                                 if (nPrevLevel == -1)
-                                                    nPrevLevel = geotreeTemp.TreeLevel;
-                                                else if (nPrevLevel == geotreeTemp.TreeLevel)
-                                                    geotreeTemp.ParentRecord = prevrec.ParentRecord;
-                                                else if (nPrevLevel < geotreeTemp.TreeLevel)
-                                                    geotreeTemp.ParentRecord = prevrec;
-                                                else if (nPrevLevel > geotreeTemp.TreeLevel)
+                                                    nPrevLevel = rec.TreeLevel;
+                                                else if (nPrevLevel == rec.TreeLevel)
+                                                    rec.ParentRecord = prevrec.ParentRecord;
+                                                else if (nPrevLevel < rec.TreeLevel)
+                                                    rec.ParentRecord = prevrec;
+                                                else if (nPrevLevel > rec.TreeLevel)
                                                 {
-                                                    GeotreeRecord rc = prevrec.ParentRecord;
+                                                    GeotreeRecord ancestor = prevrec.ParentRecord;
 
                                                     // The null check stops the walk at the top when a
                                                     // level drops below the base level, so that record
                                                     // becomes top-level.
-                                                    while (nPrevLevel > geotreeTemp.TreeLevel && (rc != null))
+                                                    while (nPrevLevel > rec.TreeLevel && (ancestor != null))
                                                     {
                                                         nPrevLevel--;
-                                                        rc = rc.ParentRecord;
+                                                        ancestor = ancestor.ParentRecord;
                                                     }
-                                                    geotreeTemp.ParentRecord = rc;
+                                                    rec.ParentRecord = ancestor;
                                                 }
 
 
                                                 // The record is attached as soon as its level is
                                                 // parsed. The later fields fill in the same object.
-                                                if (geotreeTemp.ParentRecord == null)
-                                                    CurrentPanel.Add(geotreeTemp);
+                                                if (rec.ParentRecord == null)
+                                                    CurrentPanel.Add(rec);
                                                 else
-                                                    geotreeTemp.ParentRecord.ChildRecords.Add(geotreeTemp);
+                                                    rec.ParentRecord.ChildRecords.Add(rec);
 
-                                                prevrec = geotreeTemp;
-                                                nPrevLevel = geotreeTemp.TreeLevel;
+                                                prevrec = rec;
+                                                nPrevLevel = rec.TreeLevel;
                                             }
                                             break;
                                         case 1: // name
-                                            geotreeTemp.Name = sText;
+                                            rec.Name = field;
                                             break;
                                         case 2: // command
-                                            geotreeTemp.Command = sText;
+                                            rec.Command = field;
                                             break;
                                         case 3: // slayer
-                                            geotreeTemp.LayerName = sText;
+                                            rec.LayerName = field;
                                             break;
                                         case 4: // icon
                                             {
-                                                if (sText.Contains(IconPathSeparator))
+                                                if (field.Contains(IconPathSeparator))
                                                 {
-                                                    int sep = sText.IndexOf(IconPathSeparator);
+                                                    int sep = field.IndexOf(IconPathSeparator);
                                                     // IconPath must be set before IconName because the
                                                     // IconPath setter overwrites IconName. This order
                                                     // keeps the name stored in the file.
-                                                    geotreeTemp.IconPath = sText.Substring(0, sep);
-                                                    geotreeTemp.IconName = sText.Substring(sep + GeotreeRecord.GeotreeManager.IconPathSeparator.Length);
+                                                    rec.IconPath = field.Substring(0, sep);
+                                                    rec.IconName = field.Substring(sep + GeotreeRecord.GeotreeManager.IconPathSeparator.Length);
                                                 }
                                                 else
-                                                    geotreeTemp.IconName = sText;
+                                                    rec.IconName = field;
                                             }                    
                                             break;
                                         case 5: // helpPage
-                                            geotreeTemp.HelpPage = sText;
+                                            rec.HelpPage = field;
                                             break;
                                     }
                                 }

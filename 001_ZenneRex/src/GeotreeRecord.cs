@@ -75,9 +75,9 @@ namespace ZenneRex
                 CurrentPanel.Clear();
                 // On .NET 6, code page 1251 is available only after CodePagesEncodingProvider has
                 // been registered.
-                Encoding fc = Encoding.GetEncoding(1251);
+                Encoding encoding = Encoding.GetEncoding(1251);
                 FileStream fSt = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
-                StreamReader reader = new StreamReader(fSt, fc);
+                StreamReader reader = new StreamReader(fSt, encoding);
 
                 // -1 means no record has been read yet. The first record's level becomes the base,
                 // and that record is top-level whatever its number is.
@@ -225,14 +225,14 @@ namespace ZenneRex
                     System.IO.File.Delete(CurrentPanelFilename);
                 }
 
-                Encoding fc             = Encoding.GetEncoding(1251);
+                Encoding encoding       = Encoding.GetEncoding(1251);
                 FileStream fSt          = new FileStream(CurrentPanelFilename, FileMode.CreateNew);
-                StreamWriter streamTemp = new StreamWriter(fSt, fc);
+                StreamWriter writer     = new StreamWriter(fSt, encoding);
 
                 try
                 {
                     foreach (var gr in CurrentPanel)
-                        gr.Save(streamTemp);
+                        gr.Save(writer);
                 }
                 catch (SystemException e)
                 {
@@ -240,7 +240,7 @@ namespace ZenneRex
                 }
                 finally
                 {
-                    streamTemp.Close();
+                    writer.Close();
                     fSt.Close();
                 }
             }
@@ -448,20 +448,20 @@ namespace ZenneRex
         /// </summary>
         private void Save(StreamWriter writer, int nTabCount = 0)
         {
-            string strTemp = "";
+            string line = "";
             for (int i = 0; i < nTabCount; i++)
-                strTemp += "\t";
+                line += "\t";
             
-            strTemp += String.Format("{0};{1};{2};", TreeLevel, Name, Command);
+            line += String.Format("{0};{1};{2};", TreeLevel, Name, Command);
             // The optional fields are written only when layer, icon name or help is set. With none
             // of these set, IconPath is not written.
             if( !string.IsNullOrEmpty(LayerName) || !string.IsNullOrEmpty(IconName) || !string.IsNullOrEmpty(HelpPage) )
             {
-                string IconS = string.IsNullOrEmpty(IconPath) ? IconName : (IconPath + GeotreeRecord.GeotreeManager.IconPathSeparator + IconName);
-                strTemp += String.Format("{0};{1};{2}", LayerName, IconS, HelpPage);
+                string iconField = string.IsNullOrEmpty(IconPath) ? IconName : (IconPath + GeotreeRecord.GeotreeManager.IconPathSeparator + IconName);
+                line += String.Format("{0};{1};{2}", LayerName, iconField, HelpPage);
             }
 
-            writer.WriteLine(strTemp);
+            writer.WriteLine(line);
 
             foreach (GeotreeRecord geoRec in ChildRecords)
                 geoRec.Save(writer, nTabCount + 1);

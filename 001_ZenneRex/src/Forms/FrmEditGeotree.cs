@@ -249,8 +249,8 @@ namespace ZenneRex.Forms
                     }
                     else
                     {
-                        Image Bitmap = GcImagesManager.GetBitmap(iconPath, iconName, true);
-                        if (Bitmap == null)
+                        Image bitmap = GcImagesManager.GetBitmap(iconPath, iconName, true);
+                        if (bitmap == null)
                         {
                             // When a bitmap is not found, the node falls back to the blank image
                             // instead of keeping a stale one.
@@ -258,7 +258,7 @@ namespace ZenneRex.Forms
                         }
                         else
                         {
-                            treeGeotree.ImageList.Images.Add(iconName, Bitmap);
+                            treeGeotree.ImageList.Images.Add(iconName, bitmap);
                         }
                     }
                 }
@@ -316,19 +316,19 @@ namespace ZenneRex.Forms
             else if (e.ChangedItem.PropertyDescriptor.Name == "Command" && e.ChangedItem.Value != null && e.ChangedItem.Value.ToString().ToLower().Contains("gctcznak"))
             {
                 //  Модификация слоя
-                string s1 = e.ChangedItem.Value.ToString().ToLower();
+                string command = e.ChangedItem.Value.ToString().ToLower();
                 // The layer comes from the quoted part of a gctcznak command, in lower case, with
                 // "*" added. For example, gctcznak "AB12" gives LayerName "ab12*". A quote at the
                 // very start, or empty quotes, leaves the layer as it is.
-                int index1 = s1.IndexOf("\"");
-                int index2 = s1.LastIndexOf("\"");
+                int index1 = command.IndexOf("\"");
+                int index2 = command.LastIndexOf("\"");
                 if (index1 > 0 && index2 > index1 + 1)
                 {
                     try
                     {
                         GeotreeRecord rec = (GeotreeRecord)treeGeotree.SelectedNode.Tag;
-                        string s2 = s1.Substring(index1 + 1, index2 - index1 - 1);
-                        rec.LayerName = s2 + "*";
+                        string code = command.Substring(index1 + 1, index2 - index1 - 1);
+                        rec.LayerName = code + "*";
                         propertyGridTreeRecord.Refresh();
                     }
                     catch { }
@@ -347,11 +347,11 @@ namespace ZenneRex.Forms
             // The new node goes at the selected node's index, ahead of it among its siblings, or
             // at the end of the root level when nothing is selected. This has to match where
             // InsertRecord puts the record.
-            GeotreeRecord br = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec, null, false);
+            GeotreeRecord newRec = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec, null, false);
 
             TreeNode node = new TreeNode();
-            node.Text = br.Name;
-            node.Tag = br;
+            node.Text = newRec.Name;
+            node.Tag = newRec;
             node.ImageKey = strEmpty;
             node.SelectedImageKey = strEmpty;
 
@@ -384,12 +384,12 @@ namespace ZenneRex.Forms
 
             // A child sits one TreeLevel below its parent and is added last, both in ChildRecords
             // and in the tree.
-            GeotreeRecord br = new GeotreeRecord(null, false, selectedRec.TreeLevel + 1, selectedRec);
-            selectedRec.ChildRecords.Add(br);
+            GeotreeRecord newRec = new GeotreeRecord(null, false, selectedRec.TreeLevel + 1, selectedRec);
+            selectedRec.ChildRecords.Add(newRec);
 
             TreeNode node = new TreeNode();
-            node.Text = br.Name;
-            node.Tag = br;
+            node.Text = newRec.Name;
+            node.Tag = newRec;
             node.ImageKey = strEmpty;
             node.SelectedImageKey = strEmpty;
             treeGeotree.SelectedNode.Nodes.Add(node);
@@ -544,14 +544,14 @@ namespace ZenneRex.Forms
                 // then area records, and the first match wins.
                 if (rec.Command.ToUpper().Contains("GCTCZNAK"))
                 {
-                    string code123 = rec.Command.ToUpper().Replace("GCTCZNAK", "").Trim().Trim('"');
-                    _CurrentContextRecord = TopoLineDatabase.Database.Record(code123);
+                    string code = rec.Command.ToUpper().Replace("GCTCZNAK", "").Trim().Trim('"');
+                    _CurrentContextRecord = TopoLineDatabase.Database.Record(code);
                     if (_CurrentContextRecord == null)
                     {
-                        _CurrentContextRecord = TopoPointDatabase.Database.Record(code123);
+                        _CurrentContextRecord = TopoPointDatabase.Database.Record(code);
                         if (_CurrentContextRecord == null)
                         {
-                            _CurrentContextRecord = TopoAreaDatabase.Database.Record(code123);
+                            _CurrentContextRecord = TopoAreaDatabase.Database.Record(code);
                         }
                     }
 
@@ -686,10 +686,10 @@ namespace ZenneRex.Forms
             {
                 using FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(dbRec);
 
-                var dres = frm.ShowDialog();
+                var result = frm.ShowDialog();
                 // Hatch data can be saved even when the editor is cancelled, so the database is
                 // reloaded in that case too.
-                if (dres == DialogResult.OK || frm.HatchDataSaved)
+                if (result == DialogResult.OK || frm.HatchDataSaved)
                 {
                     GcProxy.gcdtReloadDb();
                 }
@@ -837,8 +837,8 @@ namespace ZenneRex.Forms
         private void ToolStripMenuItemCreateCommandByTopoCode_Click(object sender, EventArgs e)
         {
             /// Создание новой команды по коду топознака 
-            TopoSignMasterBase msir = new TopoSignMasterBase();
-            FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(msir, "Код топознака", TopoSignMasterHelpUrl);
+            TopoSignMasterBase codeInput = new TopoSignMasterBase();
+            FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(codeInput, "Код топознака", TopoSignMasterHelpUrl);
 
             // Shows the code prompt again until a non-empty code is entered. Cancelling ends the
             // command with nothing created.
@@ -848,14 +848,14 @@ namespace ZenneRex.Forms
                 {
                     return;
                 }
-                if (string.IsNullOrEmpty(msir.Code))
+                if (string.IsNullOrEmpty(codeInput.Code))
                 {
                     System.Windows.Forms.MessageBox.Show("Код знака не может быть пустым!");
                 }
             }
-            while (string.IsNullOrEmpty(msir.Code));
+            while (string.IsNullOrEmpty(codeInput.Code));
 
-            string code = msir.Code;
+            string code = codeInput.Code;
 
             //  Выполняем поиск записи в базе
             _CurrentContextRecord = TopoLineDatabase.Database.Record(code);
@@ -868,13 +868,13 @@ namespace ZenneRex.Forms
                 }
             }
 
-            TopoSignMaster msi = new TopoSignMaster(code);
+            TopoSignMaster sign = new TopoSignMaster(code);
 
             if (_CurrentContextRecord == null)
             {
                 //  Создание нового топознака по введенному коду
 
-                FrmEditTopoplanDbRecord frmEdit = new FrmEditTopoplanDbRecord(msi, "Создание топознака", TopoSignMasterHelpUrl);
+                FrmEditTopoplanDbRecord frmEdit = new FrmEditTopoplanDbRecord(sign, "Создание топознака", TopoSignMasterHelpUrl);
 
                 if (frmEdit.ShowDialog() != DialogResult.OK)
                 {
@@ -884,20 +884,20 @@ namespace ZenneRex.Forms
                 // Nothing is added to the panel when creating the symbol is cancelled. The type
                 // suffix is appended only after the database record is saved, so the stored name
                 // has no suffix.
-                if (!CreateTopoDatabaseRecord(msi.SignType, msi.SignName, msi.Code))
+                if (!CreateTopoDatabaseRecord(sign.SignType, sign.SignName, sign.Code))
                 {
                     return;
                 }
 
-                msi.SignName = msi.SignName + TopoplanDatabaseRecord.Suffix(msi.SignType);
+                sign.SignName = sign.SignName + TopoplanDatabaseRecord.Suffix(sign.SignType);
             }
             else
             {
                 //  Запись с таким кодом найдена: название знака и слой берутся из базы топознаков
 
-                msi.SignName = _CurrentContextRecord.Name + TopoplanDatabaseRecord.Suffix(TopoplanDatabaseRecord.TopoSignType(_CurrentContextRecord));
+                sign.SignName = _CurrentContextRecord.Name + TopoplanDatabaseRecord.Suffix(TopoplanDatabaseRecord.TopoSignType(_CurrentContextRecord));
                 // For an existing symbol, the layer is set to the record's Code.
-                msi.SignLayer = _CurrentContextRecord.Code;
+                sign.SignLayer = _CurrentContextRecord.Code;
             }
 
             //  Вставка элемента и установка свойствойстроки
@@ -910,10 +910,10 @@ namespace ZenneRex.Forms
             GeotreeRecord rec = GeotreeRecord.GeotreeManager.InsertRecord(selectedRec, null, false);
             // The command uses the same gctcznak "code" form that the context menu parses, so the
             // new command is recognised as linked to this symbol.
-            rec.Command = string.Format("gctcznak \"{0}\"", msi.Code);
-            rec.Name = msi.Code + " " + msi.SignName;
-            rec.LayerName = msi.SignLayer;
-            rec.HelpPage = string.Format("topo.chm::/{0}.htm", msi.Code);
+            rec.Command = string.Format("gctcznak \"{0}\"", sign.Code);
+            rec.Name = sign.Code + " " + sign.SignName;
+            rec.LayerName = sign.SignLayer;
+            rec.HelpPage = string.Format("topo.chm::/{0}.htm", sign.Code);
 
             TreeNode node = new TreeNode();
             node.Text = rec.Name;

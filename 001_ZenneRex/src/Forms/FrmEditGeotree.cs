@@ -584,7 +584,7 @@ namespace ZenneRex.Forms
             TreeNode node = treeGeotree.SelectedNode;
             int index = node.Index;
             // Root nodes live in treeGeotree.Nodes, not in a parent's collection.
-            TreeNodeCollection nodesCollection = treeGeotree.SelectedNode.Parent == null ? (TreeNodeCollection)treeGeotree.Nodes : treeGeotree.SelectedNode.Parent.Nodes;
+            TreeNodeCollection nodesCollection = treeGeotree.SelectedNode.Parent == null ? treeGeotree.Nodes : treeGeotree.SelectedNode.Parent.Nodes;
             nodesCollection.Remove(node);
             nodesCollection.Insert(index - 1, node);
             treeGeotree.SelectedNode = node;
@@ -602,7 +602,7 @@ namespace ZenneRex.Forms
             TreeNode node = treeGeotree.SelectedNode;
             int index = node.Index;
             // Mirror of move up, with the node put back one place later.
-            TreeNodeCollection nodesCollection = treeGeotree.SelectedNode.Parent == null ? (TreeNodeCollection)treeGeotree.Nodes : treeGeotree.SelectedNode.Parent.Nodes;
+            TreeNodeCollection nodesCollection = treeGeotree.SelectedNode.Parent == null ? treeGeotree.Nodes : treeGeotree.SelectedNode.Parent.Nodes;
             nodesCollection.Remove(node);
             nodesCollection.Insert(index + 1, node);
             treeGeotree.SelectedNode = node;

@@ -31,10 +31,10 @@ namespace ZenneRex
                 return false;
             }
 
-            TopoSingBoundCircle br2 = (TopoSingBoundCircle)obj;
+            TopoSingBoundCircle other = (TopoSingBoundCircle)obj;
             // The radius is compared exactly, so a value rounded by Save and loaded back can
             // differ from one that was never saved.
-            return Center.Equals(br2.Center) && Radius == br2.Radius;
+            return Center.Equals(other.Center) && Radius == other.Radius;
         }
         public override int GetHashCode()
         {
@@ -53,8 +53,8 @@ namespace ZenneRex
         /// </summary>
         public override bool LoadData(string strData)
         {
-            List<string> list = strData.Split(',').ToList();
-            if (list.Count != 3)
+            List<string> args = strData.Split(',').ToList();
+            if (args.Count != 3)
             {
                 return false;
             }
@@ -63,12 +63,12 @@ namespace ZenneRex
             {
                 Center = new System.Windows.Point
                 {
-                    X = Convert.ToDouble(list[0]),
-                    Y = Convert.ToDouble(list[1])
+                    X = Convert.ToDouble(args[0]),
+                    Y = Convert.ToDouble(args[1])
                 };
 
                 // If the radius fails to parse, Center already holds its new value.
-                Radius = Convert.ToDouble(list[2]);
+                Radius = Convert.ToDouble(args[2]);
             }
             catch { return false; }
 

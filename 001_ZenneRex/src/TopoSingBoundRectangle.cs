@@ -27,12 +27,12 @@ namespace ZenneRex
                 return false;
             }
 
-            TopoSingBoundRectangle br2 = (TopoSingBoundRectangle)obj;
-            if (!LeftBottom.Equals(br2.LeftBottom))
+            TopoSingBoundRectangle other = (TopoSingBoundRectangle)obj;
+            if (!LeftBottom.Equals(other.LeftBottom))
             {
                 return false;
             }
-            if (!RightUpper.Equals(br2.RightUpper))
+            if (!RightUpper.Equals(other.RightUpper))
             {
                 return false;
             }
@@ -59,9 +59,9 @@ namespace ZenneRex
         /// </summary>
         public override bool LoadData(string strData)
         {
-            List<string> list = strData.Split(',').ToList();
+            List<string> args = strData.Split(',').ToList();
             // Any other field count returns false and leaves both corners unchanged.
-            if (list.Count != 4)
+            if (args.Count != 4)
             {
                 return false;
             }
@@ -70,14 +70,14 @@ namespace ZenneRex
             {
                 LeftBottom = new System.Windows.Point
                 {
-                    X = Convert.ToDouble(list[0]),
-                    Y = Convert.ToDouble(list[1])
+                    X = Convert.ToDouble(args[0]),
+                    Y = Convert.ToDouble(args[1])
                 };
 
                 RightUpper = new System.Windows.Point
                 {
-                    X = Convert.ToDouble(list[2]),
-                    Y = Convert.ToDouble(list[3])
+                    X = Convert.ToDouble(args[2]),
+                    Y = Convert.ToDouble(args[3])
                 };
             }
             catch { return false; }

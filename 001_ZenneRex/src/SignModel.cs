@@ -48,8 +48,8 @@ namespace ZenneRex
         /// </summary>
         public override string ToString()
         {
-            EnumTypeConverter eTypes = new EnumTypeConverter(typeof(TopoSingComponentType));
-            return eTypes.ConvertToString(ComponentType);
+            EnumTypeConverter converter = new EnumTypeConverter(typeof(TopoSingComponentType));
+            return converter.ConvertToString(ComponentType);
         }
     }
 

@@ -71,15 +71,15 @@ namespace ZenneRex
         {
             get
             {
-                string strRes = "";
+                string ruleNames = "";
 
                 foreach (TopoRule rule in TopoRulesManager.CurrentRulesList)
                 {
                     if (rule.UsedSignsNames.Contains(Name))
-                        strRes += (strRes == "" ? "" : ", ") + rule.Name;
+                        ruleNames += (ruleNames == "" ? "" : ", ") + rule.Name;
                 }
 
-                return strRes;
+                return ruleNames;
             }
         }
 

@@ -285,8 +285,7 @@ namespace ZenneRex
 
         public override void Save(StreamWriter writer)
         {
-            int nColor = Color.ColorIndex;
-            writer.WriteLine($"{Prefix} {nColor}");
+            writer.WriteLine($"{Prefix} {Color.ColorIndex}");
         }
 
         public override bool Equals(object? obj)
@@ -707,8 +706,7 @@ namespace ZenneRex
 
         public override void Save(StreamWriter writer)
         {
-            string strLine = string.Format("{0} {1:0.0###},{2:0.0###},{3:0.0###}", Prefix, Center.X, Center.Y, Radius);
-            writer.WriteLine(strLine);
+            writer.WriteLine(string.Format("{0} {1:0.0###},{2:0.0###},{3:0.0###}", Prefix, Center.X, Center.Y, Radius));
         }
 
         public override bool Equals(object? obj)
@@ -796,9 +794,8 @@ namespace ZenneRex
 
         public override void Save(StreamWriter writer)
         {
-            string strLine = string.Format("{0} {1:0.0###},{2:0.0###},{3:0.0###},{4:0.0###},{5:0.0###}",
-                Prefix, Center.X, Center.Y, Radius, StartAngle, EndAngle);
-            writer.WriteLine(strLine);
+            writer.WriteLine(string.Format("{0} {1:0.0###},{2:0.0###},{3:0.0###},{4:0.0###},{5:0.0###}",
+                Prefix, Center.X, Center.Y, Radius, StartAngle, EndAngle));
         }
 
         public override bool Equals(object? obj)

@@ -146,8 +146,7 @@ namespace ZenneRex
 
         public override string ToString()
         {
-            string str = string.IsNullOrEmpty(Description) ? Name : string.Format("{0} ({1})", Description, Name);
-            return str;
+            return string.IsNullOrEmpty(Description) ? Name : string.Format("{0} ({1})", Description, Name);
         }
 
         /// <summary>

@@ -82,8 +82,7 @@ namespace ZenneRex
         }
         public override string ToString()
         {
-            string str = string.Format(@"Центр: {0:0.0###}, {1:0.0###}; R = {2:0.0###}", Center.X, Center.Y, Radius);
-            return (str);
+            return string.Format(@"Центр: {0:0.0###}, {1:0.0###}; R = {2:0.0###}", Center.X, Center.Y, Radius);
         }
 
         public override TopoSingBound Clone()

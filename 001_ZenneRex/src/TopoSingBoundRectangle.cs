@@ -94,8 +94,7 @@ namespace ZenneRex
         }
         public override string ToString()
         {
-            string str = string.Format(@"ЛН: {0:0.0###}, {1:0.0###}; ПВ:{2:0.0###}, {3:0.0###}", LeftBottom.X, LeftBottom.Y, RightUpper.X, RightUpper.Y);
-            return (str);
+            return string.Format(@"ЛН: {0:0.0###}, {1:0.0###}; ПВ:{2:0.0###}, {3:0.0###}", LeftBottom.X, LeftBottom.Y, RightUpper.X, RightUpper.Y);
         }
 
         public override TopoSingBound Clone()

@@ -36,7 +36,7 @@ namespace ZenneRex
         public override void Save(StreamWriter writer)
         {
             // The line holds only "BE".
-            writer.WriteLine(String.Format(@"{0}", Prefix));
+            writer.WriteLine(Prefix);
         }
         public override string ToString()
         {

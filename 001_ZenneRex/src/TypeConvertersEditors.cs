@@ -39,10 +39,10 @@ namespace ZenneRex
             // The value must be a named member of the enum. Its Description attribute gives the
             // display text, and a member without one shows its identifier.
             FieldInfo fi = _enumType.GetField(Enum.GetName(_enumType, value));
-            DescriptionAttribute dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
-            if (dna != null)
+            DescriptionAttribute description = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
+            if (description != null)
             {
-                return dna.Description;
+                return description.Description;
             }
 
             return value.ToString();
@@ -60,8 +60,8 @@ namespace ZenneRex
             // be a member name, otherwise Enum.Parse throws.
             foreach (FieldInfo fi in _enumType.GetFields())
             {
-                DescriptionAttribute dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
-                if ((dna != null) && ((string)value == dna.Description))
+                DescriptionAttribute description = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
+                if ((description != null) && ((string)value == description.Description))
                     return Enum.Parse(_enumType, fi.Name);
             }
             return Enum.Parse(_enumType, (string)value);
@@ -154,13 +154,13 @@ namespace ZenneRex
             List<TopoSignComponent>? components = value as List<TopoSignComponent>;
             if (components != null)
             {
-                foreach (var о in components)
+                foreach (var component in components)
                 {
-                    if (о.ToString() == null) { continue; }
+                    if (component.ToString() == null) { continue; }
 
                     // Using the current count as the index numbers the kept components 0, 1, 2
                     // with no gaps where items were skipped.
-                    properties.Add(new ComponentDescriptor(о, properties.Count));
+                    properties.Add(new ComponentDescriptor(component, properties.Count));
                 }
             }
 
@@ -370,15 +370,15 @@ namespace ZenneRex
             // The types are matched exactly, so a subclass of either form is not notified.
             if (frm.GetType() == typeof(FrmTopoRuleTreeEditor))
             {
-                global::ZenneRex.Forms.FrmTopoRuleTreeEditor frfrm = (global::ZenneRex.Forms.FrmTopoRuleTreeEditor)frm;
+                global::ZenneRex.Forms.FrmTopoRuleTreeEditor treeEditor = (global::ZenneRex.Forms.FrmTopoRuleTreeEditor)frm;
 
-                frfrm.UpdateNode(true);
+                treeEditor.UpdateNode(true);
             }
             else if (frm.GetType() == typeof(FrmEditHatch))
             {
-                FrmEditHatch frfrm = (FrmEditHatch)frm;
+                FrmEditHatch hatchEditor = (FrmEditHatch)frm;
 
-                frfrm.UpdateNode(true);
+                hatchEditor.UpdateNode(true);
             }
         }
 

@@ -308,7 +308,7 @@ namespace ZenneRex
                 okButton.Click += Btn_OKClick;
 
                 //окошко с элементами в списке
-                if (!((ret as Form).Controls[0] is TableLayoutPanel))
+                if (!(ret.Controls[0] is TableLayoutPanel))
                 {
                     // Mono's collection form has no TableLayoutPanel: its list, grid and labels
                     // stand on the form itself, the properties label before the members label.
@@ -331,7 +331,7 @@ namespace ZenneRex
                 }
 
                 //таблица полной формы редактора
-                TableLayoutPanel tlpMain = (ret as Form).Controls[0] as TableLayoutPanel;
+                TableLayoutPanel tlpMain = ret.Controls[0] as TableLayoutPanel;
 
                 lblProperties = (tlpMain.Controls["propertiesLabel"] as Label);
 

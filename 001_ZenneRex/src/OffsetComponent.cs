@@ -26,10 +26,10 @@ namespace ZenneRex
         /// The copy owns its own component through Clone, except for the sign reference, which
         /// Clone shares.
         /// </summary>
-        public OffsetComponent(OffsetComponent obj)
+        public OffsetComponent(OffsetComponent source)
         {
-            ComponentType = obj.ComponentType;
-            Component = obj.Component.Clone();
+            ComponentType = source.ComponentType;
+            Component = source.Component.Clone();
         }
 
         /// <summary>

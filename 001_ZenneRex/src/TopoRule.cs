@@ -39,15 +39,15 @@ namespace ZenneRex
 
         /// <summary>
         /// Graph views are copied one by one through TopoRuleGraphView's copy constructor rather
-        /// than shared with obj.
+        /// than shared with source.
         /// </summary>
-        public TopoRule( TopoRule obj, string strNewName, bool generateNextName = false )
+        public TopoRule( TopoRule source, string strNewName, bool generateNextName = false )
         {
             Name = strNewName;
-            Description = obj.Description;
+            Description = source.Description;
             GraphViews = new List<TopoRuleGraphView>();
             CanGenerateNextName = generateNextName;
-            foreach( TopoRuleGraphView g in obj.GraphViews )
+            foreach( TopoRuleGraphView g in source.GraphViews )
             {
                 GraphViews.Add( new TopoRuleGraphView( g ) );
             }

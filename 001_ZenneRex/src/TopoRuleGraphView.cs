@@ -40,13 +40,13 @@ namespace ZenneRex
         /// Deep copy: each line description is cloned, so editing the copy leaves the source's
         /// lines untouched.
         /// </summary>
-        public TopoRuleGraphView(TopoRuleGraphView obj)
+        public TopoRuleGraphView(TopoRuleGraphView source)
         {
-            Indent = obj.Indent;
-            VertexBorderDist = obj.VertexBorderDist;
-            OffsetRequest = obj.OffsetRequest;
+            Indent = source.Indent;
+            VertexBorderDist = source.VertexBorderDist;
+            OffsetRequest = source.OffsetRequest;
             LinesOffset = new List<TopoRuleOffsetDescription>();
-            foreach (var item in obj.LinesOffset)
+            foreach (var item in source.LinesOffset)
                 LinesOffset.Add(new TopoRuleOffsetDescription(item));
 
         }

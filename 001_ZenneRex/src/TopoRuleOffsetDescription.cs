@@ -40,13 +40,13 @@ namespace ZenneRex
         /// Colour and every component are cloned, so the copy shares no mutable state with the
         /// source.
         /// </summary>
-        public TopoRuleOffsetDescription(TopoRuleOffsetDescription obj)
+        public TopoRuleOffsetDescription(TopoRuleOffsetDescription source)
         {
-            Offset = obj.Offset;
-            Width = obj.Width;
-            Color = new TopoColor(obj.Color);
+            Offset = source.Offset;
+            Width = source.Width;
+            Color = new TopoColor(source.Color);
             Components = new List<OffsetComponent>();
-            foreach (var item in obj.Components)
+            foreach (var item in source.Components)
                 Components.Add(new OffsetComponent(item));
 
         }

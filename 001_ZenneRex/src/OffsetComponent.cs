@@ -144,8 +144,7 @@ namespace ZenneRex
         public override string ToString()
         {
             var converter = new ConverterType(typeof(LineComponentType));
-            var str = string.Format("{0}, {1}", converter.ConvertToString(LineType), Length);
-            return str;
+            return string.Format("{0}, {1}", converter.ConvertToString(LineType), Length);
         }
 
         public override void SaveData(StreamWriter writer)

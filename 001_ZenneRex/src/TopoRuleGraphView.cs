@@ -143,8 +143,7 @@ namespace ZenneRex
             if (LinesOffset.Count == 0)
                 LinesOffset.Add(new TopoRuleOffsetDescription());
 
-            var _lineOff = LinesOffset.Last();
-            _lineOff.LoadData(strData);
+            LinesOffset.Last().LoadData(strData);
 
 
         }

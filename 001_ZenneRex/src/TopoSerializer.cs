@@ -323,7 +323,6 @@ namespace ZenneRex
             StreamReader sr = new StreamReader(fs, FileEncoding);
             TopoRule rule = null;
             List<TopoRule> values = new List<TopoRule>();
-            string strName = "";
             
             try
             {
@@ -347,7 +346,6 @@ namespace ZenneRex
                             if (!name.Contains(';'))
                             {
                                 rule.Name = name;
-                                strName = name;
                             }
                             else
                             {
@@ -411,7 +409,7 @@ namespace ZenneRex
             bool bRes = true;
             try
             {
-                int i = 0; ;
+                int i = 0;
                 foreach (TopoRule value in values)
                 {
                     i++;

@@ -312,42 +312,42 @@ namespace ZenneRex
             foreach (var param in lstParams)
             {
                 string strValue = param.Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-                var up = "s=";
-                if (strValue.ToUpper().StartsWith(up.ToUpper()))
+                var key = "s=";
+                if (strValue.ToUpper().StartsWith(key.ToUpper()))
                 {
                     // A bad scale value is swallowed and leaves Scale unchanged, while bad r, x or
                     // y values throw FormatException.
                     try
                     {
-                        Scale = Convert.ToDouble(strValue.Remove(0, up.Length).Trim());
+                        Scale = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
                     }
                     catch
                     {
                     }
                     continue;
                 }
-                up = "r=";
-                if (strValue.ToUpper().StartsWith(up.ToUpper()))
+                key = "r=";
+                if (strValue.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    Rotation = Convert.ToDouble(strValue.Remove(0, up.Length).Trim());
+                    Rotation = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
                     continue;
                 }
-                up = "x=";
-                if (strValue.ToUpper().StartsWith(up.ToUpper()))
+                key = "x=";
+                if (strValue.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    X = Convert.ToDouble(strValue.Remove(0, up.Length).Trim());
+                    X = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
                     continue;
                 }
-                up = "y=";
-                if (strValue.ToUpper().StartsWith(up.ToUpper()))
+                key = "y=";
+                if (strValue.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    Y = Convert.ToDouble(strValue.Remove(0, up.Length).Trim());
+                    Y = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
                     continue;
                 }
-                up = "g=";
-                if (strValue.ToUpper().StartsWith(up.ToUpper()))
+                key = "g=";
+                if (strValue.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    WithGripPoint = strValue.Remove(0, up.Length).Trim() == "1";
+                    WithGripPoint = strValue.Remove(0, key.Length).Trim() == "1";
                     continue;
                 }
             }

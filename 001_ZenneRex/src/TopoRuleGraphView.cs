@@ -103,37 +103,37 @@ namespace ZenneRex
         /// </summary>
         public void LoadData(string strData)
         {
-            var up = "Indent =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            var key = "Indent =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 Indent = Convert.ToDouble(strData);
                 return;
             }
-            up = "Vertex border =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "Vertex border =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 VertexBorderDist = Convert.ToDouble(strData);
                 return;
             }
-            up = "OffsetRequest";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "OffsetRequest";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 OffsetRequest = true;
                 return;
             }
             // The count is not read back. LineCount is always derived from LinesOffset, so the
             // header is skipped.
-            up = "Count line =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "Count line =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 return;
             }
             // Only the prefix is checked, so the number after "LineOffset" is ignored. Each header
             // appends a new line in file order.
-            up = "LineOffset";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "LineOffset";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 LinesOffset.Add(new TopoRuleOffsetDescription());
                 return;

@@ -86,37 +86,37 @@ namespace ZenneRex
         /// </summary>
         public void LoadData(string strData)
         {
-            var up = "color =";
+            var key = "color =";
 
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 Color.ColorIndex = Convert.ToInt32(strData);
                 return;
             }
 
-            up = "width =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "width =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 Width = Convert.ToDouble(strData);
                 return;
             }
 
 
-            up = "offset =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "offset =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 Offset = Convert.ToDouble(strData);
                 return;
             }
 
-            up = "xline =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "xline =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 OffsetComponentXLine offsetComponent = new OffsetComponentXLine();
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 offsetComponent.Length = Convert.ToDouble(strData);
                 // ComponentType must be set before Component in this initializer. Setting the type
                 // replaces Component with a fresh default, which would discard the parsed length.
@@ -124,25 +124,25 @@ namespace ZenneRex
                 return;
             }
 
-            up = "line =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "line =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 // A negative length, such as "line = -2", becomes a 2-unit gap through the Length
                 // setter.
                 OffsetComponentLine offsetComponent = new OffsetComponentLine();
-                strData = strData.Remove(0, up.Length).Trim();
+                strData = strData.Remove(0, key.Length).Trim();
                 offsetComponent.Length = Convert.ToDouble(strData);
                 Components.Add(new OffsetComponent() { ComponentType = OffsetComponentType.Line, Component = offsetComponent }); 
                 return;
             }
 
-            up = "sign =";
-            if (strData.ToUpper().StartsWith(up.ToUpper()))
+            key = "sign =";
+            if (strData.ToUpper().StartsWith(key.ToUpper()))
             {
                 OffsetComponentSign offsetComponent = new OffsetComponentSign();
                 // Parameters are comma-separated. The first is the sign name, and the rest are
                 // "key=value" pairs that lose their inner spaces before parsing.
-                var lstParams = strData.Remove(0, up.Length).Trim().Split(',').Select(x => x.Trim()).ToList();
+                var lstParams = strData.Remove(0, key.Length).Trim().Split(',').Select(x => x.Trim()).ToList();
                 var strSign = lstParams[0].Trim();
                 if (strSign.Contains(";")) //для совместимости со старыми файлами правил
                     strSign = strSign.Remove(strSign.IndexOf(';')).Trim();

@@ -228,14 +228,14 @@ namespace ZenneRex
             {
                 // Stored names are trimmed and both sides upper-cased, but the incoming value is
                 // not trimmed. With duplicate names the first match wins.
-                var _sign = TopoRulesManager.CurrentSignsList.Where(x => x.Name.Trim().ToUpper() == value.ToUpper());
-                if (_sign.Count() <= 0)
+                var matches = TopoRulesManager.CurrentSignsList.Where(x => x.Name.Trim().ToUpper() == value.ToUpper());
+                if (matches.Count() <= 0)
                 {
                     // No match clears Sign but leaves SignNameForXML as it was.
                     Sign = null;
                     return;
                 }
-                Sign = _sign.First();
+                Sign = matches.First();
                 SignNameForXML = Sign.Name;
             }
         }
@@ -311,15 +311,15 @@ namespace ZenneRex
         {
             foreach (var param in lstParams)
             {
-                string strValue = param.Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                string pair = param.Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 var key = "s=";
-                if (strValue.ToUpper().StartsWith(key.ToUpper()))
+                if (pair.ToUpper().StartsWith(key.ToUpper()))
                 {
                     // A bad scale value is swallowed and leaves Scale unchanged, while bad r, x or
                     // y values throw FormatException.
                     try
                     {
-                        Scale = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
+                        Scale = Convert.ToDouble(pair.Remove(0, key.Length).Trim());
                     }
                     catch
                     {
@@ -327,27 +327,27 @@ namespace ZenneRex
                     continue;
                 }
                 key = "r=";
-                if (strValue.ToUpper().StartsWith(key.ToUpper()))
+                if (pair.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    Rotation = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
+                    Rotation = Convert.ToDouble(pair.Remove(0, key.Length).Trim());
                     continue;
                 }
                 key = "x=";
-                if (strValue.ToUpper().StartsWith(key.ToUpper()))
+                if (pair.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    X = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
+                    X = Convert.ToDouble(pair.Remove(0, key.Length).Trim());
                     continue;
                 }
                 key = "y=";
-                if (strValue.ToUpper().StartsWith(key.ToUpper()))
+                if (pair.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    Y = Convert.ToDouble(strValue.Remove(0, key.Length).Trim());
+                    Y = Convert.ToDouble(pair.Remove(0, key.Length).Trim());
                     continue;
                 }
                 key = "g=";
-                if (strValue.ToUpper().StartsWith(key.ToUpper()))
+                if (pair.ToUpper().StartsWith(key.ToUpper()))
                 {
-                    WithGripPoint = strValue.Remove(0, key.Length).Trim() == "1";
+                    WithGripPoint = pair.Remove(0, key.Length).Trim() == "1";
                     continue;
                 }
             }

@@ -124,14 +124,14 @@ namespace ZenneRex.Forms
                 }
 
                 // Проверяем тип начертания линии - если сплошная линия, кнопки не показываем
-                PropertyInfo draw_type_property = currentRecord.GetType().GetProperty(this.propertyGridTopolineRecord.SelectedGridItem.PropertyDescriptor.Name.Replace("Name", "DrawType"));
-                if (draw_type_property == null)
+                PropertyInfo drawTypeProperty = currentRecord.GetType().GetProperty(this.propertyGridTopolineRecord.SelectedGridItem.PropertyDescriptor.Name.Replace("Name", "DrawType"));
+                if (drawTypeProperty == null)
                 {
                     e.Cancel = true;
                     return;
                 }
 
-                TopolineDrawType type = (TopolineDrawType)draw_type_property.GetValue((object)currentRecord);
+                TopolineDrawType type = (TopolineDrawType)drawTypeProperty.GetValue(currentRecord);
                 // A plain polyline has no drawing rule to pick or edit.
                 e.Cancel = (type == TopolineDrawType.TopolineDrawTypePolyline);
             }

@@ -216,10 +216,10 @@ public partial class PreviewUserControl : UserControl
         double offsetX = (previewObject.Bounds.Value.MaxPoint.X - previewObject.Bounds.Value.MinPoint.X) * 0.2;
         double offsetY = (previewObject.Bounds.Value.MaxPoint.Y - previewObject.Bounds.Value.MinPoint.Y) * 0.2;
 
-        var pnt_min = new Point3d(previewObject.Bounds.Value.MinPoint.X - offsetX, previewObject.Bounds.Value.MinPoint.Y - offsetY, previewObject.Bounds.Value.MinPoint.Z);
-        var pnt_max = new Point3d(previewObject.Bounds.Value.MaxPoint.X + offsetX, previewObject.Bounds.Value.MaxPoint.Y + offsetY, previewObject.Bounds.Value.MaxPoint.Z);
+        var minPoint = new Point3d(previewObject.Bounds.Value.MinPoint.X - offsetX, previewObject.Bounds.Value.MinPoint.Y - offsetY, previewObject.Bounds.Value.MinPoint.Z);
+        var maxPoint = new Point3d(previewObject.Bounds.Value.MaxPoint.X + offsetX, previewObject.Bounds.Value.MaxPoint.Y + offsetY, previewObject.Bounds.Value.MaxPoint.Z);
 
-        extents.AddExtents(new Extents3d(pnt_min, pnt_max));
+        extents.AddExtents(new Extents3d(minPoint, maxPoint));
 
         if (bZoom) ZoomWindow(extents.MinPoint, extents.MaxPoint);
     }

@@ -79,8 +79,8 @@ namespace ZenneRex.Forms
                 Document doc = HostMgd.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 using (Transaction tr = doc.TransactionManager.StartTransaction())
                 {
-                    LinetypeTableRecord ltt = (LinetypeTableRecord)tr.GetObject(objId, OpenMode.ForRead);
-                    if (ltt != null) { resName = ltt.Name; }
+                    LinetypeTableRecord ltr = (LinetypeTableRecord)tr.GetObject(objId, OpenMode.ForRead);
+                    if (ltr != null) { resName = ltr.Name; }
                     tr.Commit();
                 }
             }

@@ -105,9 +105,7 @@ namespace ZenneRex.Forms
             if (string.IsNullOrEmpty(strRegProductKey)) { return null; }
 
             string strPath = string.Format(@"{0}\{1}TopoEditor\{2}", Registry.CurrentUser.Name, strRegProductKey, DialogName);
-            object tmp = Registry.GetValue(strPath, strName, null);
-
-            return (tmp);
+            return Registry.GetValue(strPath, strName, null);
         }
 
         protected override void Dispose(bool disposing)

@@ -321,7 +321,7 @@ namespace ZenneRex
                 // The builder attaches to the adapter and generates the insert, update and delete
                 // statements from the SELECT on TableName. Errors are shown, not thrown.
                 var cb = this.GetCommandBuilder(adapter);
-                var r = adapter.Update(currentTable);
+                adapter.Update(currentTable);
             }
             catch (System.Exception ex)
             {

@@ -126,18 +126,18 @@ namespace ZenneRex.Forms
                         // key values.
                         if (col.Visible && _lookUps.Any(x => x.FieldName == col.Name))
                         {
-                            var colL = new DataGridViewComboBoxColumn { CellTemplate = new LookUpCell() };
+                            var comboCol = new DataGridViewComboBoxColumn { CellTemplate = new LookUpCell() };
                             var lookUp = _lookUps.First(x => x.FieldName == col.Name);
 
-                            colL.Name = col.Name;
-                            colL.HeaderText = col.HeaderText;
-                            colL.DataPropertyName = col.DataPropertyName;
-                            colL.ValueType = col.ValueType;
-                            colL.DataSource = lookUp.ParentTable;
-                            colL.ValueMember = lookUp.ParentValueField;
-                            colL.DisplayMember = lookUp.ParentDisplayField;
+                            comboCol.Name = col.Name;
+                            comboCol.HeaderText = col.HeaderText;
+                            comboCol.DataPropertyName = col.DataPropertyName;
+                            comboCol.ValueType = col.ValueType;
+                            comboCol.DataSource = lookUp.ParentTable;
+                            comboCol.ValueMember = lookUp.ParentValueField;
+                            comboCol.DisplayMember = lookUp.ParentDisplayField;
                             gridViewSelectedTable.Columns.Remove(col);
-                            gridViewSelectedTable.Columns.Insert(i, colL);
+                            gridViewSelectedTable.Columns.Insert(i, comboCol);
                             // Marks the column so filtering and AddRow translate between display
                             // text and key.
                             colInfo.UseValueList = true;
@@ -319,10 +319,10 @@ namespace ZenneRex.Forms
                 {
                     for (var i = 0; i < gridViewSelectedTable.Rows.Count; i++)
                     {
-                        var cell = gridViewSelectedTable.Rows[i].Cells[fieldName].Value;
+                        var cellValue = gridViewSelectedTable.Rows[i].Cells[fieldName].Value;
                         // Only int cells are matched. If no row matches, lastRowIndex keeps the
                         // index the grid reported.
-                        if (cell != null && cell.GetType() == typeof(int) && (int)cell == newId)
+                        if (cellValue != null && cellValue.GetType() == typeof(int) && (int)cellValue == newId)
                         {
                             lastRowIndex = i;
                             break;

@@ -293,7 +293,7 @@ namespace ZenneRex.Forms
                         // stays -1 and the id returned by UpdateData is used.
                         var max = currentTable.AsEnumerable().Where(row => row["DetGr_id"] != DBNull.Value).Max(row => Convert.ToInt32(row["DetGr_id"]));
                         var newRow = currentTable.AsEnumerable().First(row => row["DetGr_id"] == DBNull.Value);
-                        newId = Convert.ToInt32(max) + 1;
+                        newId = max + 1;
                         newRow["DetGr_id"] = newId;
                     }
                     catch (Exception)

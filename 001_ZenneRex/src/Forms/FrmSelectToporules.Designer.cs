@@ -306,7 +306,7 @@ namespace ZenneRex.Forms
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.ListView lstRules;
 
-        public FrmSelectToporules(string strFltr = "", bool isImportMode = true, bool bAllowMultySelect = true)
+        public FrmSelectToporules(string strFltr = "", bool isImportMode = true, bool allowMultiSelect = true)
         {
             InitializeComponent();
 
@@ -315,11 +315,11 @@ namespace ZenneRex.Forms
             lstRules.Columns.Add("Name", "Название", (int)(lstRules.Width * 0.3));
             lstRules.Columns.Add("Description", "Описание", (int)(lstRules.Width * 0.7));
 
-            lstRules.MultiSelect = bAllowMultySelect;
-            lstRules.FullRowSelect = !bAllowMultySelect;
-            lstRules.CheckBoxes = bAllowMultySelect;
+            lstRules.MultiSelect = allowMultiSelect;
+            lstRules.FullRowSelect = !allowMultiSelect;
+            lstRules.CheckBoxes = allowMultiSelect;
 
-            if (!isImportMode && !bAllowMultySelect)
+            if (!isImportMode && !allowMultiSelect)
             {
                 Rules = TopoRulesManager.CurrentRulesList.OrderBy(x => x.Name).ThenBy(x => x.Description).ToList();
                 TopoRule rule = new TopoRule(false, false);

@@ -593,40 +593,40 @@ namespace GcIfcManager
             var loc = model.Instances.New<IfcCartesianPoint>();
             loc.SetXYZ(0, 0, 0);
 
-            foreach (var primive in primitives)
+            foreach (var primitive in primitives)
             {
-                if (primive.ePrimitiveType == PrimitiveType.line)
+                if (primitive.ePrimitiveType == PrimitiveType.line)
                 {
                     // A line becomes a two-point polyline, with new point instances for its start
                     // and end.
-                    var solid = model.Instances.New<IfcPolyline>();
-                    var startPoint = model.Instances.New<IfcCartesianPoint>();
+                    var polyline = model.Instances.New<IfcPolyline>();
+                    var linePoint = model.Instances.New<IfcCartesianPoint>();
                     
-                    startPoint.SetXYZ(primive.StartPoint.x, primive.StartPoint.y, primive.StartPoint.z);
-                    solid.Points.Add(startPoint);
+                    linePoint.SetXYZ(primitive.StartPoint.x, primitive.StartPoint.y, primitive.StartPoint.z);
+                    polyline.Points.Add(linePoint);
 
-                    startPoint = model.Instances.New<IfcCartesianPoint>();
-                    startPoint.SetXYZ(primive.EndPoint.x, primive.EndPoint.y, primive.EndPoint.z);
-                    solid.Points.Add(startPoint);
-                    shape.Items.Add(solid);
+                    linePoint = model.Instances.New<IfcCartesianPoint>();
+                    linePoint.SetXYZ(primitive.EndPoint.x, primitive.EndPoint.y, primitive.EndPoint.z);
+                    polyline.Points.Add(linePoint);
+                    shape.Items.Add(polyline);
                 }
-                else if (primive.ePrimitiveType == PrimitiveType.circle)
+                else if (primitive.ePrimitiveType == PrimitiveType.circle)
                 {
                     var circle = model.Instances.New<IfcCircle>();
                     var center = model.Instances.New<IfcCartesianPoint>();
 
-                    center.SetXYZ(primive.Center.x, primive.Center.y, primive.Center.z);
+                    center.SetXYZ(primitive.Center.x, primitive.Center.y, primitive.Center.z);
 
                     var axis = model.Instances.New<IfcAxis2Placement3D>();
                     axis.Location = center;
                     circle.Position = axis;
-                    circle.Radius = primive.Radius;
+                    circle.Radius = primitive.Radius;
 
                     shape.Items.Add(circle);
                 }
-                else if (primive.ePrimitiveType == PrimitiveType.face)
+                else if (primitive.ePrimitiveType == PrimitiveType.face)
                 {
-                    var solidPrim = model.Instances.New<IfcFaceBasedSurfaceModel>();
+                    var faceModel = model.Instances.New<IfcFaceBasedSurfaceModel>();
                     var surfaceSet = model.Instances.New<IfcConnectedFaceSet>();
                     var triangleFace = model.Instances.New<IfcFace>();
 
@@ -638,18 +638,18 @@ namespace GcIfcManager
                     for (int j = 0; j < 3; j++)
                     {
                         var point = model.Instances.New<IfcCartesianPoint>();
-                        var ptr = primive.FacePoint(j);
+                        var facePoint = primitive.FacePoint(j);
 
-                        point.SetXYZ(ptr.x, ptr.y, ptr.z);
+                        point.SetXYZ(facePoint.x, facePoint.y, facePoint.z);
                         loop.Polygon.Add(point);
                     }
 
                     facePatch.Bound = loop;
                     triangleFace.Bounds.Add(facePatch);
                     surfaceSet.CfsFaces.Add(triangleFace);
-                    solidPrim.FbsmFaces.Add(surfaceSet);
+                    faceModel.FbsmFaces.Add(surfaceSet);
 
-                    shape.Items.Add(solidPrim);
+                    shape.Items.Add(faceModel);
                 }
             }
             return shape;

@@ -546,7 +546,7 @@ namespace GcIfcManager
                 });
                 ifcPropertySet.HasProperties.Add(pipeInDiameterProperty);
 
-                var pipeWidthProperty = model.Instances.New<IfcPropertySingleValue>(psv =>
+                var wallThicknessProperty = model.Instances.New<IfcPropertySingleValue>(psv =>
                 {
                     psv.Name = "06 Толщина стенки";
                     psv.Description = "Толщина стенки участка сети";
@@ -555,16 +555,16 @@ namespace GcIfcManager
                     psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * segmentInfo.m_dWallWidth:f1}"));
                     psv.Unit = unitsMillimeters;
                 });
-                ifcPropertySet.HasProperties.Add(pipeWidthProperty);
+                ifcPropertySet.HasProperties.Add(wallThicknessProperty);
 
-                var pipeConditional = model.Instances.New<IfcPropertySingleValue>(psv =>
+                var conditionalDiameterProperty = model.Instances.New<IfcPropertySingleValue>(psv =>
                 {
                     psv.Name = "07 Условный диаметр";
                     psv.Description = "Условный диаметр участка сети";
                     psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{1000.0 * segmentInfo.m_dDiameterConditional:f2}"));
                     psv.Unit = unitsMillimeters;
                 });
-                ifcPropertySet.HasProperties.Add(pipeConditional);
+                ifcPropertySet.HasProperties.Add(conditionalDiameterProperty);
 
                 model.Instances.New<IfcRelDefinesByProperties>(rdbp =>
                 {
@@ -876,16 +876,16 @@ namespace GcIfcManager
                 });
                 ifcPropertySet.HasProperties.Add(blackSurface);
 
-                var blackLevel = model.Instances.New<IfcPropertySingleValue>(psv =>
+                var bottomElevation = model.Instances.New<IfcPropertySingleValue>(psv =>
                 {
                     psv.Name = "05 Отметка дна колодца";
                     psv.Description = "Отметка дна колодца";
                     psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{vertexInfo.m_dElevation:f2}"));
                     psv.Unit = unitMeters;
                 });
-                ifcPropertySet.HasProperties.Add(blackLevel);
+                ifcPropertySet.HasProperties.Add(bottomElevation);
 
-                var deeperProperty = model.Instances.New<IfcPropertySingleValue>(psv =>
+                var depthProperty = model.Instances.New<IfcPropertySingleValue>(psv =>
                 {
                     psv.Name = "06 Глубина";
                     psv.Description = "Глубина";
@@ -894,7 +894,7 @@ namespace GcIfcManager
                     psv.NominalValue = new IfcLengthMeasure(FormattableString.Invariant($"{(vertexInfo.m_dRedSurface-vertexInfo.m_dElevation):f2}"));
                     psv.Unit = unitMeters;
                 });
-                ifcPropertySet.HasProperties.Add(deeperProperty);
+                ifcPropertySet.HasProperties.Add(depthProperty);
 
                 model.Instances.New<IfcRelDefinesByProperties>(rdbp =>
                 {

@@ -187,18 +187,18 @@ namespace GcIfcManager
         private IfcSite CreateGroup(IfcStore model, string strGroupName)
         {
             string strName = $"{this.m_strProductName} - {strGroupName}";
-            var strDesk = new IfcText($"{this.m_strProductName} - {strGroupName}, проект {this.m_strProjectName}");
+            var description = new IfcText($"{this.m_strProductName} - {strGroupName}, проект {this.m_strProjectName}");
             // An existing site with the same name and description is reused, so exporting into an
             // opened file does not duplicate the group. Networks are not matched this way and are
             // always added anew.
-            var group = model.Instances.OfType<IfcSite>().FirstOrDefault(x => x.Name == strName && x.Description == strDesk);
+            var group = model.Instances.OfType<IfcSite>().FirstOrDefault(x => x.Name == strName && x.Description == description);
             if (group != null)
                 return group;
             using (var txn = model.BeginTransaction($"Создание группы для объектов {strGroupName}"))
             {
                 group = model.Instances.New<IfcSite>();
                 group.Name = strName;
-                group.Description = strDesk;
+                group.Description = description;
                 group.ObjectType = strName;
                 group.CompositionType = IfcElementCompositionEnum.ELEMENT;
                 var project = model.Instances.FirstOrDefault<IfcProject>(x => x.Name == this.m_strProjectName);

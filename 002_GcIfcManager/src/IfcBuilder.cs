@@ -52,7 +52,7 @@ namespace GcIfcManager
             // When overwriting, the path is withheld so a fresh in-memory model is created and the
             // file is replaced on save. Otherwise the existing file is opened and the new objects
             // are appended to it.
-            using (IfcStore model = CreateAndInitModel((bOverwriteExisted == true) ? null : strFilePath))
+            using (IfcStore model = CreateAndInitModel(bOverwriteExisted ? null : strFilePath))
             {
                 if (model == null)
                 {
@@ -115,7 +115,7 @@ namespace GcIfcManager
                     var surfacesGroup = CreateGroup(model, "Поверхности");
                     foreach (var surface in manager.surfaces)
                     {
-                        var ifcSurface = CreateSurface(model, surfacesGroup, surface);
+                        CreateSurface(model, surfacesGroup, surface);
                     }
                 }
                 if (manager.mafs.Any())
@@ -244,9 +244,9 @@ namespace GcIfcManager
 
                     // Face indices are zero-based positions in the point list, which is filled in
                     // the same order as surface.points. An index outside that list throws.
-                    loop.Polygon.Add(listPoints[0 + face.m_nIndex1]);
-                    loop.Polygon.Add(listPoints[0 + face.m_nIndex2]);
-                    loop.Polygon.Add(listPoints[0 + face.m_nIndex3]);
+                    loop.Polygon.Add(listPoints[face.m_nIndex1]);
+                    loop.Polygon.Add(listPoints[face.m_nIndex2]);
+                    loop.Polygon.Add(listPoints[face.m_nIndex3]);
 
                     facePatch.Bound = loop;
                     triangleFace.Bounds.Add(facePatch);

@@ -430,10 +430,10 @@ namespace GcIfcManager
 
                 profile.WallThickness = segmentInfo.m_dWallWidth;
 
-                var loc = model.Instances.New<IfcCartesianPoint>();
-                loc.SetXY(0, 0);
+                var profileOrigin = model.Instances.New<IfcCartesianPoint>();
+                profileOrigin.SetXY(0, 0);
                 profile.Position = model.Instances.New<IfcAxis2Placement2D>();
-                profile.Position.Location = loc;
+                profile.Position.Location = profileOrigin;
 
                 double dx = endVertex.m_dX - startVertex.m_dX;
                 double dy = endVertex.m_dY - startVertex.m_dY;
@@ -451,10 +451,10 @@ namespace GcIfcManager
                 solid.ExtrudedDirection = model.Instances.New<IfcDirection>();
                 solid.ExtrudedDirection.SetXYZ(0.0, 0.0, 1.0);
 
-                var loc2 = model.Instances.New<IfcCartesianPoint>();
-                loc2.SetXYZ(0, 0, 0);
+                var solidOrigin = model.Instances.New<IfcCartesianPoint>();
+                solidOrigin.SetXYZ(0, 0, 0);
                 solid.Position = model.Instances.New<IfcAxis2Placement3D>();
-                solid.Position.Location = loc2;
+                solid.Position.Location = solidOrigin;
 
                 var shape = model.Instances.New<IfcShapeRepresentation>();
                 var ctx = model.Instances
@@ -661,10 +661,10 @@ namespace GcIfcManager
             // The radius is in project length units, so it is 0.5 m in metre mode and 0.5 mm in
             // millimetre mode.
             sphere.Radius = 0.5d;
-            var loc2 = model.Instances.New<IfcCartesianPoint>();
-            loc2.SetXYZ(0, 0, 0);
+            var sphereOrigin = model.Instances.New<IfcCartesianPoint>();
+            sphereOrigin.SetXYZ(0, 0, 0);
             sphere.Position = model.Instances.New<IfcAxis2Placement3D>();
-            sphere.Position.Location = loc2;
+            sphere.Position.Location = sphereOrigin;
 
             var shape = model.Instances.New<IfcShapeRepresentation>();
             var ctx = model.Instances
@@ -691,10 +691,10 @@ namespace GcIfcManager
             double dWallWidth = vertexInfo.m_dDiameter / 20;
             profile.WallThickness = dWallWidth;
 
-            var loc = model.Instances.New<IfcCartesianPoint>();
-            loc.SetXY(0, 0);
+            var profileOrigin = model.Instances.New<IfcCartesianPoint>();
+            profileOrigin.SetXY(0, 0);
             profile.Position = model.Instances.New<IfcAxis2Placement2D>();
-            profile.Position.Location = loc;
+            profile.Position.Location = profileOrigin;
 
             var solid = model.Instances.New<IfcExtrudedAreaSolid>();
             // The height is red surface minus bottom elevation. With red 102.5 and bottom 100.0
@@ -704,10 +704,10 @@ namespace GcIfcManager
             solid.ExtrudedDirection = model.Instances.New<IfcDirection>();
             solid.ExtrudedDirection.SetXYZ(0.0, 0.0, 1.0);
 
-            var loc2 = model.Instances.New<IfcCartesianPoint>();
-            loc2.SetXYZ(0, 0, 0);
+            var solidOrigin = model.Instances.New<IfcCartesianPoint>();
+            solidOrigin.SetXYZ(0, 0, 0);
             solid.Position = model.Instances.New<IfcAxis2Placement3D>();
-            solid.Position.Location = loc2;
+            solid.Position.Location = solidOrigin;
 
             var shape = model.Instances.New<IfcShapeRepresentation>();
             var ctx = model.Instances
@@ -719,21 +719,21 @@ namespace GcIfcManager
 
             // The bottom slab is a solid disc with the shaft's outer radius. Its placement point
             // instances are shared with the shaft profile and solid.
-            var profile2 = model.Instances.New<IfcCircleProfileDef>();
-            profile2.ProfileType = IfcProfileTypeEnum.AREA;
-            profile2.Radius = vertexInfo.m_dDiameter / 2;
-            profile2.Position = model.Instances.New<IfcAxis2Placement2D>();
-            profile2.Position.Location = loc;
+            var slabProfile = model.Instances.New<IfcCircleProfileDef>();
+            slabProfile.ProfileType = IfcProfileTypeEnum.AREA;
+            slabProfile.Radius = vertexInfo.m_dDiameter / 2;
+            slabProfile.Position = model.Instances.New<IfcAxis2Placement2D>();
+            slabProfile.Position.Location = profileOrigin;
 
             solid = model.Instances.New<IfcExtrudedAreaSolid>();
             solid.Depth = dWallWidth;
-            solid.SweptArea = profile2;
+            solid.SweptArea = slabProfile;
             solid.ExtrudedDirection = model.Instances.New<IfcDirection>();
             // The slab extrudes downward by one wall thickness, so it sits below the bottom
             // elevation instead of inside the shaft.
             solid.ExtrudedDirection.SetXYZ(0.0, 0.0, -1.0);
             solid.Position = model.Instances.New<IfcAxis2Placement3D>();
-            solid.Position.Location = loc2;
+            solid.Position.Location = solidOrigin;
 
             shape.Items.Add(solid);
 
@@ -752,10 +752,10 @@ namespace GcIfcManager
 
             profile.WallThickness = dWallWidth;
 
-            var loc = model.Instances.New<IfcCartesianPoint>();
-            loc.SetXY(0, 0);
+            var profileOrigin = model.Instances.New<IfcCartesianPoint>();
+            profileOrigin.SetXY(0, 0);
             profile.Position = model.Instances.New<IfcAxis2Placement2D>();
-            profile.Position.Location = loc;
+            profile.Position.Location = profileOrigin;
 
             var solid = model.Instances.New<IfcExtrudedAreaSolid>();
             solid.Depth = vertexInfo.m_dRedSurface - vertexInfo.m_dElevation;
@@ -763,10 +763,10 @@ namespace GcIfcManager
             solid.ExtrudedDirection = model.Instances.New<IfcDirection>();
             solid.ExtrudedDirection.SetXYZ(0.0, 0.0, 1.0);
 
-            var loc2 = model.Instances.New<IfcCartesianPoint>();
-            loc2.SetXYZ(0, 0, 0);
+            var solidOrigin = model.Instances.New<IfcCartesianPoint>();
+            solidOrigin.SetXYZ(0, 0, 0);
             solid.Position = model.Instances.New<IfcAxis2Placement3D>();
-            solid.Position.Location = loc2;
+            solid.Position.Location = solidOrigin;
 
             var shape = model.Instances.New<IfcShapeRepresentation>();
             var ctx = model.Instances
@@ -776,23 +776,23 @@ namespace GcIfcManager
             shape.RepresentationIdentifier = "Body"; // hard coded
             shape.Items.Add(solid);
 
-            var profile2 = model.Instances.New<IfcRectangleProfileDef>();
-            profile2.ProfileType = IfcProfileTypeEnum.AREA;
-            profile2.XDim = vertexInfo.m_dWellLength;
-            profile2.YDim = vertexInfo.m_dWellWidth;
+            var slabProfile = model.Instances.New<IfcRectangleProfileDef>();
+            slabProfile.ProfileType = IfcProfileTypeEnum.AREA;
+            slabProfile.XDim = vertexInfo.m_dWellLength;
+            slabProfile.YDim = vertexInfo.m_dWellWidth;
 
-            profile2.Position = model.Instances.New<IfcAxis2Placement2D>();
-            profile2.Position.Location = loc;
+            slabProfile.Position = model.Instances.New<IfcAxis2Placement2D>();
+            slabProfile.Position.Location = profileOrigin;
 
             solid = model.Instances.New<IfcExtrudedAreaSolid>();
             solid.Depth = dWallWidth;
-            solid.SweptArea = profile2;
+            solid.SweptArea = slabProfile;
             solid.ExtrudedDirection = model.Instances.New<IfcDirection>();
             // The rectangular base slab also extends downward from the bottom elevation by one
             // wall thickness.
             solid.ExtrudedDirection.SetXYZ(0.0, 0.0, -1.0);
             solid.Position = model.Instances.New<IfcAxis2Placement3D>();
-            solid.Position.Location = loc2;
+            solid.Position.Location = solidOrigin;
 
             shape.Items.Add(solid);
 

@@ -337,9 +337,9 @@ namespace GcIfcManager
                 {
                     shape = CreateSphereVertex(model);
                 }
-                var shapeRepresentation = model.Instances.New<IfcProductDefinitionShape>();
-                shapeRepresentation.Representations.Add(shape);
-                ifcMaf.Representation = shapeRepresentation;
+                var productDefinitionShape = model.Instances.New<IfcProductDefinitionShape>();
+                productDefinitionShape.Representations.Add(shape);
+                ifcMaf.Representation = productDefinitionShape;
 
                 var localPlacement = model.Instances.New<IfcLocalPlacement>();
                 var axisPlacement = model.Instances.New<IfcAxis2Placement3D>();
@@ -463,9 +463,9 @@ namespace GcIfcManager
                 shape.RepresentationType = "SweptSolid";
                 shape.RepresentationIdentifier = "Body"; // hard coded
                 shape.Items.Add(solid);
-                var shapeRepresentation = model.Instances.New<IfcProductDefinitionShape>();
-                shapeRepresentation.Representations.Add(shape);
-                segment.Representation = shapeRepresentation;
+                var productDefinitionShape = model.Instances.New<IfcProductDefinitionShape>();
+                productDefinitionShape.Representations.Add(shape);
+                segment.Representation = productDefinitionShape;
 
                 var localPlacement = model.Instances.New<IfcLocalPlacement>();
                 var axisPlacement = model.Instances.New<IfcAxis2Placement3D>();
@@ -810,9 +810,9 @@ namespace GcIfcManager
                 // any other shape value a rectangular one.
                 var shape = vertexInfo.m_dDiameter < 0 ? CreateSphereVertex(model)
                         : vertexInfo.m_nShape == 1 ? CreateRoundWell(model, vertexInfo) : CreateRectWell(model, vertexInfo);
-                var shapeRepresentation = model.Instances.New<IfcProductDefinitionShape>();
-                shapeRepresentation.Representations.Add(shape);
-                vertex.Representation = shapeRepresentation;
+                var productDefinitionShape = model.Instances.New<IfcProductDefinitionShape>();
+                productDefinitionShape.Representations.Add(shape);
+                vertex.Representation = productDefinitionShape;
 
                 var localPlacement = model.Instances.New<IfcLocalPlacement>();
                 var axisPlacement = model.Instances.New<IfcAxis2Placement3D>();

@@ -845,8 +845,8 @@ namespace ZenneRex.Forms
             if (e.Node == null)
                 return;
 
-            bool b1 = (e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected;
-            if (b1)
+            bool isSelected = (e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected;
+            if (isSelected)
             {
                 Font font = e.Node.NodeFont ?? e.Node.TreeView.Font;
                 e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);

@@ -789,7 +789,7 @@ namespace ZenneRex.Forms
 
             // The rule node is captured before removal, because CurrentRuleNode works from the
             // selection, which changes once the node is removed.
-            TreeNode nodeCurrParent = CurrentRuleNode();
+            TreeNode ruleNode = CurrentRuleNode();
 
             TreeNode parentNode = nodeCurr.Parent;
             if (nodeCurr.Tag.GetType() == typeof(TopoRuleGraphView))
@@ -832,7 +832,7 @@ namespace ZenneRex.Forms
             }
 
             // удалили последний элемент - устанавливаем родительский узел
-            treeRulesView.SelectedNode = nodeCurrParent;
+            treeRulesView.SelectedNode = ruleNode;
         }
 
         /// <summary>

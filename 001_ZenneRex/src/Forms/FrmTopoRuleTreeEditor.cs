@@ -507,7 +507,7 @@ namespace ZenneRex.Forms
         /// <param name="obj"></param>
         /// <param name="parentNode"></param>
         /// <param name="nodeToUpdate">если узел создали - то при возврате из функции он будет исходный узел</param>
-        private void UpdateNode(object obj, TreeNode parentNode, ref TreeNode nodeToUpdate, bool ReCreateChilds = true, int nParam = 0)
+        private void UpdateNode(object obj, TreeNode parentNode, ref TreeNode nodeToUpdate, bool ReCreateChilds = true, int viewNumber = 0)
         {
             // The branch is chosen by exact type, so a derived type matches no branch. A new node
             // created for such an object still gets attached, but with no text or tag.
@@ -550,7 +550,7 @@ namespace ZenneRex.Forms
                 // The number is written only when the node is new. Rebuilding an existing view
                 // node leaves its text unchanged.
                 if (nodeToUpdate == null)
-                    node.Text = string.Format("{0} {1}", view.ToString(), nParam);
+                    node.Text = string.Format("{0} {1}", view.ToString(), viewNumber);
 
                 if (ReCreateChilds)
                 {

@@ -1156,7 +1156,7 @@ namespace ZenneRex.Forms
                 {
                     serializer.Rules.RemoveAll(x => x.Name == rule.Name);
                 }
-                serializer.Rules.Add((TopoRule)rule);
+                serializer.Rules.Add(rule);
             }
 
             List<string> signsNamesAdded = new List<string>();

@@ -996,15 +996,14 @@ namespace ZenneRex.Forms
                 return;
 
             TopoRule rule = nodeRule.Tag as TopoRule;
-            string strNewRuleName = rule.Name;
-            IntPtr ptr = System.Runtime.InteropServices.Marshal.StringToBSTR(strNewRuleName);
+            IntPtr bstrRuleName = System.Runtime.InteropServices.Marshal.StringToBSTR(rule.Name);
 
             // The lock is taken on the active document, not on the viewer's document.
             using (DocumentLock doclock = app.DocumentManager.MdiActiveDocument.LockDocument())
             {
-                GcProxy.gcdtSetTopolineRule(objLinePreview.UnmanagedObject, ptr);
+                GcProxy.gcdtSetTopolineRule(objLinePreview.UnmanagedObject, bstrRuleName);
             }
-            System.Runtime.InteropServices.Marshal.FreeBSTR(ptr);
+            System.Runtime.InteropServices.Marshal.FreeBSTR(bstrRuleName);
             DwgViewer?.AddObject(objLinePreview, true, true);
         }
 

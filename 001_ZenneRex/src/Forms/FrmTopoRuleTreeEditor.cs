@@ -1048,7 +1048,7 @@ namespace ZenneRex.Forms
             TopoRulesManager.DublicateProcessMethod method = frmSelect.processMethod;
             // This maps a sign name as written in the file to the name it received when inserted
             // into the current set.
-            Dictionary<string, string> SignForXML = new Dictionary<string, string>();
+            Dictionary<string, string> insertedSignNames = new Dictionary<string, string>();
             List<string> usedSigns = new List<string>();
 
             //-----------------------------------------------------------------
@@ -1072,13 +1072,13 @@ namespace ZenneRex.Forms
             {
                 // Signs must be inserted before the rules so that the rules' sign references can
                 // be redirected to the inserted names.
-                string Name = signDescriptionItem.Name;
+                string fileSignName = signDescriptionItem.Name;
                 // A sign name repeated in the file is inserted only the first time.
-                if(SignForXML.ContainsKey(Name))
+                if(insertedSignNames.ContainsKey(fileSignName))
                     continue;
 
                 string strNewName = TopoRulesManager.Insert(signDescriptionItem, method);
-                SignForXML.Add(Name, strNewName);
+                insertedSignNames.Add(fileSignName, strNewName);
             }
 
             //-----------------------------------------------------------------
@@ -1098,8 +1098,8 @@ namespace ZenneRex.Forms
                             if(componentItem.ComponentType != OffsetComponentType.Sign) // не топознаки - не интересует
                                 continue;
                             OffsetComponentSign offsetComponentSign = (OffsetComponentSign)componentItem.Component;
-                            if(SignForXML.ContainsKey(offsetComponentSign.SignNameForXML))
-                                offsetComponentSign.SignName = SignForXML[offsetComponentSign.SignNameForXML];
+                            if(insertedSignNames.ContainsKey(offsetComponentSign.SignNameForXML))
+                                offsetComponentSign.SignName = insertedSignNames[offsetComponentSign.SignNameForXML];
                         }
                     }
                 }

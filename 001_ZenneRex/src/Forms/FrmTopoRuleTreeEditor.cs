@@ -696,14 +696,14 @@ namespace ZenneRex.Forms
             TopoRule parentRule = (TopoRule)CurrentRuleNode().Tag;
             if (parentRule == null)
                 return;
-            object obj = null;
+            object newItem = null;
 
 
             // The branches test the exact type of the selected Tag.
             if (nodeCurr.Tag.GetType() == typeof(TopoRuleGraphView))
             {
                 parentRule.GraphViews.Add(new TopoRuleGraphView(true));
-                obj = parentRule.GraphViews.Last();
+                newItem = parentRule.GraphViews.Last();
             }
             else if (nodeCurr.Tag.GetType() == typeof(TopoRuleOffsetDescription))
             {
@@ -711,7 +711,7 @@ namespace ZenneRex.Forms
                 if (parentGraphView == null)
                     return;
                 parentGraphView.LinesOffset.Add(new TopoRuleOffsetDescription(true));
-                obj = parentGraphView.LinesOffset.Last();
+                newItem = parentGraphView.LinesOffset.Last();
             }
             else if (nodeCurr.Tag.GetType() == typeof(OffsetComponent))
             {
@@ -719,7 +719,7 @@ namespace ZenneRex.Forms
                 if (parentOffset == null)
                     return;
                 parentOffset.Components.Add(new OffsetComponent());
-                obj = parentOffset.Components.Last();
+                newItem = parentOffset.Components.Last();
             }
             else if (nodeCurr.Tag.GetType() == typeof(TopoSignComponent))
             {
@@ -730,16 +730,16 @@ namespace ZenneRex.Forms
                 // non-null Sign.
                 OffsetComponentSign parentOffsetComponent = (OffsetComponentSign)parentComponent.Component; // сигнатура компонента смещения - родитель текущего элемента
                 parentOffsetComponent.Sign.Components.Add(new TopoSignComponent());
-                obj = parentOffsetComponent.Sign.Components.Last();
+                newItem = parentOffsetComponent.Sign.Components.Last();
             }
 
             TreeNode nodeNew = null;
-            if (obj != null)
+            if (newItem != null)
             {
                 // The new node becomes the last sibling, matching Add at the end of the list.
                 // Passing the view count numbers a new view by its 1-based position; with 3 views
                 // the new one reads "… 3".
-                UpdateNode(obj, nodeCurr.Parent, ref nodeNew, true, parentRule.GraphViews.Count);
+                UpdateNode(newItem, nodeCurr.Parent, ref nodeNew, true, parentRule.GraphViews.Count);
                 if (nodeNew != null)
                 {
                     nodeNew.ExpandAll();

@@ -905,39 +905,39 @@ namespace ZenneRex.Forms
             if (nodeCurr == null)
                 return;
 
-            object obj = nodeCurr.Tag;
-            object objNew = null;
+            object original = nodeCurr.Tag;
+            object copy = null;
 
-            if (obj.GetType() == typeof(TopoRule))
+            if (original.GetType() == typeof(TopoRule))
             {
-                TopoRule rule = (TopoRule)obj;
+                TopoRule rule = (TopoRule)original;
                 // A copied rule is named "<name>_copy", for example "Road" becomes "Road_copy", and
                 // a second copy "Road_copy_1".
                 TopoRule ruleNew = new TopoRule(rule, TopoRulesManager.nextRuleName(string.Format("{0}_copy", rule.Name)), rule.CanGenerateNextName);
                 
                 rules.Add(ruleNew);
-                objNew = ruleNew;
+                copy = ruleNew;
             }
-            else if (obj.GetType() == typeof(TopoRuleGraphView))
+            else if (original.GetType() == typeof(TopoRuleGraphView))
             {
                 TopoRule parentRule = (TopoRule)nodeCurr.Parent.Tag; // правило для родительского узла
-                objNew = new TopoRuleGraphView((TopoRuleGraphView)obj);
-                parentRule.GraphViews.Add((TopoRuleGraphView)objNew);
+                copy = new TopoRuleGraphView((TopoRuleGraphView)original);
+                parentRule.GraphViews.Add((TopoRuleGraphView)copy);
 
             }
-            else if (obj.GetType() == typeof(TopoRuleOffsetDescription))
+            else if (original.GetType() == typeof(TopoRuleOffsetDescription))
             {
                 TopoRuleGraphView parentGraphView = (TopoRuleGraphView)nodeCurr.Parent.Tag; // линия, родительская к текущему описанию линейного смещения
-                objNew = new TopoRuleOffsetDescription((TopoRuleOffsetDescription)obj);
-                parentGraphView.LinesOffset.Add((TopoRuleOffsetDescription)objNew);
+                copy = new TopoRuleOffsetDescription((TopoRuleOffsetDescription)original);
+                parentGraphView.LinesOffset.Add((TopoRuleOffsetDescription)copy);
             }
-            else if (obj.GetType() == typeof(OffsetComponent))
+            else if (original.GetType() == typeof(OffsetComponent))
             {
                 TopoRuleOffsetDescription parentOffset = (TopoRuleOffsetDescription)nodeCurr.Parent.Tag; // описание линейного смещения, родительское к текущей составляющей описания
-                objNew = new OffsetComponent((OffsetComponent)obj);
-                parentOffset.Components.Add((OffsetComponent)objNew);
+                copy = new OffsetComponent((OffsetComponent)original);
+                parentOffset.Components.Add((OffsetComponent)copy);
             }
-            else if (obj.GetType() == typeof(TopoSignComponent))
+            else if (original.GetType() == typeof(TopoSignComponent))
             {
                 OffsetComponent parentComponent = (OffsetComponent)nodeCurr.Parent.Tag; // компонент смещения, родительский к текущему
                 // A sign part is copied only under a component of Sign type with a non-null Sign.
@@ -946,8 +946,8 @@ namespace ZenneRex.Forms
                 TopoSign parentSign = ((OffsetComponentSign)parentComponent.Component).Sign; // топознак, родительский к текущей компоненте
                 if (parentSign == null)
                     return;
-                objNew = new TopoSignComponent((TopoSignComponent)obj);
-                parentSign.Components.Add((TopoSignComponent)objNew);
+                copy = new TopoSignComponent((TopoSignComponent)original);
+                parentSign.Components.Add((TopoSignComponent)copy);
             }
             else
                 return;
@@ -955,7 +955,7 @@ namespace ZenneRex.Forms
             TreeNode nodeNew = null;
             // A copied rule lands at the end of the tree, outside the sorted order until the next
             // refresh.
-            UpdateNode(objNew, nodeCurr.Parent, ref nodeNew, true, (nodeCurr.Parent?.Tag as TopoRule)?.GraphViews.Count ?? 0);
+            UpdateNode(copy, nodeCurr.Parent, ref nodeNew, true, (nodeCurr.Parent?.Tag as TopoRule)?.GraphViews.Count ?? 0);
 
             if (nodeNew != null)
             {

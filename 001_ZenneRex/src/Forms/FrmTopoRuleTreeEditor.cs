@@ -103,10 +103,10 @@ namespace ZenneRex.Forms
                             {
                                 if(id2.ObjectClass.Name == "GcDb3dPolylineParam")
                                 {
-                                    DBObject obj = tr.GetObject(id2, OpenMode.ForRead);
+                                    DBObject polyline = tr.GetObject(id2, OpenMode.ForRead);
                                     // The clone is kept after the transaction closes; the object
                                     // it was read from is left untouched.
-                                    objCopy = (DBObject)obj.Clone();
+                                    objCopy = (DBObject)polyline.Clone();
                                 }
                                 if(objCopy != null)
                                     break;
@@ -135,12 +135,12 @@ namespace ZenneRex.Forms
                 // пример тополинии получаем и его клонируем
                 using(Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    DBObject obj = tr.GetObject(idTopoline, OpenMode.ForWrite);
-                    objCopy = (DBObject)obj.Clone();
+                    DBObject topoline = tr.GetObject(idTopoline, OpenMode.ForWrite);
+                    objCopy = (DBObject)topoline.Clone();
 
                     // The database object is erased once it has been cloned, and the erase takes
                     // effect on Commit. Only the clone is used for the preview.
-                    obj.Erase();
+                    topoline.Erase();
                     tr.Commit();
                 }
                 AddObjectPreview(objCopy);

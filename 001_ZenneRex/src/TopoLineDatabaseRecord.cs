@@ -34,7 +34,7 @@ namespace ZenneRex
             }
             Color = new TopoColor();
             // Every scale gets the same draw type, and both widths start at zero.
-            var linedrawtype = (TopolineDrawType)8;
+            var linedrawtype = TopolineDrawType.TopolineDrawTypeTopoline;
             DrawType10000 = linedrawtype;
             DrawType5000 = DrawType10000;
             DrawType2000 = DrawType5000;

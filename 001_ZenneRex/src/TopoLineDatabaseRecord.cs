@@ -21,8 +21,7 @@ namespace ZenneRex
         {
             // Code, Name and all five scale names start as the code. Name is then replaced only by
             // a non-empty strName.
-            string strNewName = strCode;
-            Name5000 = Name10000 = strNewName;
+            Name5000 = Name10000 = strCode;
             Name2000 = Name5000;
             Name1000 = Name2000;
             Name500 = Name1000;
@@ -34,8 +33,7 @@ namespace ZenneRex
             }
             Color = new TopoColor();
             // Every scale gets the same draw type, and both widths start at zero.
-            var linedrawtype = TopolineDrawType.TopolineDrawTypeTopoline;
-            DrawType10000 = linedrawtype;
+            DrawType10000 = TopolineDrawType.TopolineDrawTypeTopoline;
             DrawType5000 = DrawType10000;
             DrawType2000 = DrawType5000;
             DrawType1000 = DrawType2000;

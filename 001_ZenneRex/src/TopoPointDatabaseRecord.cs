@@ -20,8 +20,7 @@ namespace ZenneRex
         }
         public TopoPointDatabaseRecord(string strCode, string strName)
         {
-            string strNewName = strCode;
-            Name5000 = Name10000 = strNewName;
+            Name5000 = Name10000 = strCode;
             Name2000 = Name5000;
             Name1000 = Name2000;
             Name500 = Name1000;
@@ -34,9 +33,8 @@ namespace ZenneRex
             {
                 Name = strName;
             }
-            // default gives the enum's zero value, shared by all five scales.
-            var pointdrawtype = default(TopopointDrawType);
-            DrawType10000 = pointdrawtype;
+            // Every scale starts drawn by block.
+            DrawType10000 = TopopointDrawType.TopopointDrawTypeByBlock;
             DrawType5000 = DrawType10000;
             DrawType2000 = DrawType5000;
             DrawType1000 = DrawType2000;

@@ -57,7 +57,7 @@ namespace ZenneRex
                 case 2: Border2000                     = strValue.Trim( '"' );            break;
                 case 3: ColorBorder.ColorIndex         = System.Convert.ToInt32( strValue ); break;
                 case 4: ColorHatch.ColorIndex          = System.Convert.ToInt32( strValue ); break;
-                case 5: DrawBorderAsTopoline           = strValue == "1" ? true : false;     break;
+                case 5: DrawBorderAsTopoline           = strValue == "1";     break;
                 // The name is first stored in the current hatch info. If it is the ByBlock token,
                 // the HatchType setter then replaces that object with a fresh HatchInfoBlock
                 // initialised from Code, and the stored name is dropped. This relies on Code

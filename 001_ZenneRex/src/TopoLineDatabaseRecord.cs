@@ -85,7 +85,7 @@ namespace ZenneRex
                     break;
                 case 11:
                     // Only the exact text "1" gives true. "true" or " 1" gives false.
-                    Plinegen = strValue == "1" ? true : false;
+                    Plinegen = strValue == "1";
                     break;
                 case 12:
                     // Parsed with the current culture, the same culture string.Format uses when

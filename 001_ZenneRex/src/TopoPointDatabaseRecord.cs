@@ -54,7 +54,7 @@ namespace ZenneRex
                     break;
                 case 1:
                     // Only the exact text "1" turns rotation on.
-                    RequestRotation = strValue == "1" ? true : false;
+                    RequestRotation = strValue == "1";
                     break;
                 case 2:
                     UpdateNamePath(strValue, "500");

@@ -93,7 +93,7 @@ namespace ZenneRex
         /// </summary>
         internal string ToFileString()
         {
-            string strResult = string.Format( "\"{0}\"\t\"{1}\"\t\"{2}\"\t{3}\t{4}\t{5}\t\"{6}\"\t\"{7}\"\t\"{8}\"\t\"{9}\"\t\"{10}\"\t\"{11}\"",
+            return string.Format( "\"{0}\"\t\"{1}\"\t\"{2}\"\t{3}\t{4}\t{5}\t\"{6}\"\t\"{7}\"\t\"{8}\"\t\"{9}\"\t\"{10}\"\t\"{11}\"",
                 Code,
                 Border500,
                 Border2000,
@@ -106,7 +106,6 @@ namespace ZenneRex
                 HatchInfo5000.HatchValue,
                 HatchInfo10000.HatchValue,
                 Name);
-            return strResult;
         }
 
         #region TopoplanDatabaseRecord Members

@@ -111,9 +111,8 @@ namespace ZenneRex
             // not contain tabs or quotes. LineWidth1 keeps two decimals and LineWidth2 one: 0.127
             // is written as "0.13" and 0.18 as "0.2". The "L" suffix for TerplanL is added only
             // here, and SetData stores column 0 as read.
-            var strRes = string.Format("\"{0}\"\t\"{1}\"\t{2}\t\"{3}\"\t{4}\t\"{5}\"\t{6}\t\"{7}\"\t{8}\t\"{9}\"\t{10}\t{11}\t{12:0.00}\t{13:0.0}\t{14}\t\"{15}\""
+            return string.Format("\"{0}\"\t\"{1}\"\t{2}\t\"{3}\"\t{4}\t\"{5}\"\t{6}\t\"{7}\"\t{8}\t\"{9}\"\t{10}\t{11}\t{12:0.00}\t{13:0.0}\t{14}\t\"{15}\""
                 ,(this.TopolineType == TopolineType.TopolineTypeTerplanL ? (Code + "L"):Code),Name500,((int)DrawType500).ToString(), Name1000, ((int)DrawType1000).ToString(), Name2000, ((int)DrawType2000).ToString(), Name5000, ((int)DrawType5000).ToString(), Name10000, ((int)DrawType10000).ToString(),Plinegen ? "1" : "0", LineWidth1, LineWidth2,Color.ColorIndex,Name);
-            return strRes;
         }
         /// <summary>
         /// Удаление элемента из базы

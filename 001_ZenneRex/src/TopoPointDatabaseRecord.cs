@@ -112,10 +112,9 @@ namespace ZenneRex
         internal string ToFileString()
         {
             // Writes thirteen columns in SetData order. Quoted text is not escaped.
-            var strRes = string.Format("\"{0}\"\t{1}\t\"{2}\"\t{3}\t\"{4}\"\t{5}\t\"{6}\"\t{7}\t\"{8}\"\t{9}\t\"{10}\"\t{11}\t\"{12}\""
+            return string.Format("\"{0}\"\t{1}\t\"{2}\"\t{3}\t\"{4}\"\t{5}\t\"{6}\"\t{7}\t\"{8}\"\t{9}\t\"{10}\"\t{11}\t\"{12}\""
                 , Code, RequestRotation ? "1" : "0", CombinedPath500, ((int)DrawType500).ToString(), CombinedPath1000, ((int)DrawType1000).ToString(),
                 CombinedPath2000, ((int)DrawType2000).ToString(), CombinedPath5000, ((int)DrawType5000).ToString(), CombinedPath10000, ((int)DrawType10000).ToString(), Name);
-            return strRes;
         }
         /// <summary>
         /// Удаление элемента из базы

@@ -16,38 +16,38 @@ namespace ZenneRex {
         }
 
         public void EditSigns() {
-            var dtp = gcProxy.GetDatabaseManager();
-            if (dtp == null) return;
-            using var ds = new FrmEditSigns(dtp);
-            ds.ShowDialog();
+            var manager = gcProxy.GetDatabaseManager();
+            if (manager == null) return;
+            using var form = new FrmEditSigns(manager);
+            form.ShowDialog();
         }
 
         public void EditRules(string ruleName, DBObject selectedObject = null) {
             // Only the rule editor initialises the manager before requesting it.
             gcProxy.gcdtInitManager();
-            var dtp = gcProxy.GetDatabaseManager();
-            if (dtp == null) return;
-            using var dru = new FrmTopoRuleTreeEditor(this, ruleName, selectedObject);
-            dru.ShowDialog();
+            var manager = gcProxy.GetDatabaseManager();
+            if (manager == null) return;
+            using var form = new FrmTopoRuleTreeEditor(this, ruleName, selectedObject);
+            form.ShowDialog();
         }
 
         public void EditDbRecord(string ruleName) {
-            var dtp = gcProxy.GetDatabaseManager();
-            if (dtp == null) return;
+            var manager = gcProxy.GetDatabaseManager();
+            if (manager == null) return;
             // The tables are read from their files each time, so an edit left with Cancel is not kept.
             TopoLineDatabase.Database.LoadData(); TopoPointDatabase.Database.LoadData(); TopoAreaDatabase.Database.LoadData();
             TopoplanDatabaseRecord rec = TopoLineDatabase.Database.Record(ruleName) ?? TopoPointDatabase.Database.Record(ruleName) ?? TopoAreaDatabase.Database.Record(ruleName);
             if (rec == null) { GcUtilities.ShowError($"Топознак с кодом \"{ruleName}\" не найден."); return; }
-            using var dru = new FrmEditTopoplanDbRecord(rec);
-            dru.ShowDialog();
+            using var form = new FrmEditTopoplanDbRecord(rec);
+            form.ShowDialog();
         }
 
         public void EditGeotreePanel(string panelPath) {
-            var dtp = gcProxy.GeotreeManager();
-            if (dtp == null) return;
+            var panel = gcProxy.GeotreeManager();
+            if (panel == null) return;
             if (!GeotreeRecord.GeotreeManager.LoadPanel(panelPath, false)) return;
-            using var dru = new FrmEditGeotree();
-            dru.ShowDialog();
+            using var form = new FrmEditGeotree();
+            form.ShowDialog();
         }
     }
 }

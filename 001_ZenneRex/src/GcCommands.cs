@@ -74,19 +74,19 @@ namespace ZenneRex
                     return;
                 // Receives a BSTR from the native picker. It is converted only after the
                 // transaction has been committed.
-                IntPtr sPtr;
+                IntPtr bstrRuleName;
                 DBObject selectedObject;
                 using (Transaction tr = HostMgd.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
                 {
-                    DBObject obj = tr.GetObject(per.ObjectId, OpenMode.ForWrite);
-                    GcProxy.gcdtPickTopolineRule(obj.UnmanagedObject, out sPtr);
+                    DBObject pickedObject = tr.GetObject(per.ObjectId, OpenMode.ForWrite);
+                    GcProxy.gcdtPickTopolineRule(pickedObject.UnmanagedObject, out bstrRuleName);
                     // The editor gets a clone because the object opened here belongs to the
                     // transaction and must not be used after it is disposed.
-                    selectedObject = (DBObject)obj.Clone();
+                    selectedObject = (DBObject)pickedObject.Clone();
                     tr.Commit();
                 }
-                string selRuleName = Marshal.PtrToStringBSTR(sPtr);
-                Marshal.FreeBSTR(sPtr);
+                string selRuleName = Marshal.PtrToStringBSTR(bstrRuleName);
+                Marshal.FreeBSTR(bstrRuleName);
                 GcUtilities.PrintAutocadMessage($"Selected rule name is '{selRuleName}'");
                 var te = new ZenneRex();
                 te.EditRules(selRuleName, selectedObject);

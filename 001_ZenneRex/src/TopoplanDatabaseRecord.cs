@@ -34,12 +34,12 @@ namespace ZenneRex
                 /// The type is matched exactly, so any other type, including a subclass of either
                 /// checked type, counts as area.
                 /// </summary>
-                public static TopoType TopoSignType(TopoplanDatabaseRecord obj)
+                public static TopoType TopoSignType(TopoplanDatabaseRecord record)
                 {
-                    if (obj.GetType() == typeof(TopoPointDatabaseRecord))
+                    if (record.GetType() == typeof(TopoPointDatabaseRecord))
                         return TopoType.ePoint;
 
-                    if (obj.GetType() == typeof(TopoLineDatabaseRecord))
+                    if (record.GetType() == typeof(TopoLineDatabaseRecord))
                         return TopoType.eLine;
 
                     return TopoType.eArea;

@@ -95,14 +95,14 @@ namespace ZenneRex
 
                 if (value >= 0 && value < 256)
                 {
-                    Color cc = Color.FromArgb( EntityColor.LookUpRgb( Convert.ToByte(value) ) );
+                    Color paletteColor = Color.FromArgb( EntityColor.LookUpRgb( Convert.ToByte(value) ) );
                     // Forces an opaque alpha.
-                    Color = Color.FromArgb( 255, cc );
+                    Color = Color.FromArgb( 255, paletteColor );
                 }
                 else
                 {
-                    Color cc = Color.FromArgb( EntityColor.LookUpRgb( Convert.ToByte(255) ) );
-                    Color = Color.FromArgb( 255, cc );
+                    Color paletteColor = Color.FromArgb( EntityColor.LookUpRgb( Convert.ToByte(255) ) );
+                    Color = Color.FromArgb( 255, paletteColor );
                 }
 
                 if (value <= 0)

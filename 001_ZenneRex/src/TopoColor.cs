@@ -101,7 +101,7 @@ namespace ZenneRex
                 }
                 else
                 {
-                    Color paletteColor = Color.FromArgb( EntityColor.LookUpRgb( Convert.ToByte(255) ) );
+                    Color paletteColor = Color.FromArgb( EntityColor.LookUpRgb( 255 ) );
                     Color = Color.FromArgb( 255, paletteColor );
                 }
 

@@ -51,18 +51,18 @@ namespace ZenneRex
                 Records.Add(rec);
             }
 
-            var hs = rec.HatchScale.Find( x => x.ScaleValue == nScale );
-            if (hs == null)
+            var scaleData = rec.HatchScale.Find( x => x.ScaleValue == nScale );
+            if (scaleData == null)
             {
                 if (!bCreate)
                     return null;
 
-                hs = new TopoHatchScaleData();
-                hs.ScaleValue = nScale;
-                rec.HatchScale.Add(hs);
+                scaleData = new TopoHatchScaleData();
+                scaleData.ScaleValue = nScale;
+                rec.HatchScale.Add(scaleData);
             }
 
-            return hs.HatchData;
+            return scaleData.HatchData;
 		}
 		
 		public bool LoadData( bool bReload = true)

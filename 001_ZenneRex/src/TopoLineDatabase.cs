@@ -60,29 +60,29 @@ namespace ZenneRex
 				return false;
 			}
 			
-			Encoding fc = Encoding.GetEncoding(1251);
+			Encoding encoding = Encoding.GetEncoding(1251);
 			FileStream fSt = new FileStream(strFilename, FileMode.Open, FileAccess.Read);
-			StreamReader reader = new StreamReader(fSt, fc);
+			StreamReader reader = new StreamReader(fSt, encoding);
 			
 			try
 			{
 				do  
 				{
-					string sTemp = reader.ReadLine()?.Trim();
-					if(!string.IsNullOrEmpty(sTemp))
+					string line = reader.ReadLine()?.Trim();
+					if(!string.IsNullOrEmpty(line))
 					{
-						string[] saTemp = sTemp.Split('\t');
+						string[] fields = line.Split('\t');
 						
 						// Lines with fewer than two fields are skipped. Each field goes to SetData
 						// by position.
-						if (saTemp.Length >= 2)
+						if (fields.Length >= 2)
 						{
-							TopoLineDatabaseRecord dbtemp = new TopoLineDatabaseRecord();
-							Records.Add(dbtemp);
+							TopoLineDatabaseRecord record = new TopoLineDatabaseRecord();
+							Records.Add(record);
 							
-							for (int i = 0; i < saTemp.Length; i++)
+							for (int i = 0; i < fields.Length; i++)
 							{
-								dbtemp.SetData(i, saTemp[i]);
+								record.SetData(i, fields[i]);
 							}
 						}
 					}
@@ -111,15 +111,15 @@ namespace ZenneRex
             if (File.Exists(strFilename) )
                 File.Delete(strFilename);
 			
-			Encoding fc = Encoding.GetEncoding(1251);
+			Encoding encoding = Encoding.GetEncoding(1251);
 			FileStream fSt = new FileStream(strFilename, FileMode.CreateNew);
-			StreamWriter streamTemp = new StreamWriter(fSt, fc);
+			StreamWriter writer = new StreamWriter(fSt, encoding);
 			
 			try
 			{
 				foreach (var rec in Records)
 				{
-					streamTemp.WriteLine(rec.ToFileString());
+					writer.WriteLine(rec.ToFileString());
 				}
 			}
 			catch (SystemException e)
@@ -129,7 +129,7 @@ namespace ZenneRex
 			}
 			finally
 			{
-				streamTemp.Close();
+				writer.Close();
 				fSt.Close();
 			}
 			

@@ -245,7 +245,7 @@ namespace ZenneRex
         /// This field is static and shared by every collection editor, so the owning form must set
         /// it before the editor opens. Btn_OKClick does nothing while it is null.
         /// </summary>
-        public static Form frm;
+        public static Form OwnerForm;
 
         public ComponentListEditor(Type type) : base(type)
         {
@@ -364,19 +364,19 @@ namespace ZenneRex
 
         private void Btn_OKClick(object? sender, EventArgs e)
         {
-            if (frm == null)
+            if (OwnerForm == null)
                 return;
 
             // The types are matched exactly, so a subclass of either form is not notified.
-            if (frm.GetType() == typeof(FrmTopoRuleTreeEditor))
+            if (OwnerForm.GetType() == typeof(FrmTopoRuleTreeEditor))
             {
-                global::ZenneRex.Forms.FrmTopoRuleTreeEditor treeEditor = (global::ZenneRex.Forms.FrmTopoRuleTreeEditor)frm;
+                global::ZenneRex.Forms.FrmTopoRuleTreeEditor treeEditor = (global::ZenneRex.Forms.FrmTopoRuleTreeEditor)OwnerForm;
 
                 treeEditor.UpdateNode(true);
             }
-            else if (frm.GetType() == typeof(FrmEditHatch))
+            else if (OwnerForm.GetType() == typeof(FrmEditHatch))
             {
-                FrmEditHatch hatchEditor = (FrmEditHatch)frm;
+                FrmEditHatch hatchEditor = (FrmEditHatch)OwnerForm;
 
                 hatchEditor.UpdateNode(true);
             }
@@ -395,7 +395,7 @@ namespace ZenneRex
 
             // With the hatch form as owner the label is blank. Otherwise it names the selected
             // item by its ToString.
-            if (frm.GetType() == typeof(FrmEditHatch))
+            if (OwnerForm.GetType() == typeof(FrmEditHatch))
             {
                 lblProperties.Text = "";
             }

@@ -33,9 +33,9 @@ namespace ZenneRex.Forms
             DialogName = "GcTopoSignEditor";
             // The component list editor of the property grid needs its owner form; the rule
             // editor that opened this one gets it back on closing.
-            Form ownerForm = ComponentListEditor.frm;
-            ComponentListEditor.frm = this;
-            this.FormClosing += (sender, e) => ComponentListEditor.frm = ownerForm;
+            Form ownerForm = ComponentListEditor.OwnerForm;
+            ComponentListEditor.OwnerForm = this;
+            this.FormClosing += (sender, e) => ComponentListEditor.OwnerForm = ownerForm;
             this.Load += (sender, e) => LoadDialogData();
 
             signs = TopoRulesManager.CurrentSignsList;

@@ -51,7 +51,7 @@ namespace ZenneRex.Forms
             
             editor = edt;
             // This static back-reference is cleared on FormClosing.
-            ComponentListEditor.frm = this;
+            ComponentListEditor.OwnerForm = this;
 
             // Данные правил для всех чертежей - загружаются в запуске команды
             rules = TopoRulesManager.CurrentRulesList;
@@ -150,7 +150,7 @@ namespace ZenneRex.Forms
 
         private void FrmTopoRuleTreeEditor_FormClosing(object sender, FormClosingEventArgs e)
         {
-            ComponentListEditor.frm = null;
+            ComponentListEditor.OwnerForm = null;
         }
 
         /// <summary>

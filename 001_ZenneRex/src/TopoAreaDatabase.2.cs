@@ -79,13 +79,13 @@ namespace ZenneRex
              Description("Параметры штриховки для масштаба 1:500"),
              PropertyOrder(1),
              Editor(typeof(HatchByBlockTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        public TopoHatchData record { get; set; }
+        public TopoHatchData HatchData { get; set; }
 
         public override void SetRecordInfo(string strCode, int nScale)
         {
             // Loads this code's hatch data for the given scale from the shared hatch database. The
             // base class does nothing here.
-            record = TopoHatchDatabase.Database.Record(strCode, nScale, true);
+            HatchData = TopoHatchDatabase.Database.Record(strCode, nScale, true);
                 
         }
     }

@@ -845,7 +845,7 @@ namespace ZenneRex
                 // The instance must be a HatchInfoBlock. The dialog edits its record directly, and
                 // the property's own value is returned unchanged, so the visible effect comes from
                 // the record and the saved database.
-                TopoHatchData hatch = ((HatchInfoBlock)context.Instance).record;
+                TopoHatchData hatch = ((HatchInfoBlock)context.Instance).HatchData;
                 TopoHatchData opened = new TopoHatchData().CopyFrom(hatch);
 
                 using FrmEditTopoplanDbRecord frm = new FrmEditTopoplanDbRecord(hatch, "Редактор параметров штриховки", "topoarea_editor.htm");

@@ -26,7 +26,7 @@ namespace ZenneRex
 			strPath = strPath.Replace("\\DB\\", "\\");
 			strPath = strPath.Replace("\\DBA\\", "\\");
 
-            _formatter = new XmlSerializer(typeof(List<TopoHatchRecord>), new[] { typeof(List<TopoHatchScaleData>) });
+            _serializer = new XmlSerializer(typeof(List<TopoHatchRecord>), new[] { typeof(List<TopoHatchScaleData>) });
 
 			LoadData();
 		}
@@ -83,7 +83,7 @@ namespace ZenneRex
             { 
                 using (var fs = new FileStream(strFilename, FileMode.OpenOrCreate, FileAccess.Read))
                 {
-                    Records = (List<TopoHatchRecord>)_formatter.Deserialize(fs);
+                    Records = (List<TopoHatchRecord>)_serializer.Deserialize(fs);
                 }
 
             }
@@ -116,7 +116,7 @@ namespace ZenneRex
                 // The file was deleted above, so OpenOrCreate always starts a new file here.
                 using (var fs = new FileStream(strFilename, FileMode.OpenOrCreate))
                 {
-                    _formatter.Serialize(fs, Records);
+                    _serializer.Serialize(fs, Records);
                 }
             }
             catch (Exception)
@@ -127,6 +127,6 @@ namespace ZenneRex
             return true;
 		}
 
-        private readonly XmlSerializer _formatter;		
+        private readonly XmlSerializer _serializer;		
 	}
 }

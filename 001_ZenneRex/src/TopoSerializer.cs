@@ -462,7 +462,7 @@ namespace ZenneRex
 
         private string strFileName = "";
         private SerializableData _data;
-        private readonly XmlSerializer _formatter;
+        private readonly XmlSerializer _serializer;
 
         #region CONSTRUCTORs & DESTRUCTORs
         public TopoXmlSerializer(string strName)
@@ -473,7 +473,7 @@ namespace ZenneRex
 
             // XmlSerializer can only write and read the derived types listed here. A new
             // component, offset or bound subclass has to be added, or serialization fails.
-            _formatter = new XmlSerializer(typeof(SerializableData), new [] {typeof(OffsetComponentLine),
+            _serializer = new XmlSerializer(typeof(SerializableData), new [] {typeof(OffsetComponentLine),
                 typeof(OffsetComponentXLine),
                 typeof(OffsetComponentSign),
                 typeof(SignComponentUndefined),
@@ -543,7 +543,7 @@ namespace ZenneRex
                     return false;
                 using (FileStream fs = new FileStream(strFileName, FileMode.Create))
                 {
-                    _formatter.Serialize(fs, _data);
+                    _serializer.Serialize(fs, _data);
                 }
                 return true;
             }
@@ -566,7 +566,7 @@ namespace ZenneRex
                     return false;
                 using (FileStream fs = new FileStream(strFileName, FileMode.OpenOrCreate, FileAccess.Read))
                 {
-                    _data = (SerializableData)_formatter.Deserialize(fs);
+                    _data = (SerializableData)_serializer.Deserialize(fs);
                 }
                 return true;
             }

@@ -136,8 +136,8 @@ namespace ZenneRex.Tests
         public void PatternTextHasHeaderLinesAndDashesOnlyWithAGapInInvariantDecimals()
         {
             var hatch = new GcHatchDescription { HatchName = "ZZ", HatchDesc = "дуга" };
-            hatch.Lines.Add(new GcHatchLineDescription { AngleDegree = 45, StartX = 1.5, OffsetY = 0.25, length = { 0.5, -0.25 } });
-            hatch.Lines.Add(new GcHatchLineDescription { length = { 1 } });
+            hatch.Lines.Add(new GcHatchLineDescription { AngleDegree = 45, StartX = 1.5, OffsetY = 0.25, Lengths = { 0.5, -0.25 } });
+            hatch.Lines.Add(new GcHatchLineDescription { Lengths = { 1 } });
             FormDriver.InCulture("ru-RU", () => hatch.SaveHatch(DataFolder.Path));
 
             Assert.Equal(new[] { "*ZZ,дуга", "45.0000,1.5000,0.0000,0.0000,0.2500,0.5000,-0.2500", "0.0000,0.0000,0.0000,0.0000,0.1000", "" },

@@ -145,7 +145,7 @@ namespace ZenneRex
             StartY = 0;
             OffsetX = 0;
             OffsetY = 0.1;
-            length = new List<double>();
+            Lengths = new List<double>();
         }
 
         public GcHatchLineDescription(GcHatchLineDescription hatchLine)
@@ -155,10 +155,10 @@ namespace ZenneRex
             StartY = hatchLine.StartY;
             OffsetX = hatchLine.OffsetX;
             OffsetY = hatchLine.OffsetY;
-            length = new List<double>();
-            foreach (var dashLength in hatchLine.length)
+            Lengths = new List<double>();
+            foreach (var dashLength in hatchLine.Lengths)
             {
-                length.Add(dashLength);
+                Lengths.Add(dashLength);
             }
         }
 
@@ -228,7 +228,7 @@ namespace ZenneRex
         [DisplayName("Отрезки и промежутки")]
         [Editor(typeof(ComponentListEditor), typeof(UITypeEditor))]
         [PropertyOrder(3)]
-        public List<double> length { get; set; }
+        public List<double> Lengths { get; set; }
 
         public override string ToString()
         {
@@ -237,9 +237,9 @@ namespace ZenneRex
             string line = $"{this.AngleDegree:F4},{this.StartX:F4},{this.StartY:F4},{this.OffsetX:F4},{this.OffsetY:F4}";
             // Lengths are appended only when the list has at least one non-negative and one
             // negative value. Otherwise the line is written without them.
-            if (length.Any(x => x >= 0))
+            if (Lengths.Any(x => x >= 0))
             {
-                if (length.Any(x => x < 0) && this.LengthsString.Length > 0)
+                if (Lengths.Any(x => x < 0) && this.LengthsString.Length > 0)
                 {
                     line += "," + this.LengthsString;
                 }
@@ -253,7 +253,7 @@ namespace ZenneRex
             get
             {
                 string result = "";
-                foreach (var len in length)
+                foreach (var len in Lengths)
                 {
                     // Example: [0.5, -0.25] gives "0.5000,-0.2500".
                     result += (result.Length == 0 ? "" : ",") + len.ToString("F4");
